@@ -1,0 +1,15 @@
+using Android.Content;
+using Android.Graphics;
+using BraraNor.View.Custom;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace BraraNor.Droid.CustomRenderers
+{
+    /// <summary>
+    /// Adds nothing to ViewCellRenderer; cells render with default behaviour.
+    /// </summary>
+    public class StandardViewCellRenderer:ViewCellRenderer
+    {
+    }
+}

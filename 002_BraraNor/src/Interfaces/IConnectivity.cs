@@ -1,0 +1,24 @@
+namespace BraraNor.Interfaces
+{
+    /// <summary>
+    /// None means there is no connection and Unknown means the type could not be found.
+    /// </summary>
+    public enum InternetConnectionType
+    {
+        None,
+        Cable,
+        Wifi,
+        Cellular,
+        Unknown
+    }
+
+    /// <summary>
+    /// Reports whether the internet can be reached.
+    /// </summary>
+    public interface IConnectivity
+    {
+        InternetConnectionType InternetConnectionType { get; }
+
+        bool IsInternetAvailable();
+    }
+}

@@ -1,0 +1,9 @@
+namespace BraraNor.Model.Collect.Elements
+{
+    /// <summary>
+    /// Entity picker that allows several choices.
+    /// </summary>
+    public class GarnoTecMultiSelectElement : GarnoTecSelectElement
+    {
+    }
+}

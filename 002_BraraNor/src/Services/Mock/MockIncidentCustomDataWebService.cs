@@ -1,0 +1,9 @@
+using BraraNor.Services.Abstraction.WebServices;
+
+namespace BraraNor.Services.Mock
+{
+    public class MockIncidentCustomDataWebService : MockWebService, IIncidentCustomDataWebService
+	{
+		public MockIncidentCustomDataWebService () : base(){ }
+	}
+}

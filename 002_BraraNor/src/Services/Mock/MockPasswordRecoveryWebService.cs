@@ -1,0 +1,11 @@
+using BraraNor.Services.Abstraction.WebServices;
+
+namespace BraraNor.Services.Mock
+{
+    public class MockPasswordRecoveryWebService : MockWebService, IPasswordRecoveryWebService
+    {
+        public MockPasswordRecoveryWebService() : base()
+        {
+        }
+    }
+}

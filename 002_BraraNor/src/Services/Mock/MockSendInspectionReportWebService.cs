@@ -1,0 +1,9 @@
+using BraraNor.Services.Abstraction.WebServices;
+
+namespace BraraNor.Services.Mock
+{
+    public class MockSendInspectionReportWebService : MockWebService, ISendInspectionReportWebService
+	{
+		public MockSendInspectionReportWebService() : base() { }
+	}
+}

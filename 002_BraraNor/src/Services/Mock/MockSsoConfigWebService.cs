@@ -1,0 +1,11 @@
+using BraraNor.Services.Abstraction.WebServices;
+
+namespace BraraNor.Services.Mock
+{
+    public class MockSsoConfigWebService : MockWebService, ISsoConfigWebService
+    {
+        public MockSsoConfigWebService() : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace BraraNor.View
+{
+    /// <summary>
+    /// Annotation tool currently active on a photo.
+    /// </summary>
+    public enum DrawMode
+    {
+        DRAW,
+        TEXT,
+        /// <summary>
+        /// NONE disables input on the drawing surface.
+        /// </summary>
+        NONE
+    }
+}

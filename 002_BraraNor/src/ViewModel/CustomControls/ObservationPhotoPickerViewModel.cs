@@ -1,0 +1,154 @@
+using System;
+using BraraNor.Model.SNT_Camera;
+using System.Threading.Tasks;
+using BraraNor.Delegates;
+using BraraNor.Services;
+using Xamarin.Forms;
+using BraraNor.Interfaces;
+
+namespace BraraNor.ViewModel.CustomControls
+{
+	/// <summary>
+	/// Pairs an observed photo with a corrected photo. Tapping a photo opens a viewer or a photo
+	/// options popup, and the popup's result replaces the stored photo.
+	/// </summary>
+	public class ObservationPhotoPickerViewModel : BaseViewModel, IPhotoAnnotateDelegate
+	{
+		private readonly int InspectionTypeId;
+
+		#region Properties ------------------------------
+		public bool ObservedPhotoReadOnly { get; private set; }
+
+		public string ObservedPhotoText
+		{
+			get
+			{
+				return String.Format("{0} {1}", LabelService.Instance.GetLabel("Observed"), LabelService.Instance.GetLabel("Photo"));
+			}
+		}
+
+		public string CorrectedPhotoText
+		{
+			get
+			{
+				return String.Format("{0} {1}", LabelService.Instance.GetLabel("Gen.Corrected", InspectionTypeId), LabelService.Instance.GetLabel("Photo"));
+			}
+		}
+
+		public CorrectedPickerViewModel CorrectedPickerViewModel { get; set; }
+
+		/// <summary>
+		/// Call after CorrectedPickerViewModel.IsCorrected changes, because ObservedPhotoColumnSpan
+		/// raises no change notice of its own.
+		/// </summary>
+		public void Update()
+		{
+			NotifyPropertyChanged("ObservedPhotoColumnSpan");
+		}
+
+		/// <summary>
+		/// The observed photo spans 1 column when the corrected photo is shown beside it, and 3
+		/// columns otherwise.
+		/// </summary>
+		public int ObservedPhotoColumnSpan
+		{
+			get
+			{
+				return CorrectedPickerViewModel.IsCorrected ? 1 : 3;
+			}
+		}
+
+		private PhotoViewModel _ObservedPhoto;
+		public PhotoViewModel ObservedPhoto
+		{
+			get
+			{
+				return _ObservedPhoto;
+			}
+			set
+			{
+				_ObservedPhoto = value;
+				NotifyPropertyChanged("ObservedPhoto");
+			}
+		}
+
+		private PhotoViewModel _CorrectedPhoto;
+		public PhotoViewModel CorrectedPhoto
+		{
+			get
+			{
+				return _CorrectedPhoto;
+			}
+			set
+			{
+				_CorrectedPhoto = value;
+				NotifyPropertyChanged("CorrectedPhoto");
+			}
+		}
+		#endregion
+
+		public ObservationPhotoPickerViewModel(CorrectedPickerViewModel correctedPickerViewModel, int inspectionTypeId, INavigationDelegate navDelegate, bool observedPhotoReadOnly = false)
+		{
+			CorrectedPickerViewModel = correctedPickerViewModel;
+			InspectionTypeId = inspectionTypeId;
+			NavigationDelegate = navDelegate;
+			ObservedPhotoReadOnly = observedPhotoReadOnly;
+		}
+
+		/// <summary>
+		/// Routes an edited photo by its Corrected flag, so a corrected photo must carry Corrected
+		/// = true to land in CorrectedPhoto.
+		/// </summary>
+		public void UpdatePhoto(object sender, EditPhotoEventArgs e)
+		{
+			if(e.EditPhoto.Corrected)
+				CorrectedPhoto = e.EditPhoto;
+			else
+				ObservedPhoto = e.EditPhoto;
+		}
+
+		public async Task ChangeObservedPhoto()
+		{
+			// A read-only photo that already has a saved Id opens the full-page viewer instead of
+			// the options popup.
+			if (ObservedPhotoReadOnly && ObservedPhoto.Id.HasValue)
+			{
+				PhotoViewViewModel viewModel = new PhotoViewViewModel(ObservedPhoto, "Observed Photo");
+				await NavigationDelegate.PushModalAsync("BraraNor.View.PhotoViewPage", viewModel);
+			}
+			else if (!ObservedPhotoReadOnly || (ObservedPhoto.PreviewBytes != null && ObservedPhoto.PreviewBytes.Length > 0))
+			{
+				// A read-only photo with no Id and no preview bytes opens nothing. The mode is
+				// FullView when read-only, AddView when a photo exists, and DefaultMode otherwise.
+				PhotoOptionsViewModel viewModel = new PhotoOptionsViewModel((async (result) =>
+				{
+					if (result != null)
+						ObservedPhoto = (PhotoViewModel)result;
+					else
+						ObservedPhoto = null;
+				}), ObservedPhotoText, ObservedPhoto, ObservedPhotoReadOnly ? PhotoOptionsViewModelMode.FullView : (ObservedPhoto != null ? PhotoOptionsViewModelMode.AddView : PhotoOptionsViewModelMode.DefaultMode), this);
+
+				await NavigationDelegate.PushPopupAsync("BraraNor.View.PhotoOptionsPopupPage", viewModel);
+			}
+
+		}
+
+		public async Task ChangeCorrectedPhoto()
+		{
+			PhotoOptionsViewModel viewModel = new PhotoOptionsViewModel((async (result) =>
+			{
+				if (result != null)
+				{
+					CorrectedPhoto = (PhotoViewModel)result;
+					// Sets the flag so that later UpdatePhoto calls route this photo to
+					// CorrectedPhoto.
+					CorrectedPhoto.Corrected = true;
+				}
+				else
+					CorrectedPhoto = null;
+			}), CorrectedPhotoText, CorrectedPhoto, CorrectedPhoto != null ? PhotoOptionsViewModelMode.AddView : PhotoOptionsViewModelMode.DefaultMode, this);
+
+			await NavigationDelegate.PushPopupAsync("BraraNor.View.PhotoOptionsPopupPage", viewModel);
+		}
+	}
+}

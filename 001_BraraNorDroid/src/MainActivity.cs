@@ -312,7 +312,7 @@ namespace BraraNor.Droid
             base.OnPause();
 
             // The log is flushed whenever the activity leaves the foreground.
-            await Log.Instance.Flush();
+            await BraraNor.Logging.Log.Instance.Flush();
         }
 
         protected override async void OnDestroy()
@@ -334,8 +334,8 @@ namespace BraraNor.Droid
             }
             catch (System.Exception e)
             {
-                await Log.Instance.LogException(e);
-                await Log.Instance.Flush();
+                await BraraNor.Logging.Log.Instance.LogException(e);
+                await BraraNor.Logging.Log.Instance.Flush();
             }
         }
 

@@ -180,7 +180,7 @@ namespace BraraNor.Droid.Implementations
             }
             catch (Exception ex)
             {
-                await Log.Instance.Write(ex.Message);
+                await BraraNor.Logging.Log.Instance.Write(ex.Message);
                 return false;
             }
         }

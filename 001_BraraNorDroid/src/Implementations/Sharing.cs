@@ -67,12 +67,12 @@ namespace BraraNor.Droid.Implementations
                 }
                 catch (Exception e)
                 {
-                    await Log.Instance.LogException(e);
+                    await BraraNor.Logging.Log.Instance.LogException(e);
                 }
             }
             else
             {
-                await Log.Instance.Write("Tried to share, but 'photoPath' is null. Share button may have been pressed before image was loaded.");
+                await BraraNor.Logging.Log.Instance.Write("Tried to share, but 'photoPath' is null. Share button may have been pressed before image was loaded.");
             }
         }
         #endregion

@@ -99,6 +99,14 @@ namespace BraraNor.DataProvider
         }
 
         /// <summary>
+        /// Every type that has a parent, by display order.
+        /// </summary>
+        public InspectionType[] SelectSubInspectionTypes()
+        {
+            return Table.Where(i => i.parentId != null).OrderBy(i => i.displayOrder).ToArray();
+        }
+
+        /// <summary>
         /// Falls back to scanning every row when the index returns nothing for this parent.
         /// </summary>
         public IEnumerable<InspectionType> SelectByParentId(int parentId)

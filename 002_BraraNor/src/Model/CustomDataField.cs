@@ -1,6 +1,5 @@
 using System;
 using BraraNor.Services;
-using BraraNor.DataProvider.Entities;
 using Newtonsoft.Json;
 using BraraNor.ExtensionMethods;
 using System.Xml.Serialization;

@@ -1,5 +1,4 @@
 using BraraNor.ExtensionMethods;
-using BraraNor.DataProvider.Entities;
 
 namespace BraraNor.Model
 {

@@ -1,5 +1,4 @@
 using BraraNor.DataProvider.Abstraction;
-using BraraNor.DataProvider.Entities;
 using BraraNor.ExtensionMethods;
 
 namespace BraraNor.Model

@@ -1,4 +1,3 @@
-using BraraNor.DataProvider.Entities;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
 

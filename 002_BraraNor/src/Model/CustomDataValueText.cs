@@ -1,4 +1,3 @@
-using BraraNor.DataProvider.Entities;
 
 namespace BraraNor.Model
 {

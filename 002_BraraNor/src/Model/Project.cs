@@ -115,7 +115,7 @@ namespace BraraNor.Model
         /// </summary>
         private ObservableCollection<Company> CreateObservableCompaniesRelation()
         {
-            using (var companyProvider = ServiceLocator.Current.Get<ICompanyProvider>(shouldInject: true))
+            using (var companyProvider = ServiceLocator.Current.Get<ICompanyProvider>(forceNewInstance: true))
             {
                 var result = new ObservableCollection<Company>(observableCompanyFK == null ? Enumerable.Empty<Company>() : companyProvider.SelectById(observableCompanyFK));
                 // Any add, remove or replace rewrites observableCompanyFK from the collection,
@@ -140,7 +140,7 @@ namespace BraraNor.Model
 
         private ObservableCollection<Contact> CreateInspectorsRelation()
         {
-            using (var contactProvider = ServiceLocator.Current.Get<BraraNor.DataProvider.Abstraction.IContactProvider>(shouldInject: true))
+            using (var contactProvider = ServiceLocator.Current.Get<BraraNor.DataProvider.Abstraction.IContactProvider>(forceNewInstance: true))
             {
                 // Items are loaded in whatever order the provider returns, so a later sync may
                 // reorder inspectorContactFK.
@@ -156,7 +156,7 @@ namespace BraraNor.Model
 
         private ObservableCollection<Contact> CreateObservableContactsRelation()
         {
-            using (var contactProvider = BraraNor.Services.ServiceLocator.Current.Get<BraraNor.DataProvider.Abstraction.IContactProvider>(shouldInject: true))
+            using (var contactProvider = BraraNor.Services.ServiceLocator.Current.Get<BraraNor.DataProvider.Abstraction.IContactProvider>(forceNewInstance: true))
             {
                 var result = new ObservableCollection<Contact>(observableContactFK == null ? Enumerable.Empty<Contact>() : contactProvider.SelectById(observableContactFK));
                 // Edits to the collection rewrite observableContactFK so the ID list that gets

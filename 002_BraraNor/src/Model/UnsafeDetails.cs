@@ -104,7 +104,7 @@ namespace BraraNor.Model
                     {
                         if (_AssignedToContact == null)
                         {
-                            using (var dataProvider = ServiceLocator.Current.Get<IContactProvider>(shouldInject: true))
+                            using (var dataProvider = ServiceLocator.Current.Get<IContactProvider>(forceNewInstance: true))
                             {
                                 _AssignedToContact = dataProvider.SelectById((int)this.assignedToContactId);
                             }
@@ -158,7 +158,7 @@ namespace BraraNor.Model
             // Queried afresh on each read and not cached.
             get
             {
-                using (var correctedDetailsProvider = ServiceLocator.Current.Get<ICorrectedDetailsProvider>(shouldInject: true))
+                using (var correctedDetailsProvider = ServiceLocator.Current.Get<ICorrectedDetailsProvider>(forceNewInstance: true))
                 {
                     return correctedDetailsProvider.SelectCorrectedDetailsIdByUnsafeDetailsId(this.Id);
                 }
@@ -200,7 +200,7 @@ namespace BraraNor.Model
 
                 // Unlike the other lookups this reloads every read, so the cache field is never
                 // reused.
-                using (var dataProvider = ServiceLocator.Current.Get<IDataDictionaryValueProvider>(shouldInject: true))
+                using (var dataProvider = ServiceLocator.Current.Get<IDataDictionaryValueProvider>(forceNewInstance: true))
                 {
                     _Severity = dataProvider.SelectById(severity_DataDictionaryValueIdFK);
                 }
@@ -220,7 +220,7 @@ namespace BraraNor.Model
                 {
                     if (_ActionRequired == null)
                     {
-                        using (var dataProvider = ServiceLocator.Current.Get<IDataDictionaryValueProvider>(shouldInject: true))
+                        using (var dataProvider = ServiceLocator.Current.Get<IDataDictionaryValueProvider>(forceNewInstance: true))
                         {
                             _ActionRequired = dataProvider.SelectById((int)actionRequired_DataDictionaryValueIdFK);
                         }
@@ -245,7 +245,7 @@ namespace BraraNor.Model
                 {
                     if (_AssignedTo == null)
                     { 
-                        using (var dataProvider = ServiceLocator.Current.Get<IDataDictionaryValueProvider>(shouldInject: true))
+                        using (var dataProvider = ServiceLocator.Current.Get<IDataDictionaryValueProvider>(forceNewInstance: true))
                         {
                             _AssignedTo = dataProvider.SelectById((int)assignedTo_DataDictionaryValueIdFK);
                         }
@@ -272,7 +272,7 @@ namespace BraraNor.Model
                 {
                     if (_CorrectedDetails == null)
                     {
-                        using (var correctedDetailsProvider = ServiceLocator.Current.Get<ICorrectedDetailsProvider>(shouldInject: true))
+                        using (var correctedDetailsProvider = ServiceLocator.Current.Get<ICorrectedDetailsProvider>(forceNewInstance: true))
                         {
                             _CorrectedDetails = correctedDetailsProvider.SelectById((int)CorrectedDetailsIdFK);
                         }   
@@ -295,7 +295,7 @@ namespace BraraNor.Model
             // delete attached Corrected Details if there are any
             if (CorrectedDetailsIdFK.HasValue && this.CorrectedDetails != null)
             {
-                using (var correctedDetailsProvider = ServiceLocator.Current.Get<ICorrectedDetailsProvider>(shouldInject: true))
+                using (var correctedDetailsProvider = ServiceLocator.Current.Get<ICorrectedDetailsProvider>(forceNewInstance: true))
                 {
                     correctedDetailsProvider.DeleteById(this.CorrectedDetails.Id);
                 }
@@ -303,7 +303,7 @@ namespace BraraNor.Model
 
             // delete this Unsafe Details record
 
-            using (var unsafeDetailsProvider = ServiceLocator.Current.Get<IUnsafeDetailsProvider>(shouldInject: true))
+            using (var unsafeDetailsProvider = ServiceLocator.Current.Get<IUnsafeDetailsProvider>(forceNewInstance: true))
             {
                 unsafeDetailsProvider.DeleteById(Id);
             }

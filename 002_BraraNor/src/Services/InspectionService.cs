@@ -17,12 +17,12 @@ namespace BraraNor.Services
         /// </summary>
         public void DeleteInspectionAndRelatedData(int inspectionId)
         {
-            using (var customDataValueProvider = ServiceLocator.Current.Get<ICustomDataValueProvider>(manualDisposeController: true))
+            using (var customDataValueProvider = ServiceLocator.Current.Get<ICustomDataValueProvider>(forceNewInstance: true))
             {
                 customDataValueProvider.DeleteByInspectionId(inspectionId);
             }
             ObservationService.Instance.DeleteObservationsAndRelatedDataByInspectionId(inspectionId);
-            using (var inspectionProvider = ServiceLocator.Current.Get<IInspectionProvider>(manualDisposeController: true))
+            using (var inspectionProvider = ServiceLocator.Current.Get<IInspectionProvider>(forceNewInstance: true))
             {
                 inspectionProvider.DeleteById(inspectionId);
             }

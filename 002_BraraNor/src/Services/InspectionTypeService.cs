@@ -15,7 +15,7 @@ namespace BraraNor.Services
         public Collection<InspectionType> GetOrderedInspectionTypeList()
         {
             using (var inspectionTypeProvider = ServiceLocator.Current
-                .Get<IInspectionTypeProvider>(manualDisposeController: true))
+                .Get<IInspectionTypeProvider>(forceNewInstance: true))
             {
                 // ToArray runs the query inside the using block, before the provider is disposed.
                 // OrderBy is stable, so ties in displayOrder keep provider order.

@@ -101,12 +101,12 @@ namespace BraraNor.Services
             }
             catch (TaskCanceledException ex)
             {
-                await Log.Instance.Write("Login error - TaskCanceledException - " + ex.Message);
+                await BraraNor.Logging.Log.Instance.Write("Login error - TaskCanceledException - " + ex.Message);
                 throw new WebServiceTimeoutException();
             }
             catch (WebException ex)
             {
-                await Log.Instance.Write("Login error - WebException - " + ex.Message);
+                await BraraNor.Logging.Log.Instance.Write("Login error - WebException - " + ex.Message);
                 throw new ConnectionException();
             }
         }
@@ -137,12 +137,12 @@ namespace BraraNor.Services
             }
             catch (TaskCanceledException ex)
             {
-                await Log.Instance.Write("Login error - TaskCanceledException - " + ex.Message);
+                await BraraNor.Logging.Log.Instance.Write("Login error - TaskCanceledException - " + ex.Message);
                 throw new WebServiceTimeoutException();
             }
             catch (WebException ex)
             {
-                await Log.Instance.Write("Login error - WebException - " + ex.Message);
+                await BraraNor.Logging.Log.Instance.Write("Login error - WebException - " + ex.Message);
                 throw new ConnectionException();
             }
         }
@@ -333,7 +333,7 @@ namespace BraraNor.Services
                 var jsonResponse = await service.Execute(jsonRequest);
                 var passwordRecoveryResponse = JsonConvert.DeserializeObject<BaseWebServiceResponse>(jsonResponse);
                 passwordRecoveryResponse.Validate();
-                await Log.Instance.Write(passwordRecoveryResponse.message);
+                await BraraNor.Logging.Log.Instance.Write(passwordRecoveryResponse.message);
                 return true;
             }
             catch (SyncException ex)
@@ -342,7 +342,7 @@ namespace BraraNor.Services
             }
             catch (Exception ex)
             {
-                await Log.Instance.LogException(ex);
+                await BraraNor.Logging.Log.Instance.LogException(ex);
                 return false;
             }
         }
@@ -357,7 +357,7 @@ namespace BraraNor.Services
             }
             catch (Exception exception)
             {
-                await Log.Instance.LogException(exception);
+                await BraraNor.Logging.Log.Instance.LogException(exception);
             }
         }
     }

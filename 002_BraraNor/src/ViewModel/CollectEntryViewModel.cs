@@ -34,7 +34,7 @@ namespace BraraNor.ViewModel
             this.formFolder = formFolder;
 
             Title = title;
-            var json = ServiceLocator.Get<IStorageService>(debug: false)
+            var json = Sl.Get<IStorageService>(forceNewInstance: false)
                 .GetTextFromFile("formdefinition", fdType);
             if (String.IsNullOrEmpty(json))
             {
@@ -61,7 +61,7 @@ namespace BraraNor.ViewModel
 
             this.formFolder = formFolder;
             Title = title;
-            var storageService = serviceLocator.Get<IStorageService>(debug: false);
+            var storageService = serviceLocator.Get<IStorageService>(forceNewInstance: false);
             var json = storageService.GetTextFromFile("formdefinition", fdType);
             var fileJson = storageService.GetTextFromFile(formFolder, jhaListItem.FileName);
 
@@ -256,7 +256,7 @@ namespace BraraNor.ViewModel
             CurrentForm.Status = "COMPLETED";
             CurrentForm.ExternalUpdatedDate = DateTime.Now;
             var formJson = JsonConvert.SerializeObject(CurrentForm);
-            ServiceLocator.Get<IStorageService>(debug: false).SaveTextToFile(
+            Sl.Get<IStorageService>(forceNewInstance: false).SaveTextToFile(
                 text: formJson,
                 folderPath: formFolder,
                 filename: $"{CurrentForm.FormId}.json");

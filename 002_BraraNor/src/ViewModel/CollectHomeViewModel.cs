@@ -70,7 +70,7 @@ namespace BraraNor.ViewModel
         private async Task DeleteCollectFormAsync(CollectListItemViewModel jhaListItem)
         {
             await Log.Instance.Write($"Deleting Collect form from {formFolder}...");
-            ServiceLocator.Get<IStorageService>(debug: false).DeleteFile(
+            Sl.Get<IStorageService>(forceNewInstance: false).DeleteFile(
                 folderPath: formFolder,
                 filename: jhaListItem.FileName);
 
@@ -82,7 +82,7 @@ namespace BraraNor.ViewModel
             // The whole list is rebuilt from the folder contents on each call, so it always
             // mirrors the files on disk.
             groupedListItems.Clear();
-            var files = ServiceLocator.Get<IStorageService>(debug: false)
+            var files = Sl.Get<IStorageService>(forceNewInstance: false)
                 .GetFilesFromDirectory(formFolder);
 
             var newFormItemsGroup = new ListItemGroup<IListViewItemViewModel>(LabelCodes.AddNew);

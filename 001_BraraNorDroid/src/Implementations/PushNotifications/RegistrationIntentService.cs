@@ -31,13 +31,13 @@ namespace BraraNor.Droid.Implementations.PushNotifications
         {
             try
             {
-                await Log.Instance.Write("RegistrationIntentService - Calling InstanceID.GetToken");
+                await BraraNor.Logging.Log.Instance.Write("RegistrationIntentService - Calling InstanceID.GetToken");
                 // Serializes fetching, storing and sending the token, so two refreshes close
                 // together cannot interleave those steps.
                 lock (locker)
                 {
                     var token = InstanceID.GetInstance(this).GetToken(PROJECT_ID, GoogleCloudMessaging.InstanceIdScope, null);
-                    Log.Instance.Write("RegistrationIntentService - GCM Registration Token: " + token);
+                    BraraNor.Logging.Log.Instance.Write("RegistrationIntentService - GCM Registration Token: " + token);
 
                     SettingsService.Instance.DeviceNotificationToken = token;
 
@@ -51,8 +51,8 @@ namespace BraraNor.Droid.Implementations.PushNotifications
             }
             catch (System.Exception e)
             {
-                await Log.Instance.Write("RegistrationIntentService - Failed to get a registration token");
-                await Log.Instance.Write(e.Message);
+                await BraraNor.Logging.Log.Instance.Write("RegistrationIntentService - Failed to get a registration token");
+                await BraraNor.Logging.Log.Instance.Write(e.Message);
             }
         }
     }

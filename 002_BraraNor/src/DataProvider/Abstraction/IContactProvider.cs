@@ -1,4 +1,3 @@
-using BraraNor.Collections;
 using BraraNor.Model;
 using BraraNor.ViewModel;
 using System;

@@ -1,5 +1,3 @@
-using BraraNor.Collections;
-using BraraNor.Controls;
 using BraraNor.Model;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,83 @@
+using System;
+using BraraNor.Messaging;
+using Xamarin.Forms;
+
+namespace BraraNor.Events
+{
+    /// <summary>
+    /// App-wide events that screens subscribe to, so one part of the app can tell the others that
+    /// something changed without knowing who listens.
+    /// </summary>
+    public class DispatcherService
+    {
+        private static readonly DispatcherService instance = new DispatcherService();
+
+        public static DispatcherService Instance => instance;
+
+        private DispatcherService()
+        {
+        }
+
+        public event EventHandler LoginEvent;
+        public event EventHandler LogoutEvent;
+        public event EventHandler SyncEvent;
+        public event EventHandler IssueUploadCompleted;
+        public event EventHandler IssueDownloadStarted;
+        public event EventHandler IssueDownloadCompleted;
+        public event EventHandler IssueDownloadFailed;
+        public event EventHandler IssueModifiedEvent;
+        public event EventHandler InspectionListChangeEvent;
+        public event EventHandler IncidentListChangeEvent;
+        public event EventHandler<SsoFailedEventArgs> SsoFailedEvent;
+        public event EventHandler JhaCollectionChangedEvent;
+        public event EventHandler PttCollectionChangedEvent;
+        public event EventHandler<ValuePickerValueChangedEventArgs> ValuePickerValueChangedEvent;
+        public event EventHandler<ScoreElementChildValueChangedEventArgs> ScoreElementChildValueChangedEvent;
+        public event EventHandler<int> QRCodeEvent;
+
+        public void OnLogout(object sender, EventArgs e)
+        {
+            LogoutEvent?.Invoke(sender, e);
+        }
+
+        /// <summary>
+        /// Notify all Observation View Models to do a full reload.
+        /// </summary>
+        public void OnSyncEvent(object sender, EventArgs e)
+        {
+            SyncEvent?.Invoke(sender, e);
+        }
+
+        /// <summary>
+        /// Notify all Issue View Models to do a full reload: the platform runs the open issues
+        /// download in the background, which raises IssueDownloadStarted/Completed/Failed.
+        /// </summary>
+        public void OnIssueSyncRequested(object sender, EventArgs e)
+        {
+            MessagingCenter.Send(new StartLongRunningTaskMessage(), "OpenIssuesSync");
+        }
+
+        /// <summary>
+        /// The argument is the QR code's inspection group id.
+        /// </summary>
+        public void OnQRCodeDetected(object sender, int groupId)
+        {
+            QRCodeEvent?.Invoke(sender, groupId);
+        }
+
+        public void InvokeJhaCollectionChanged(object sender, EventArgs e)
+        {
+            JhaCollectionChangedEvent?.Invoke(sender, e);
+        }
+
+        public void InvokeValuePickerValueChanged(object sender, ValuePickerValueChangedEventArgs e)
+        {
+            ValuePickerValueChangedEvent?.Invoke(sender, e);
+        }
+
+        public void InvokeScoreElementChildValueChanged(object sender, ScoreElementChildValueChangedEventArgs e)
+        {
+            ScoreElementChildValueChangedEvent?.Invoke(sender, e);
+        }
+    }
+}

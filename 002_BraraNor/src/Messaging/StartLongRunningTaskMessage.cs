@@ -1,0 +1,9 @@
+namespace BraraNor.Messaging
+{
+    /// <summary>
+    /// Asks the platform to start a background task ("StartSync", "OpenIssuesSync").
+    /// </summary>
+    public class StartLongRunningTaskMessage
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BraraNor.Services.Abstraction.WebServices
+{
+    /// <summary>
+    /// Reads the zone's handheld settings and labels.
+    /// </summary>
+    public interface IHandheldSettingsWebService : IWebService
+    {
+    }
+}

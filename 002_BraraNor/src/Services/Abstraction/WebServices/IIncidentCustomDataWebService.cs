@@ -1,0 +1,9 @@
+namespace BraraNor.Services.Abstraction.WebServices
+{
+    /// <summary>
+    /// Reads the incident metadata and custom fields.
+    /// </summary>
+    public interface IIncidentCustomDataWebService : IWebService
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BraraNor.Services.Abstraction.WebServices
+{
+    /// <summary>
+    /// Uploads an inspection's observations.
+    /// </summary>
+    public interface IInspectionObservationUploadWebService : IWebService
+    {
+    }
+}

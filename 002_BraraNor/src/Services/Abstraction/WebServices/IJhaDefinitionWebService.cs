@@ -1,0 +1,9 @@
+namespace BraraNor.Services.Abstraction.WebServices
+{
+    /// <summary>
+    /// Reads the JHA and PTT form definitions.
+    /// </summary>
+    public interface IJhaDefinitionWebService : IWebService
+    {
+    }
+}

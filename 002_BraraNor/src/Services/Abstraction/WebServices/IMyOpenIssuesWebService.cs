@@ -1,0 +1,9 @@
+namespace BraraNor.Services.Abstraction.WebServices
+{
+    /// <summary>
+    /// Reads the user's open issues.
+    /// </summary>
+    public interface IMyOpenIssuesWebService : IWebService
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BraraNor.Services.Abstraction.WebServices
+{
+    /// <summary>
+    /// Reads the zone's password policy.
+    /// </summary>
+    public interface IPasswordPolicyWebService : IWebService
+    {
+    }
+}

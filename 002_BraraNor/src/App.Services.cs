@@ -20,6 +20,20 @@ namespace BraraNor
             locator.Register<DataProvider.Abstraction.IIssueCommentProvider, DataProvider.IssueCommentProvider>();
             locator.Register<DataProvider.Abstraction.ILabelProvider, DataProvider.LabelProvider>();
             locator.Register<DataProvider.Abstraction.ISegmentProvider, DataProvider.SegmentProvider>();
+            locator.Register<DataProvider.Abstraction.ICategoryProvider, DataProvider.CategoryProvider>();
+            locator.Register<DataProvider.Abstraction.ICompanyProvider, DataProvider.CompanyProvider>();
+            locator.Register<DataProvider.Abstraction.IContactProvider, DataProvider.ContactProvider>();
+            locator.Register<DataProvider.Abstraction.ICorrectedDetailsProvider, DataProvider.CorrectedDetailsProvider>();
+            locator.Register<DataProvider.Abstraction.IDataDictionaryValueProvider, DataProvider.DataDictionaryValueProvider>();
+            locator.Register<DataProvider.Abstraction.IIncidentProvider, DataProvider.IncidentProvider>();
+            locator.Register<DataProvider.Abstraction.IInspectionDashboardProviderV2, DataProvider.InspectionDashboardProviderV2>();
+            locator.Register<DataProvider.Abstraction.IInspectionProvider, DataProvider.InspectionProvider>();
+            locator.Register<DataProvider.Abstraction.IInspectionTypeProvider, DataProvider.InspectionTypeProvider>();
+            locator.Register<DataProvider.Abstraction.IIssueProvider, DataProvider.IssueProvider>();
+            locator.Register<DataProvider.Abstraction.IObservationProvider, DataProvider.ObservationProvider>();
+            locator.Register<DataProvider.Abstraction.IPhotoProvider, DataProvider.PhotoProvider>();
+            locator.Register<DataProvider.Abstraction.IProjectProvider, DataProvider.ProjectProvider>();
+            locator.Register<DataProvider.Abstraction.IUnsafeDetailsProvider, DataProvider.UnsafeDetailsProvider>();
 
             // Services
             locator.Register<Services.Abstraction.ISettingsService, SettingsService>();

@@ -191,6 +191,7 @@ namespace Lex.Db
             }
 
             rows.Clear();
+            var changes = 0;
             foreach (var change in ReadChanges(path))
             {
                 var key = change["k"].ToObject(keyType);
@@ -202,9 +203,27 @@ namespace Lex.Db
                 {
                     rows.Remove(key);
                 }
+
+                changes++;
             }
 
             knownLength = length;
+            if (changes > 2 * rows.Count + 100)
+            {
+                Rewrite();
+            }
+        }
+
+        /// <summary>
+        /// Writes the file anew with one line per row, dropping replaced and deleted rows.
+        /// </summary>
+        private void Rewrite()
+        {
+            var lines = rows.Select(r => new JObject { ["k"] = JToken.FromObject(r.Key), ["v"] = r.Value }.ToString(Formatting.None));
+            File.WriteAllText(path + ".tmp", string.Join("\n", lines) + "\n");
+            File.Copy(path + ".tmp", path, true);
+            File.Delete(path + ".tmp");
+            knownLength = new FileInfo(path).Length;
         }
 
         private static IEnumerable<JObject> ReadChanges(string path)

@@ -5,9 +5,9 @@ using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-using BraraNor.Extensions;
 using BraraNor.Logging;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.TextCell), typeof(BraraNor.Droid.CustomTextCellRenderer))]
 namespace BraraNor.Droid
 {
     public class CustomTextCellRenderer : TextCellRenderer

@@ -7,6 +7,7 @@ using BraraNor.View.Custom;
 
 using XLabs.Forms.Controls;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(BraraNor.View.Custom.CustomViewCell), typeof(BraraNor.Droid.CustomViewCellRenderer))]
 namespace BraraNor.Droid
 {
     public class CustomViewCellRenderer : ViewCellRenderer

@@ -760,12 +760,12 @@ namespace BraraNor.Droid
 
 					if (OnTextColorChange != null)
                     {
-                        OnTextColorChange(this, new TextColorChangeEventArgs { TextColor = new Xamarin.Forms.Color(CurrentTextColor.R, CurrentTextColor.G, CurrentTextColor.B, CurrentTextColor.A) });
+                        OnTextColorChange(this, new TextColorChangeEventArgs { TextColor = Xamarin.Forms.Color.FromRgba(CurrentTextColor.R, CurrentTextColor.G, CurrentTextColor.B, CurrentTextColor.A) });
                     }
 
                     if (OnDrawColorChange != null)
                     {
-                        OnDrawColorChange(this, new DrawColorChangeEventArgs { DrawColor = new Xamarin.Forms.Color(CurrentLineColor.R, CurrentLineColor.G, CurrentLineColor.B, CurrentLineColor.A) });
+                        OnDrawColorChange(this, new DrawColorChangeEventArgs { DrawColor = Xamarin.Forms.Color.FromRgba(CurrentLineColor.R, CurrentLineColor.G, CurrentLineColor.B, CurrentLineColor.A) });
                     }
                 }
             }

@@ -16,17 +16,13 @@ using Android.Gms.Gcm;
 using Android.Provider;
 
 using BraraNor.Droid.Implementations.PushNotifications;
-using ValrotecPlugins.Interfaces;
 using Android.Support.Design.Widget;
 using Android.Support.V4.App;
 using BraraNor.Messaging;
 using BraraNor.Services;
 using BraraNor.ViewModel;
 using System.Threading.Tasks;
-using AndroidHUD;
 using Plugin.Permissions;
-using ValrotecPlugins.Implementations;
-using BraraNor.Droid.Behaviors;
 using XLabs.Forms;
 using BraraNor.Services.Abstraction;
 using Java.Util.Concurrent.Atomic;
@@ -35,7 +31,6 @@ using Android.Graphics;
 using BraraNor.Resources;
 using Java.Lang;
 using Java.Interop;
-using Syncfusion.SfDataGrid.XForms.Droid;
 using ZXing.Mobile;
 using System.Threading;
 using AndroidX.Core.Content;
@@ -58,7 +53,7 @@ namespace BraraNor.Droid
     /// listed config changes keep rotation from recreating the activity.
     /// </summary>
     [Activity(TaskAffinity = "", LaunchMode = Android.Content.PM.LaunchMode.SingleInstance,
-     Label = "BraraNor.Droid", Icon = "@drawable/icon",
+     MainLauncher = true, Label = "BraraNor.Droid", Icon = "@drawable/icon",
       ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation,
       Theme = "@style/SNTheme",
      WindowSoftInputMode = SoftInput.AlwaysHidden| SoftInput.AdjustPan)]
@@ -175,12 +170,12 @@ namespace BraraNor.Droid
             {
                 int actionItem = extras.GetInt("actionItemID");
                 launchOptions.ActionItemID = actionItem;
-                launchOptions.Mode = GarnoTecLaunchOptionsMode.ActionItem;
+                launchOptions.Mode = GarnoTecLaunchOptionsMode.NEW_ACTION_ITEM_ASSIGNED;
             }
             else if (extras != null && groupId > 0)
             {
                 launchOptions.QrCodeGroupId = groupId;
-                launchOptions.Mode = GarnoTecLaunchOptionsMode.QrCode;
+                launchOptions.Mode = GarnoTecLaunchOptionsMode.QR_CODE;
             }
             // Copies each Forms AutomationId into the native content description, so the element
             // can be found by that id outside Forms.
@@ -277,9 +272,9 @@ namespace BraraNor.Droid
             GarnoTecLaunchOptions launchOptions = new GarnoTecLaunchOptions();
 
             var categoryID = intent.GetStringExtra("categoryID");
-            // Only a categoryID equal to the sender id resource opens the open issues page. Any
-            // other value is ignored.
-            if (!string.IsNullOrEmpty(categoryID) && categoryID.Equals(GetString(Resource.String.gcm_defaultSenderId)))
+            // Only the "open-issues" category (the local notification after an open-issues sync)
+            // opens the open issues page. Any other value is ignored.
+            if (!string.IsNullOrEmpty(categoryID) && categoryID.Equals("open-issues"))
             {
                 await App.CurrentApp.GoToOpenIssuesPage(categoryID);
             }
@@ -294,7 +289,7 @@ namespace BraraNor.Droid
                     // Ids of 0 or less are ignored, so nothing navigates.
                     if (actionItemID > 0)
                     {
-                        launchOptions.Mode = GarnoTecLaunchOptionsMode.ActionItem;
+                        launchOptions.Mode = GarnoTecLaunchOptionsMode.NEW_ACTION_ITEM_ASSIGNED;
                         launchOptions.ActionItemID = actionItemID;
 
                         await App.CurrentApp.MenuChange("BraraNor.View.ActionItemsListPage", launchOptions);

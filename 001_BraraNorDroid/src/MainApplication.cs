@@ -2,7 +2,6 @@ using System;
 
 using Android.App;
 using Android.Runtime;
-using BraraNor.Droid.Services;
 using BraraNor.Logging;
 using ZXing.Net.Mobile.Forms.Android;
 

@@ -1,7 +1,6 @@
 using Android.Graphics;
 using Java.IO;
 using Newtonsoft.Json;
-using BraraNor.Models;
 
 namespace BraraNor.Droid
 {

@@ -31,7 +31,7 @@ namespace BraraNor.Droid
             Intent intent = null;
 
             var queryParams = url.ToString().ToQueryParams();
-            // An intent is built only when the link carries groupId.
+            // An intent is built and started only when the link carries groupId.
             if (queryParams.ContainsKey("groupId"))
             {
                 // A value that does not parse leaves issueGroup at 0, so "groupId=abc" opens
@@ -39,10 +39,8 @@ namespace BraraNor.Droid
                 int.TryParse(queryParams["groupId"], out var issueGroup);
                 // Passed as an int extra, not as the original string.
                 intent = new Intent(global::Android.App.Application.Context, typeof(MainActivity)).PutExtra("groupId", issueGroup);
-                
+                StartActivity(intent);
             }
-
-            StartActivity(intent);
 
         }
 

@@ -41,6 +41,11 @@ namespace BraraNor
             locator.Register<Services.Abstraction.IFeatureService, FeatureService>();
             locator.Register<Services.Abstraction.IThreadService, ThreadService>();
             locator.Register<Services.Abstraction.IUserPreferenceService, UserPreferenceService>();
+            locator.Register<Services.Abstraction.ILabelService, LabelService>();
+            locator.Register<Services.Abstraction.IStorageService, StorageService>();
+            locator.Register<Services.Abstraction.IMediaService, MediaService>();
+            locator.Register<Services.Abstraction.IQrScanService, QrScanService>();
+            locator.Register<Interfaces.IAnalyticsProvider, AnalyticsService>();
         }
     }
 }

@@ -68,7 +68,8 @@ namespace AndroidDevice
             dataDir ??= Path.Combine(Path.GetTempPath(), "braranor-device-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dataDir);
             Environment.SetEnvironmentVariable("HOME", dataDir);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataDir);
+            // Personal is HOME/Documents here; LocalApplicationData is pointed at the same folder, as on a phone.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(dataDir, "Documents")).FullName);
             if (!string.IsNullOrEmpty(serverUrl))
             {
                 using (var preferences = new Android.Content.ContextWrapper().GetSharedPreferences(PreferencesName, Android.Content.FileCreationMode.Private))

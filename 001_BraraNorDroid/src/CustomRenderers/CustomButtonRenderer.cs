@@ -4,6 +4,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Button = Xamarin.Forms.Button;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.Button), typeof(BraraNor.Droid.CustomRenderers.CustomButtonRenderer))]
 namespace BraraNor.Droid.CustomRenderers
 {
 	/// <summary>

@@ -6,6 +6,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Object = Java.Lang.Object;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(BraraNor.View.Custom.CustomFrame), typeof(BraraNor.Droid.CustomRenderers.CustomFrameRenderer))]
 namespace BraraNor.Droid.CustomRenderers
 {
     /// <summary>

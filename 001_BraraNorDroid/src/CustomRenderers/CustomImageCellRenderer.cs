@@ -7,6 +7,7 @@ using AView = Android.Views.View;
 using LinearLayout = Android.Widget.LinearLayout;
 using TextView = Android.Widget.TextView;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.ImageCell), typeof(BraraNor.Droid.CustomRenderers.CustomImageCellRenderer))]
 namespace BraraNor.Droid.CustomRenderers
 {
 	/// <summary>

@@ -7,6 +7,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using ImageView = Android.Widget.ImageView;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(BraraNor.View.Custom.CustomImage), typeof(BraraNor.Droid.CustomRenderers.CustomImageRenderer))]
 namespace BraraNor.Droid.CustomRenderers
 {
 	public class CustomImageRenderer : ImageRenderer

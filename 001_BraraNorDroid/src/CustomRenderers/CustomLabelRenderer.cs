@@ -10,6 +10,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(BraraNor.View.Custom.CustomLabel), typeof(BraraNor.Droid.CustomRenderers.CustomLabelRenderer))]
 namespace BraraNor.Droid.CustomRenderers
 {
     public class CustomLabelRenderer : LabelRenderer

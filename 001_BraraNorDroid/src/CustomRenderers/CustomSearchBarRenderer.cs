@@ -4,9 +4,9 @@ using Java.Util.Jar;
 using BraraNor.View.Custom;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
-using Orientation = Xamarin.Forms.Orientation;
 using View = Android.Views.View;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(BraraNor.View.Custom.CustomSearchBar), typeof(BraraNor.Droid.CustomRenderers.CustomSearchBarRenderer))]
 namespace BraraNor.Droid.CustomRenderers
 {
     public class CustomSearchBarRenderer : SearchBarRenderer

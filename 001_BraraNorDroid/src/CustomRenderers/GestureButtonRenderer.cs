@@ -5,6 +5,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Button = Xamarin.Forms.Button;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(BraraNor.View.Custom.GestureButton), typeof(BraraNor.Droid.CustomRenderers.GestureButtonRenderer))]
 namespace BraraNor.Droid.CustomRenderers
 {
 	/// <summary>

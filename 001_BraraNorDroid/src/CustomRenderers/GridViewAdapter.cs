@@ -6,7 +6,6 @@ using Android.Views;
 using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
-using View = Android.Views.View;
 
 namespace BraraNor.Droid.CustomRenderers
     {
@@ -43,7 +42,7 @@ namespace BraraNor.Droid.CustomRenderers
 
         #endregion
 
-        public override View GetView(int position, View convertView, ViewGroup parent)
+        public override Android.Views.View GetView(int position, Android.Views.View convertView, ViewGroup parent)
         {
             var cell = GetCellForPosition(position);
 

@@ -6,6 +6,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using EntryRenderer = Xamarin.Forms.Platform.Android.EntryRenderer;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(BraraNor.View.Custom.ImageEntry), typeof(BraraNor.Droid.CustomRenderers.ImageEntryRenderer))]
 namespace BraraNor.Droid.CustomRenderers
 {
     /// <summary>

@@ -5,13 +5,13 @@ using Android.Content.Res;
 using Android.Graphics;
 using Android.Media;
 using Android.Views;
-using BraraNor.Models;
 using BraraNor.View.Custom;
 using Xamarin.Forms.Platform.Android;
 using Color = Android.Graphics.Color;
 using Point = Xamarin.Forms.Point;
 
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(BraraNor.View.Custom.ImageWithTouch), typeof(BraraNor.Droid.CustomRenderers.ImageWithTouchRenderer))]
 namespace BraraNor.Droid.CustomRenderers
 {
     /// <summary>

@@ -5,6 +5,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Button = Xamarin.Forms.Button;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(BraraNor.View.Custom.LinkButton), typeof(BraraNor.Droid.CustomRenderers.LinkButtonRenderer))]
 namespace BraraNor.Droid.CustomRenderers
 {
     public class LinkButtonRenderer : ButtonRenderer

@@ -4,6 +4,7 @@ using BraraNor.View.Custom;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.ViewCell), typeof(BraraNor.Droid.CustomRenderers.StandardViewCellRenderer))]
 namespace BraraNor.Droid.CustomRenderers
 {
     /// <summary>

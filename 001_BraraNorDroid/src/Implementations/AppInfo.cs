@@ -1,6 +1,7 @@
 using BraraNor.Utility;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BraraNor.Droid.Implementations.AppInfo))]
 namespace BraraNor.Droid.Implementations
 {
 	public class AppInfo : IAppInfo

@@ -2,6 +2,7 @@ using BraraNor.Interfaces;
 using ZXing.Mobile;
 
 
+[assembly: Xamarin.Forms.Dependency(typeof(BraraNor.Droid.Implementations.BarcodeScanner))]
 namespace BraraNor.Droid.Implementations
 {
     public class BarcodeScanner : IBarcodeScanner

@@ -4,6 +4,7 @@ using Android.App;
 using Android.Content;
 using Android.Net;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BraraNor.Droid.Implementations.Connectivity))]
 namespace BraraNor.Droid.Implementations
 {
     public class Connectivity : IConnectivity

@@ -2,6 +2,7 @@ using Android.Text.Format;
 using BraraNor.Interfaces;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BraraNor.Droid.Implementations.DeviceInfo))]
 namespace BraraNor.Droid.Implementations
 {
     /// <summary>

@@ -3,6 +3,7 @@ using Android.Content;
 using BraraNor.Droid.Implementations;
 using BraraNor.Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BraraNor.Droid.Implementations.DeviceOrientationImplementation))]
 namespace BraraNor.Droid.Implementations
 {
     public class DeviceOrientationImplementation : IDeviceOrientation

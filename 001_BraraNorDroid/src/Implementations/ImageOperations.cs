@@ -10,6 +10,7 @@ using BraraNor.Interfaces;
 using BraraNor.Droid.Implementations;
 using BraraNor.Logging;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BraraNor.Droid.Implementations.ImageOperations))]
 namespace BraraNor.Droid.Implementations
 {
     public class ImageOperations : BraraNor.Interfaces.IImageOperations

@@ -5,10 +5,9 @@ using Android.Media;
 using Android.OS;
 using Android.Support.V4.App;
 using BraraNor.Interfaces;
-using BraraNor.Extensions;
 using BraraNor.Logging;
-using BraraNor.Droid.Receivers;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BraraNor.Droid.Implementations.LocalNotifications))]
 namespace BraraNor.Droid.Implementations
 {
     public class LocalNotifications : ILocalNotifications

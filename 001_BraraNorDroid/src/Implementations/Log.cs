@@ -9,6 +9,7 @@ using Android.Views;
 using Java.Nio;
 using IOPath = System.IO.Path;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BraraNor.Droid.Implementations.Log))]
 namespace BraraNor.Droid.Implementations
 {
     /// <summary>

@@ -6,6 +6,7 @@ using Java.IO;
 using Xamarin.Forms;
 using BraraNor.Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BraraNor.Droid.Implementations.MailSender_Android))]
 namespace BraraNor.Droid.Implementations
 {
     public class MailSender_Android : IEmailService

@@ -9,6 +9,7 @@ using Xamarin.Forms;
 using BraraNor.Interfaces;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BraraNor.Droid.Implementations.PhoneDialer))]
 namespace BraraNor.Droid.Implementations
 {
     public class PhoneDialer : IDialer

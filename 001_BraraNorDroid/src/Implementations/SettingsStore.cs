@@ -1,8 +1,8 @@
 using Android.Content;
 using Android.Net;
 using BraraNor.Utility;
-using App = Android.App.Application;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BraraNor.Droid.Implementations.SettingsStore))]
 namespace BraraNor.Droid.Implementations
 {
     /// <summary>
@@ -38,7 +38,7 @@ namespace BraraNor.Droid.Implementations
         {
             // Opens the system details page for this app's own package.
             var intent = new Intent("android.settings.APPLICATION_DETAILS_SETTINGS",
-                Uri.FromParts("package", App.Context.PackageName, null));
+                Uri.FromParts("package", Android.App.Application.Context.PackageName, null));
             // NewTask lets the settings activity start as its own task.
             intent.AddFlags(ActivityFlags.NewTask);
             MainActivity.Instance.StartActivity(intent);
@@ -67,7 +67,7 @@ namespace BraraNor.Droid.Implementations
 
         private ISharedPreferences GetPrefs()
         {
-            return App.Context.GetSharedPreferences("BraraNorXam", FileCreationMode.Private);
+            return Android.App.Application.Context.GetSharedPreferences("BraraNorXam", FileCreationMode.Private);
         }
 
 

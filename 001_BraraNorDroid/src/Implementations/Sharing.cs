@@ -10,6 +10,7 @@ using BraraNor.Logging;
 using BraraNor.Services;
 using BraraNor.Services.Abstraction;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BraraNor.Droid.Implementations.Sharing))]
 namespace BraraNor.Droid.Implementations
 {
     public class Sharing : ISharing

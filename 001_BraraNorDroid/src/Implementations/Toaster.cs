@@ -2,6 +2,7 @@ using Android.Widget;
 
 using BraraNor.Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BraraNor.Droid.Implementations.Toaster))]
 namespace BraraNor.Droid.Implementations
 {
 	public class Toaster : IToast

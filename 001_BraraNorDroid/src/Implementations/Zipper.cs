@@ -5,6 +5,7 @@ using System.IO.Compression;
 using System.IO;
 using BraraNor.Shared;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BraraNor.Droid.Implementations.Zipper))]
 namespace BraraNor.Droid.Implementations
 {
     public class Zipper : IZip

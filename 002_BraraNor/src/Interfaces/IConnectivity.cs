@@ -9,7 +9,11 @@ namespace BraraNor.Interfaces
         Cable,
         Wifi,
         Cellular,
-        Unknown
+        Unknown,
+        // The names the Android implementation reports.
+        NotConnected = None,
+        Ethernet = Cable,
+        Other = Unknown
     }
 
     /// <summary>

@@ -19,6 +19,12 @@ namespace BraraNor.Interfaces
         /// separate cases for both.
         /// </summary>
         PhoneThumbnail = 160,      // Resize largest side to 160 px, and resize smallest side to same scale factor
+        // The names the Android image operations use; the two ScreenWidth modes are multiplied by half the screen density.
+        OriginalSize = Original,
+        Width800OrHalfResolution = PhoneLarge,
+        Width1024OrHalfResolution = TabletLarge,
+        ScreenWidthLarge = 720,
+        ScreenWidthSmall = 360,
 	}
 
     public interface IImageOperations

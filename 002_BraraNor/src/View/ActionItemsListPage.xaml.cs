@@ -2,8 +2,6 @@ using System;
 using BraraNor.ViewModel;
 using System.Linq;
 using Xamarin.Forms;
-using BraraNor.Util;
-using BraraNor.Interface;
 using System.Resources;
 using BraraNor.ViewModel.ListItems;
 

@@ -10,6 +10,9 @@ namespace BraraNor.View
         /// <summary>
         /// NONE disables input on the drawing surface.
         /// </summary>
-        NONE
+        NONE,
+        // The names the Android drawing view uses.
+        Draw = DRAW,
+        Text = TEXT
     }
 }

@@ -5,7 +5,7 @@ using CheckBox = XLabs.Forms.Controls.CheckBox;
 namespace BraraNor.View {
     public partial class IssueConfigPage : global::BraraNor.View.GarnoTecPage {
         /// <summary>
-        /// Builds the page in code; date checkboxes and pickers bind one-way only.
+        /// Builds the page in code.
         /// </summary>
         private void InitializeComponent() {
             // Resources
@@ -42,7 +42,7 @@ namespace BraraNor.View {
 
             var borderStyle = new Style(typeof(ContentView));
             borderStyle.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = borderColor });
-            borderStyle.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = new Thickness(2d, 2d, 2d, 2d) });
+            borderStyle.Setters.Add(new Setter { Property = global::Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(2d, 2d, 2d, 2d) });
             resources.Add("BorderStyle", borderStyle);
 
             // Toolbar
@@ -224,10 +224,10 @@ namespace BraraNor.View {
             fromGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50, GridUnitType.Star) });
             fromGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50, GridUnitType.Star) });
             var fromBox = new CheckBox { DefaultText = "Start Date", CheckedText = "Start Date", UncheckedText = "Start Date", HorizontalOptions = LayoutOptions.FillAndExpand };
-            fromBox.SetBinding(CheckBox.CheckedProperty, "FromDateEnabled", BindingMode.OneWay);
+            fromBox.SetBinding(CheckBox.CheckedProperty, "FromDateEnabled");
             fromGrid.Children.Add(fromBox, 0, 0);
             var fromPicker = new DatePicker();
-            fromPicker.SetBinding(DatePicker.DateProperty, "FilterFromDate", BindingMode.OneWay);
+            fromPicker.SetBinding(DatePicker.DateProperty, "FilterFromDate");
             fromGrid.Children.Add(fromPicker, 1, 0);
             stack.Children.Add(fromGrid);
 
@@ -235,10 +235,10 @@ namespace BraraNor.View {
             toGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50, GridUnitType.Star) });
             toGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50, GridUnitType.Star) });
             var toBox = new CheckBox { DefaultText = "End Date", CheckedText = "End Date", UncheckedText = "End Date", HorizontalOptions = LayoutOptions.FillAndExpand };
-            toBox.SetBinding(CheckBox.CheckedProperty, "ToDateEnabled", BindingMode.OneWay);
+            toBox.SetBinding(CheckBox.CheckedProperty, "ToDateEnabled");
             toGrid.Children.Add(toBox, 0, 0);
             var toPicker = new DatePicker();
-            toPicker.SetBinding(DatePicker.DateProperty, "FilterToDate", BindingMode.OneWay);
+            toPicker.SetBinding(DatePicker.DateProperty, "FilterToDate");
             toGrid.Children.Add(toPicker, 1, 0);
             stack.Children.Add(toGrid);
 

@@ -3,7 +3,6 @@ using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using BraraNor.Helper;
 using BraraNor.ViewModel;
 
 namespace BraraNor.View

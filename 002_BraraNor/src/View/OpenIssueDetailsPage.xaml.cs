@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BraraNor.View
 {
-    [XamlFilePath("View/OpenIssueDetailsPage.xaml")]
     public partial class OpenIssueDetailsPage : GarnoTecPage
     {
         /// <summary>

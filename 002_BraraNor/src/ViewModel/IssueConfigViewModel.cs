@@ -7,7 +7,6 @@ using BraraNor.Model;
 using System.Threading.Tasks;
 using BraraNor.DataProvider.Abstraction;
 using BraraNor.View;
-using BraraNor.Enum;
 
 namespace BraraNor.ViewModel
 {
@@ -51,7 +50,7 @@ namespace BraraNor.ViewModel
         DateTime filterFromDate;
         DateTime filterToDate;
 
-        public string SeverityText => LabelService.Instance.LabelSeverity();
+        public string SeverityText => LabelService.Instance.LabelSeverity(null);
         public string SegmentText => LabelService.Instance.LabelSegment();
         public string CategoryText => LabelService.Instance.LabelCategory();
         public string SubCategoryText => LabelService.Instance.LabelSubcategory();
@@ -485,14 +484,14 @@ namespace BraraNor.ViewModel
         async Task ChangeSortField1()
         {
             var vm = new SimpleItemSelectViewModel("IssueSort", SortField1,
-                                                               "Sorting", selectedItemChangedCallback: (item) =>
+                                                               "Sorting", action: (item) =>
                                                                {
                                                                    // The setter already raises SortField1, so the extra
                                                                    // NotifyPropertyChanged here only raises it a second
                                                                    // time.
                                                                    SortField1 = item.DisplayValue; NotifyPropertyChanged("SortField1");
                                                                },
-                                                               popupSizeMode: PopupSizeMode.Full);
+                                                               sizeMode: PopupSizeMode.Full);
 
             await NavigationDelegate.PushPopupAsync("BraraNor.View.SimpleItemSelectPage", vm, NavigationDelegate);
 
@@ -502,11 +501,11 @@ namespace BraraNor.ViewModel
         async Task ChangeSortField2()
         {
             var vm = new SimpleItemSelectViewModel("IssueSort", SortField2,
-                                                               "Sorting", selectedItemChangedCallback: (item) =>
+                                                               "Sorting", action: (item) =>
                                                                {
                                                                    SortField2 = item.DisplayValue; NotifyPropertyChanged("SortField2");
                                                                },
-                                                               popupSizeMode: PopupSizeMode.Full);
+                                                               sizeMode: PopupSizeMode.Full);
 
             await NavigationDelegate.PushPopupAsync("BraraNor.View.SimpleItemSelectPage", vm, NavigationDelegate);
         }
@@ -517,12 +516,12 @@ namespace BraraNor.ViewModel
             // allowNull lets the picker return null, which clears the severity filter instead of
             // choosing a value.
             var vm = new SimpleItemSelectViewModel("IssueFilterSeverity", FilterSeverity,
-                                                               LabelService.Instance.LabelSeverity(), allowNull: true,
-                                                               selectedItemChangedCallback: (item) =>
+                                                               LabelService.Instance.LabelSeverity(null), NullSelectEnabled: true,
+                                                               action: (item) =>
                                                                {
                                                                    if (item == null) FilterSeverity = null; else FilterSeverity = item.DisplayValue;
                                                                },
-                                                               popupSizeMode: PopupSizeMode.Full);
+                                                               sizeMode: PopupSizeMode.Full);
 
             await NavigationDelegate.PushPopupAsync("BraraNor.View.SimpleItemSelectPage", vm, NavigationDelegate);
         }
@@ -541,12 +540,12 @@ namespace BraraNor.ViewModel
         async Task ChangeProject()
         {
             var vm = new SimpleItemSelectViewModel("IssueFilterProject", FilterProject,
-                                                               LabelService.Instance.LabelProject(), allowNull: true,
-                                                               selectedItemChangedCallback: (item) =>
+                                                               LabelService.Instance.LabelProject(), NullSelectEnabled: true,
+                                                               action: (item) =>
                                                                {
                                                                    if (item == null) FilterProject = null; else FilterProject = item.DisplayValue;
                                                                },
-                                                               popupSizeMode: PopupSizeMode.Full);
+                                                               sizeMode: PopupSizeMode.Full);
 
             await NavigationDelegate.PushPopupAsync("BraraNor.View.SimpleItemSelectPage", vm, NavigationDelegate);
 
@@ -566,12 +565,12 @@ namespace BraraNor.ViewModel
         async Task ChangeCompany()
         {
             var vm = new SimpleItemSelectViewModel("IssueFilterCompany", FilterCompany,
-                                                               LabelService.Instance.LabelContractor(), allowNull: true,
-                                                               selectedItemChangedCallback: (item) =>
+                                                               LabelService.Instance.LabelContractor(), NullSelectEnabled: true,
+                                                               action: (item) =>
                                                                {
                                                                    if (item == null) FilterCompany = null; else FilterCompany = item.DisplayValue;
                                                                },
-                                                               popupSizeMode: PopupSizeMode.Full);
+                                                               sizeMode: PopupSizeMode.Full);
 
             await NavigationDelegate.PushPopupAsync("BraraNor.View.SimpleItemSelectPage", vm, NavigationDelegate);
         }
@@ -590,12 +589,12 @@ namespace BraraNor.ViewModel
         async Task ChangeContact()
         {
             var vm = new SimpleItemSelectViewModel("IssueFilterContact", FilterContact,
-                                                               LabelService.Instance.LabelContact(), allowNull: true,
-                                                               selectedItemChangedCallback: (item) =>
+                                                               LabelService.Instance.LabelContact(), NullSelectEnabled: true,
+                                                               action: (item) =>
                                                                {
                                                                    if (item == null) FilterContact = null; else FilterContact = item.DisplayValue;
                                                                },
-                                                               popupSizeMode: PopupSizeMode.Full);
+                                                               sizeMode: PopupSizeMode.Full);
             await NavigationDelegate.PushPopupAsync("BraraNor.View.SimpleItemSelectPage", vm, NavigationDelegate);
         }
 
@@ -614,12 +613,12 @@ namespace BraraNor.ViewModel
         async Task ChangeCategory()
         {
             var vm = new SimpleItemSelectViewModel("IssueFilterCategory", FilterCategory,
-                                                               LabelService.Instance.LabelCategory(), allowNull: true,
-                                                               selectedItemChangedCallback: (item) =>
+                                                               LabelService.Instance.LabelCategory(), NullSelectEnabled: true,
+                                                               action: (item) =>
                                                                {
                                                                    if (item == null) FilterCategory = null; else FilterCategory = item.DisplayValue;
                                                                },
-                                                               popupSizeMode: PopupSizeMode.Full);
+                                                               sizeMode: PopupSizeMode.Full);
             await NavigationDelegate.PushPopupAsync("BraraNor.View.SimpleItemSelectPage", vm, NavigationDelegate);
         }
 
@@ -637,12 +636,12 @@ namespace BraraNor.ViewModel
         async Task ChangeSubCategory()
         {
             var vm = new SimpleItemSelectViewModel("IssueFilterSubcategory", FilterSubcategory,
-                                                               LabelService.Instance.LabelSubcategory(), allowNull: true,
-                                                               selectedItemChangedCallback: (item) =>
+                                                               LabelService.Instance.LabelSubcategory(), NullSelectEnabled: true,
+                                                               action: (item) =>
                                                                {
                                                                    if (item == null) FilterSubcategory = null; else FilterSubcategory = item.DisplayValue;
                                                                },
-                                                               popupSizeMode: PopupSizeMode.Full);
+                                                               sizeMode: PopupSizeMode.Full);
             await NavigationDelegate.PushPopupAsync("BraraNor.View.SimpleItemSelectPage", vm, NavigationDelegate);
         }
 
@@ -660,12 +659,12 @@ namespace BraraNor.ViewModel
         async Task ChangeInspector()
         {
             var vm = new SimpleItemSelectViewModel("IssueFilterInspector", FilterInspector,
-                                                               LabelService.Instance.LabelInspector(), allowNull: true,
-                                                               selectedItemChangedCallback: (item) =>
+                                                               LabelService.Instance.LabelInspector(), NullSelectEnabled: true,
+                                                               action: (item) =>
                                                                {
                                                                    if (item == null) FilterInspector = null; else FilterInspector = item.DisplayValue;
                                                                },
-                                                               popupSizeMode: PopupSizeMode.Full);
+                                                               sizeMode: PopupSizeMode.Full);
             await NavigationDelegate.PushPopupAsync("BraraNor.View.SimpleItemSelectPage", vm, NavigationDelegate);
         }
 
@@ -683,12 +682,12 @@ namespace BraraNor.ViewModel
         async Task ChangeSecondaryInspector()
         {
             var vm = new SimpleItemSelectViewModel("IssueFilterSecondaryInspector", FilterSecondaryInspector,
-                                                               LabelService.Instance.LabelSecondaryInspector(), allowNull: true,
-                                                               selectedItemChangedCallback: (item) =>
+                                                               LabelService.Instance.LabelSecondaryInspector(), NullSelectEnabled: true,
+                                                               action: (item) =>
                                                                {
                                                                    if (item == null) FilterSecondaryInspector = null; else FilterSecondaryInspector = item.DisplayValue;
                                                                },
-                                                               popupSizeMode: PopupSizeMode.Full);
+                                                               sizeMode: PopupSizeMode.Full);
             await NavigationDelegate.PushPopupAsync("BraraNor.View.SimpleItemSelectPage", vm, NavigationDelegate);
         }
 

@@ -1,12 +1,10 @@
 using Plugin.Media.Abstractions;
 using BraraNor.Delegates;
-using BraraNor.Extensions;
 using BraraNor.Logging;
 using BraraNor.Model;
 using BraraNor.Services;
 using BraraNor.Services.Abstraction;
 using BraraNor.View;
-using BraraNor.ViewModelCommand;
 using BraraNor.ViewModel.ListItems;
 using Xamarin.Forms;
 

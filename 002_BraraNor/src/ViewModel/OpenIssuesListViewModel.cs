@@ -298,7 +298,7 @@ namespace BraraNor.ViewModel
             {
                 // The analytics event is recorded only when navigation can actually happen.
                 await RecordAnalyticsEvent("Settings Icon Tapped In Open Issues");
-                await this.NavigationDelegate.PushAsync(typeof(IssueConfigPage).FullName, null, enqueue: true);
+                await this.NavigationDelegate.PushAsync(typeof(IssueConfigPage).FullName, null, animated: true);
             }
         }
 
@@ -413,21 +413,21 @@ namespace BraraNor.ViewModel
             var sort2ColumnName = this.GetSortColumnName(sort2Type);
 
             // A field is hidden on each row when it is the primary sort field, because the group
-            // header already shows it. The status is hidden only when the primary sort is Date.
+            // header already shows it.
             var visibilitySettings = new
             {
-                ShowStatus = sort1Type != OpenIssuesSortFieldType.Date,
+                ShowProject = sort1Type != OpenIssuesSortFieldType.Project,
                 ShowSegment = settings.DisplaySegment && sort1Type != OpenIssuesSortFieldType.Segment,
                 ShowCompany = settings.DisplayCompany && sort1Type != OpenIssuesSortFieldType.Company,
                 ShowContact = settings.DisplayCompany && sort1Type != OpenIssuesSortFieldType.Contact,
                 ShowSubcategory = settings.DisplaySubcategory,
                 ShowDate = settings.DisplayDate,
                 ShowInspector = settings.DisplayInspector && sort1Type != OpenIssuesSortFieldType.Inspector,
-                ShowResolved = true,
+                ShowPhoto = true,
                 ShowIssueId = settings.DisplayIssueId
             };
 
-            // Only DateDescending reverses a sort level. Every other field, including Date, sorts
+            // Only DateDescending reverses a sort level. Every other field, including DateAscending, sorts
             // ascending.
             var descPrimarySort = sort1Type == OpenIssuesSortFieldType.DateDescending;
             var descSecondarySort = sort2Type == OpenIssuesSortFieldType.DateDescending;
@@ -486,7 +486,7 @@ namespace BraraNor.ViewModel
                 var vm = new OpenIssuesListItemViewModel(
                            PhotoProvider,
                            filteredIssue,
-                           visibilitySettings.ShowStatus,
+                           visibilitySettings.ShowProject,
                            visibilitySettings.ShowSegment,
                            visibilitySettings.ShowCompany,
                            visibilitySettings.ShowContact,
@@ -494,7 +494,7 @@ namespace BraraNor.ViewModel
                            visibilitySettings.ShowDate,
                            visibilitySettings.ShowInspector,
                            secondaryInspectorsEnabled,
-                           visibilitySettings.ShowResolved,
+                           visibilitySettings.ShowPhoto,
                            visibilitySettings.ShowIssueId,
                            firstPhoto);
                 viewModels.Add(vm);
@@ -687,8 +687,8 @@ namespace BraraNor.ViewModel
         }
 
         /// <summary>
-        /// Maps a sort field to the item view model property that is read by reflection. Date,
-        /// DateDescending and any other value fall to DateYYYYMMDD.
+        /// Maps a sort field to the item view model property that is read by reflection.
+        /// DateAscending, DateDescending and any other value fall to DateYYYYMMDD.
         /// </summary>
         private string GetSortColumnName(OpenIssuesSortFieldType sortFieldType)
         {

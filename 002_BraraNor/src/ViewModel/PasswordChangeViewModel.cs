@@ -15,14 +15,11 @@ using Microsoft.AppCenter.Crashes;
 
 using BraraNor.Model;
 using BraraNor.View;
-using BraraNor.View.Cells;
 using BraraNor.Utility;
-using BraraNor.WebService;
 using BraraNor.Services;
 using BraraNor.Services.Exceptions;
 using BraraNor.ServiceModel;
 using BraraNor.Interfaces;
-using BraraNor.Model.Device;
 using Rg.Plugins.Popup.Extensions;
 using BraraNor.Model.Authentication;
 

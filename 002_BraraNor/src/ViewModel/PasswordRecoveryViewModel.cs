@@ -1,10 +1,8 @@
 using Rg.Plugins.Popup.Extensions;
 using BraraNor.DataProvider.Abstraction;
-using BraraNor.DataProvider.Sql;
 using BraraNor.Interfaces;
 using BraraNor.Model;
 using BraraNor.Model.Authentication;
-using BraraNor.Model.Device;
 using BraraNor.Services;
 using BraraNor.Services.Exceptions;
 using System;

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Model;
 using BraraNor.Services;
 using BraraNor.Services.Abstraction;
 using BraraNor.Utility;

@@ -4,7 +4,6 @@ using BraraNor.Events;
 using BraraNor.Interfaces;
 using BraraNor.Logging;
 using BraraNor.Messaging;
-using BraraNor.Mobile_Service;
 using BraraNor.Model;
 using BraraNor.Model.Authentication;
 using BraraNor.ServiceModel;
@@ -1087,7 +1086,7 @@ namespace BraraNor.ViewModel
 
         private async Task SyncActionItems()
         {
-            ActionItemAssignee[] changedActionItems;
+            Model.ActionItemAssignee[] changedActionItems;
             using( var actionItemAssigneeProvider = ServiceLocator.Current.Get<IActionItemAssigneeProvider>(true) )
             {
                 changedActionItems = actionItemAssigneeProvider.SelectChanged();

@@ -29,7 +29,15 @@ namespace BraraNor.Tests.Core
 
             if (!platformReady)
             {
-                Device.PlatformServices = new TestPlatformServices();
+                try
+                {
+                    _ = Device.PlatformServices;
+                }
+                catch (InvalidOperationException)
+                {
+                    Device.PlatformServices = new TestPlatformServices();
+                }
+
                 DependencyService.Register<ISettingsStore, FileSettingsStore>();
                 platformReady = true;
             }

@@ -4,6 +4,7 @@ using System.IO;
 using BraraNor.Interfaces;
 using Xamarin.Forms.Internals;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BraraNor.Shared.Storage))]
 namespace BraraNor.Shared
 {
     public class Storage : IStorage

@@ -4,7 +4,6 @@ using Android.Content;
 using Android.OS;
 using Android.Gms.Gcm;
 using Android.Gms.Iid;
-using BraraNor.Standard;
 using Java.Lang;
 using BraraNor.Services;
 using BraraNor.Logging;

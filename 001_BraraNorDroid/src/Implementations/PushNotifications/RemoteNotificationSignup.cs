@@ -3,6 +3,7 @@ using BraraNor.Services;
 using Android.Gms.Common;
 using Android.Content;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BraraNor.Droid.Implementations.PushNotifications.RemoteNotificationSignup))]
 namespace BraraNor.Droid.Implementations.PushNotifications
 {
     public class RemoteNotificationSignup : BraraNor.Interfaces.IRemoteNotificationSignup

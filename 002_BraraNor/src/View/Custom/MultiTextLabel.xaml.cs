@@ -7,6 +7,10 @@ namespace BraraNor.View.Custom
     {
         START,
         MIDDLE,
-        END
+        END,
+        // The names the Android link button renderer uses.
+        TruncateHead = START,
+        TruncateMiddle = MIDDLE,
+        TruncateTail = END
     }
 }

@@ -4,7 +4,6 @@ using BraraNor.DataProvider.Abstraction;
 using BraraNor.Services;
 using BraraNor.Model;
 using BraraNor.Utility;
-using XLabs.Ioc;
 
 namespace BraraNor.ViewModel.CustomControls
 {

@@ -28,8 +28,8 @@ namespace BraraNor.ViewModel.ListItems
 
             // Enabled depends on the login state, so each login and each logout raises its change
             // notification again.
-            Events.DispatcherService.Instance.LoginEvent += (sender, e) => { NotifyPropertyChanged("Enabled"); };
-            Events.DispatcherService.Instance.LogoutEvent += (sender, e) => { NotifyPropertyChanged("Enabled"); };
+            BraraNor.Events.DispatcherService.Instance.LoginEvent += (sender, e) => { NotifyPropertyChanged("Enabled"); };
+            BraraNor.Events.DispatcherService.Instance.LogoutEvent += (sender, e) => { NotifyPropertyChanged("Enabled"); };
 		}
         
         public bool Selected

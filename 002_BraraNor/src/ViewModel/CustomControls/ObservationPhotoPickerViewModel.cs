@@ -1,5 +1,4 @@
 using System;
-using BraraNor.Model.SNT_Camera;
 using System.Threading.Tasks;
 using BraraNor.Delegates;
 using BraraNor.Services;
@@ -119,14 +118,14 @@ namespace BraraNor.ViewModel.CustomControls
 			else if (!ObservedPhotoReadOnly || (ObservedPhoto.PreviewBytes != null && ObservedPhoto.PreviewBytes.Length > 0))
 			{
 				// A read-only photo with no Id and no preview bytes opens nothing. The mode is
-				// FullView when read-only, AddView when a photo exists, and DefaultMode otherwise.
+				// ViewOnly when read-only, EditExisting when a photo exists, and TakeNewPhoto otherwise.
 				PhotoOptionsViewModel viewModel = new PhotoOptionsViewModel((async (result) =>
 				{
 					if (result != null)
 						ObservedPhoto = (PhotoViewModel)result;
 					else
 						ObservedPhoto = null;
-				}), ObservedPhotoText, ObservedPhoto, ObservedPhotoReadOnly ? PhotoOptionsViewModelMode.FullView : (ObservedPhoto != null ? PhotoOptionsViewModelMode.AddView : PhotoOptionsViewModelMode.DefaultMode), this);
+				}), ObservedPhotoText, ObservedPhoto, ObservedPhotoReadOnly ? PhotoOptionsViewModelMode.ViewOnly : (ObservedPhoto != null ? PhotoOptionsViewModelMode.EditExisting : PhotoOptionsViewModelMode.TakeNewPhoto), this);
 
 				await NavigationDelegate.PushPopupAsync("BraraNor.View.PhotoOptionsPopupPage", viewModel);
 			}
@@ -146,7 +145,7 @@ namespace BraraNor.ViewModel.CustomControls
 				}
 				else
 					CorrectedPhoto = null;
-			}), CorrectedPhotoText, CorrectedPhoto, CorrectedPhoto != null ? PhotoOptionsViewModelMode.AddView : PhotoOptionsViewModelMode.DefaultMode, this);
+			}), CorrectedPhotoText, CorrectedPhoto, CorrectedPhoto != null ? PhotoOptionsViewModelMode.EditExisting : PhotoOptionsViewModelMode.TakeNewPhoto, this);
 
 			await NavigationDelegate.PushPopupAsync("BraraNor.View.PhotoOptionsPopupPage", viewModel);
 		}

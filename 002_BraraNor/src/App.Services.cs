@@ -20,6 +20,7 @@ namespace BraraNor
             locator.Register<DataProvider.Abstraction.IIssueCommentProvider, DataProvider.IssueCommentProvider>();
             locator.Register<DataProvider.Abstraction.ILabelProvider, DataProvider.LabelProvider>();
             locator.Register<DataProvider.Abstraction.ISegmentProvider, DataProvider.SegmentProvider>();
+            locator.Register<DataProvider.Abstraction.ICustomDataFieldProvider, DataProvider.CustomDataFieldProvider>();
             locator.Register<DataProvider.Abstraction.ICategoryProvider, DataProvider.CategoryProvider>();
             locator.Register<DataProvider.Abstraction.ICompanyProvider, DataProvider.CompanyProvider>();
             locator.Register<DataProvider.Abstraction.IContactProvider, DataProvider.ContactProvider>();
@@ -36,6 +37,7 @@ namespace BraraNor
             locator.Register<DataProvider.Abstraction.IUnsafeDetailsProvider, DataProvider.UnsafeDetailsProvider>();
 
             // Services
+            locator.Register<Services.Abstraction.ILoginService, LoginService>();
             locator.Register<Services.Abstraction.ISettingsService, SettingsService>();
             locator.Register<Services.Abstraction.IMessageService, MessageService>();
             locator.Register<Services.Abstraction.IFeatureService, FeatureService>();
@@ -46,6 +48,39 @@ namespace BraraNor
             locator.Register<Services.Abstraction.IMediaService, MediaService>();
             locator.Register<Services.Abstraction.IQrScanService, QrScanService>();
             locator.Register<Interfaces.IAnalyticsProvider, AnalyticsService>();
+
+            // Web services
+            locator.Register<Services.Abstraction.ILoginWebService, Services.WebServices.LoginWebService>();
+            locator.Register<Services.Abstraction.WebServices.IRegisterSsoWebService, Services.WebServices.RegisterSsoWebService>();
+            locator.Register<Services.Abstraction.WebServices.ISsoConfigWebService, Services.WebServices.SsoConfigWebService>();
+            locator.Register<Services.Abstraction.WebServices.IPasswordPolicyWebService, Services.WebServices.PasswordPolicyWebService>();
+            locator.Register<Services.Abstraction.WebServices.IPasswordRecoveryWebService, Services.WebServices.PasswordRecoveryWebService>();
+            locator.Register<Services.Abstraction.WebServices.IChangePasswordWebService, Services.WebServices.ChangePasswordWebService>();
+            locator.Register<Services.Abstraction.WebServices.IAppVersionWebService, Services.WebServices.AppVersionWebService>();
+            locator.Register<Services.Abstraction.WebServices.IMyZoneSettingsWebService, Services.WebServices.GetMyZoneSettingsWebService>();
+            locator.Register<Services.Abstraction.WebServices.IHandheldSettingsWebService, Services.WebServices.HandheldSettingsWebService>();
+            locator.Register<Services.Abstraction.WebServices.IInspectionDashboardWebService, Services.WebServices.InspectionDashboardWebService>();
+            locator.Register<Services.Abstraction.WebServices.IChecklistWebService, Services.WebServices.ChecklistWebService>();
+            locator.Register<Services.Abstraction.WebServices.IIncidentCustomDataWebService, Services.WebServices.IncidentCustomDataWebService>();
+            locator.Register<Services.Abstraction.WebServices.IJhaDefinitionWebService, Services.WebServices.JhaDefinitionWebService>();
+            locator.Register<Services.Abstraction.WebServices.ICategoryGroupWebService, Services.WebServices.CategoryGroupWebService>();
+            locator.Register<Services.Abstraction.WebServices.IMyContractorsWebService, Services.WebServices.MyContractorsWebService>();
+            locator.Register<Services.Abstraction.WebServices.IMyProjectsWebService, Services.WebServices.MyProjectsWebService>();
+            locator.Register<Services.Abstraction.WebServices.IGetActionItemsWebService, Services.WebServices.GetActionItemsWebService>();
+            locator.Register<Services.Abstraction.WebServices.IActionItemProgressWebService, Services.WebServices.ActionItemProgressWebService>();
+            locator.Register<Services.Abstraction.WebServices.IMyOpenIssuesWebService, Services.WebServices.MyOpenIssuesWebService>();
+            locator.Register<Services.Abstraction.WebServices.IInspectionIssuesCorrectWebService, Services.WebServices.InspectionIssuesCorrectWebService>();
+            locator.Register<Services.Abstraction.WebServices.IInspectionUnreconciledWebService, Services.WebServices.InspectionUnreconciledWebService>();
+            locator.Register<Services.Abstraction.WebServices.IInspectionAsInactiveWebService, Services.WebServices.InspectionAsInactiveWebService>();
+            locator.Register<Services.Abstraction.WebServices.IInspectionObservationUploadWebService, Services.WebServices.InspectionObservationUploadWebService>();
+            locator.Register<Services.Abstraction.WebServices.IInspectionActivateWebService, Services.WebServices.InspectionActivateWebService>();
+            locator.Register<Services.Abstraction.WebServices.ISendInspectionReportWebService, Services.WebServices.SendInspectionReportWebService>();
+            locator.Register<Services.Abstraction.WebServices.IIncidentWebService, Services.WebServices.IncidentWebService>();
+            locator.Register<Services.Abstraction.WebServices.ISupportIssueCreateWebService, Services.WebServices.SupportIssueCreateWebService>();
+            locator.Register<Services.Abstraction.WebServices.ISupportIssueAttachmentWebService, Services.WebServices.SupportIssueAttachmentWebService>();
+            locator.Register<Services.Abstraction.IDownloadService, DownloadService>();
+            locator.Register<UploadService, UploadService>();
+            locator.Register<SsoService, SsoService>();
         }
     }
 }

@@ -14,15 +14,6 @@ namespace Plugin.Media.Abstractions
         /// Folder under the app's Pictures folder the photo is stored in.
         /// </summary>
         public string Directory { get; set; }
-
-        /// <summary>
-        /// File name of the stored photo; the device file's name when not set.
-        /// </summary>
-        public string Name { get; set; }
-    }
-
-    public class PickMediaOptions
-    {
     }
 
     /// <summary>
@@ -30,14 +21,14 @@ namespace Plugin.Media.Abstractions
     /// </summary>
     public class MediaFile : IDisposable
     {
+        readonly string path;
+
         public MediaFile(string path)
         {
-            Path = path;
+            this.path = path;
         }
 
-        public string Path { get; }
-
-        public Stream GetStream() => File.OpenRead(Path);
+        public Stream GetStream() => File.OpenRead(path);
 
         public void Dispose()
         {
@@ -46,17 +37,9 @@ namespace Plugin.Media.Abstractions
 
     public interface IMedia
     {
-        bool IsCameraAvailable { get; }
-
-        bool IsTakePhotoSupported { get; }
-
-        bool IsPickPhotoSupported { get; }
-
-        Task<bool> Initialize();
-
         Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options);
 
-        Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null);
+        Task<MediaFile> PickPhotoAsync();
     }
 }
 
@@ -133,14 +116,6 @@ namespace Plugin.Media
 
         class DeviceMedia : IMedia
         {
-            public bool IsCameraAvailable => true;
-
-            public bool IsTakePhotoSupported => true;
-
-            public bool IsPickPhotoSupported => true;
-
-            public Task<bool> Initialize() => Task.FromResult(true);
-
             /// <summary>
             /// The photo is stored as the camera app does: under Pictures/Directory in the app's private folder.
             /// </summary>
@@ -153,12 +128,12 @@ namespace Plugin.Media
                 }
                 string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), "Pictures", options?.Directory ?? "");
                 Directory.CreateDirectory(folder);
-                string stored = Path.Combine(folder, options?.Name ?? Path.GetFileName(taken));
+                string stored = Path.Combine(folder, Path.GetFileName(taken));
                 File.Copy(taken, stored, true);
                 return new MediaFile(stored);
             }
 
-            public async Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null)
+            public async Task<MediaFile> PickPhotoAsync()
             {
                 string picked = await Open();
                 return picked == null ? null : new MediaFile(picked);

@@ -35,6 +35,14 @@ namespace BraraNor.Events
         public event EventHandler<ScoreElementChildValueChangedEventArgs> ScoreElementChildValueChangedEvent;
         public event EventHandler<int> QRCodeEvent;
 
+        /// <summary>
+        /// An open issue was corrected or commented on this device; the argument names it.
+        /// </summary>
+        public void OnIssueModified(object sender, BraraNor.ViewModel.Events.IssueModifiedEventArgs e)
+        {
+            IssueModifiedEvent?.Invoke(sender, e);
+        }
+
         public void OnLogout(object sender, EventArgs e)
         {
             LogoutEvent?.Invoke(sender, e);

@@ -110,12 +110,12 @@ namespace BraraNor.ViewModel.CustomControls
 		{
 			// A read-only photo that already has a saved Id opens the full-page viewer instead of
 			// the options popup.
-			if (ObservedPhotoReadOnly && ObservedPhoto.Id.HasValue)
+			if (ObservedPhotoReadOnly && ObservedPhoto?.Id != null)
 			{
 				PhotoViewViewModel viewModel = new PhotoViewViewModel(ObservedPhoto, "Observed Photo");
 				await NavigationDelegate.PushModalAsync("BraraNor.View.PhotoViewPage", viewModel);
 			}
-			else if (!ObservedPhotoReadOnly || (ObservedPhoto.PreviewBytes != null && ObservedPhoto.PreviewBytes.Length > 0))
+			else if (!ObservedPhotoReadOnly || (ObservedPhoto?.PreviewBytes != null && ObservedPhoto.PreviewBytes.Length > 0))
 			{
 				// A read-only photo with no Id and no preview bytes opens nothing. The mode is
 				// ViewOnly when read-only, EditExisting when a photo exists, and TakeNewPhoto otherwise.

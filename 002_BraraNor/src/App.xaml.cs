@@ -1,0 +1,104 @@
+using System.Threading.Tasks;
+using BraraNor.Services;
+using BraraNor.View;
+using Xamarin.Forms;
+
+namespace BraraNor
+{
+    /// <summary>
+    /// The Forms application: registers the services, restores the signed-in user and owns the
+    /// root page (menu drawer plus one navigation stack per menu page).
+    /// </summary>
+    public partial class App : Application
+    {
+        public App()
+        {
+            InitializeComponent();
+            CurrentApp = this;
+        }
+
+        /// <summary>
+        /// The running application.
+        /// </summary>
+        public static App CurrentApp { get; private set; }
+
+        /// <summary>
+        /// Screen size the platform head reports at start.
+        /// </summary>
+        public static int ScreenHeight { get; set; }
+
+        public static int ScreenWidth { get; set; }
+
+        /// <summary>
+        /// While set, the root page does not prompt for an incomplete or overdue sync.
+        /// </summary>
+        public bool SuppressSyncReminder { get; set; }
+
+        private RootPage Root => MainPage as RootPage;
+
+        /// <summary>
+        /// Registers the services afresh and restores the user signed in before, then builds the app.
+        /// </summary>
+        public static async Task<App> CreateAsync(GarnoTecLaunchOptions launchOptions)
+        {
+            ServiceLocator.Current.UnregisterAll();
+            RegisterServices();
+            await LoginService.Instance.InitUserAsync();
+            return new App();
+        }
+
+        public void GoToMainRootPage(GarnoTecLaunchOptions launchOptions = null)
+        {
+            MainPage = new RootPage(launchOptions);
+        }
+
+        public Task MenuChange(string pageType, GarnoTecLaunchOptions launchOptions)
+        {
+            return Root.NavigateAsyncToPage(pageType, launchOptions);
+        }
+
+        public Task PopMenuPagesToRoot()
+        {
+            return Root.PopMenuPagesToRoot();
+        }
+
+        public Task Sync()
+        {
+            return Root.Sync();
+        }
+
+        public void ChangeMenuIsPresented(bool isPresented)
+        {
+            Root.IsPresented = isPresented;
+        }
+
+        public Task GoToOpenIssuesPage(string categoryId)
+        {
+            return MenuChange("BraraNor.View.OpenIssuesListPage", new GarnoTecLaunchOptions());
+        }
+
+        public Task GoToInspectionPage(int groupId)
+        {
+            return MenuChange("BraraNor.View.InspectionsListPage", new GarnoTecLaunchOptions { Mode = GarnoTecLaunchOptionsMode.QR_CODE, QrCodeGroupId = groupId });
+        }
+
+        /// <summary>
+        /// Issue 21 (mock-service mode) fills this in.
+        /// </summary>
+        public void SetMockServiceData(string data)
+        {
+        }
+
+        /// <summary>
+        /// A menu page's stack went back to its first page: work done on the pages above may have
+        /// changed the unsynced total the menu shows.
+        /// </summary>
+        public static void OnPoppedToRoot(object sender, NavigationEventArgs e)
+        {
+            if (ViewModelLocator.Instance.HasViewModel<ViewModel.MainViewModel>())
+            {
+                ViewModelLocator.Instance.Get<ViewModel.MainViewModel>().UpdateTotalSyncCount();
+            }
+        }
+    }
+}

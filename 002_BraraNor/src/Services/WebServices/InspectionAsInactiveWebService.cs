@@ -1,0 +1,24 @@
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace BraraNor.Services.WebServices
+{
+    /// <summary>
+    /// Creates an inspection on the server, inactive until its observations are in.
+    /// </summary>
+    public class InspectionAsInactiveWebService : WebDataService, BraraNor.Services.Abstraction.WebServices.IInspectionAsInactiveWebService
+    {
+        internal const string ServiceUrl = "/service/json/InspectionService/createInactive";
+
+        /// <summary>
+        /// Performs a web service execution
+        /// </summary>
+        /// <returns>The execute.</returns>
+        /// <param name="requestBody">Request body.</param>
+        /// <param name="cancellationToken">Cancellation token.</param>
+        public async Task<string> Execute(string requestBody = null, CancellationToken cancellationToken = default(CancellationToken), string wsVersion = null)
+        {
+            return await SendDataAndGetJsonResponse(ServiceUrl, requestBody, false, true, "v1_1", METHOD_POST);
+        }
+    }
+}

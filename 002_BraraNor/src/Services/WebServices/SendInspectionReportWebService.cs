@@ -1,0 +1,24 @@
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace BraraNor.Services.WebServices
+{
+    /// <summary>
+    /// Asks the server to e-mail the report of an inspection.
+    /// </summary>
+    public class SendInspectionReportWebService : WebDataService, BraraNor.Services.Abstraction.WebServices.ISendInspectionReportWebService
+    {
+        internal const string ServiceUrl = "/service/json/InspectionService/sendReport";
+
+        /// <summary>
+        /// Performs a web service execution
+        /// </summary>
+        /// <returns>The execute.</returns>
+        /// <param name="requestBody">Request body.</param>
+        /// <param name="cancellationToken">Cancellation token.</param>
+        public async Task<string> Execute(string requestBody = null, CancellationToken cancellationToken = default(CancellationToken), string wsVersion = null)
+        {
+            return await SendDataAndGetJsonResponse(ServiceUrl, requestBody, false, true, "v1_1", METHOD_POST);
+        }
+    }
+}

@@ -25,7 +25,7 @@ namespace BraraNor.Tests.Core
             var home = Path.Combine(Path.GetTempPath(), "braranor-core-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(home);
             Environment.SetEnvironmentVariable("HOME", home);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(home, "Documents")).FullName);
 
             if (!platformReady)
             {

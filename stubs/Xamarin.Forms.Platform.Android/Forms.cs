@@ -1,6 +1,7 @@
 // Stands in for the Forms class, ExportRendererAttribute and ViewInitializedEventArgs of Xamarin.Forms.Platform.Android
 // (they sit in the Xamarin.Forms namespace), and its small Android extension classes.
 using System;
+using System.Linq;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform.Android;
 using AColor = Android.Graphics.Color;
@@ -42,6 +43,13 @@ namespace Xamarin.Forms
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
+            // Forms may have looked for dependencies before the app's assembly was loaded; register them again.
+            var register = typeof(DependencyService).GetMethods().First(m => m.Name == "Register" && m.GetGenericArguments().Length == 1);
+            foreach (var attribute in AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetCustomAttributesData())
+                .Where(a => a.AttributeType == typeof(DependencyAttribute)))
+            {
+                register.MakeGenericMethod((Type)attribute.ConstructorArguments[0].Value).Invoke(null, null);
+            }
             IsInitialized = true;
         }
 

@@ -26,7 +26,7 @@ namespace BraraNor.View.Custom
             propertyName: nameof(PhotoBytes),
             returnType: typeof(byte[]),
             declaringType: typeof(ImageWithTouch),
-            bindingMode: BindingMode.TwoWay);
+            defaultBindingMode: BindingMode.TwoWay);
 
         public static readonly BindableProperty CurrentTextColorProperty =
             BindableProperty.Create<ImageWithTouch, Color>(w => w.CurrentTextColor, Color.Red, BindingMode.TwoWay, null, null, null, null);

@@ -258,9 +258,13 @@ namespace AndroidDevice
                     AddTappable(view, labelText, taps, enabled);
                     return;
                 case Button button:
-                    string buttonText = string.IsNullOrEmpty(button.Text) ? "(" + FileOf(button.ImageSource) + ")" : button.Text;
+                    // A button with neither text nor image that covers a row is named after the row's first label.
+                    string rowLabel = string.IsNullOrEmpty(button.Text) && button.ImageSource == null
+                        ? (button.Parent as Layout<View>)?.Children.OfType<Label>().Select(l => l.Text).FirstOrDefault(t => !string.IsNullOrEmpty(t))
+                        : null;
+                    string buttonText = rowLabel ?? (string.IsNullOrEmpty(button.Text) ? "(" + FileOf(button.ImageSource) + ")" : button.Text);
                     Line(depth, "[" + buttonText + "]" + id + off, row);
-                    Add(new Target { Id = button.AutomationId, Text = button.Text, Priority = 2, Enabled = enabled, Element = button, Tap = button.SendClicked, LongPress = () => LongClick(button) });
+                    Add(new Target { Id = button.AutomationId, Text = rowLabel ?? button.Text, Priority = 2, Enabled = enabled, Element = button, Tap = button.SendClicked, LongPress = () => LongClick(button) });
                     return;
                 case ImageButton imageButton:
                     Line(depth, "[(" + FileOf(imageButton.Source) + ")]" + id + off, row);

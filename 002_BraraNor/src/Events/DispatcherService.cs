@@ -43,6 +43,14 @@ namespace BraraNor.Events
             IssueModifiedEvent?.Invoke(sender, e);
         }
 
+        /// <summary>
+        /// A user logged in: the menu shows them and the first sync starts.
+        /// </summary>
+        public void OnLogin(object sender, EventArgs e)
+        {
+            LoginEvent?.Invoke(sender, e);
+        }
+
         public void OnLogout(object sender, EventArgs e)
         {
             LogoutEvent?.Invoke(sender, e);

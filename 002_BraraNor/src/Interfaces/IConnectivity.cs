@@ -1,19 +1,15 @@
 namespace BraraNor.Interfaces
 {
     /// <summary>
-    /// None means there is no connection and Unknown means the type could not be found.
+    /// NotConnected means there is no connection and Other means the type could not be found.
     /// </summary>
     public enum InternetConnectionType
     {
-        None,
-        Cable,
+        NotConnected,
+        Ethernet,
         Wifi,
         Cellular,
-        Unknown,
-        // The names the Android implementation reports.
-        NotConnected = None,
-        Ethernet = Cable,
-        Other = Unknown
+        Other
     }
 
     /// <summary>

@@ -3,26 +3,23 @@ using System.Threading.Tasks;
 namespace BraraNor.Interfaces
 {
     /// <summary>
-    /// Each value is a pixel limit for the longest side; Original uses a value too large to ever
+    /// Each value is a pixel limit for the longest side; OriginalSize uses a value too large to ever
     /// resize.
     /// </summary>
     public enum ImageOperationsRescaleMode
     {
-        Original = 10000000,       // No rescale
-        TabletLarge = 1024,        // Resize largest side to 1024 px, and resize smallest side to same scale factor
+        OriginalSize = 10000000,       // No rescale
+        Width1024OrHalfResolution = 1024,        // Resize largest side to 1024 px, and resize smallest side to same scale factor
         TabletMedium = 600,        // Resize largest side to 600 px, and resize smallest side to same scale factor
         TabletThumbnail = 160,     // Resize largest side to 160 px, and resize smallest side to same scale factor
-        PhoneLarge = 800,          // Resize largest side to 800 px, and resize smallest side to same scale factor
+        Width800OrHalfResolution = 800,          // Resize largest side to 800 px, and resize smallest side to same scale factor
         PhoneMedium = 640,         // Resize largest side to 640 px, and resize smallest side to same scale factor
         /// <summary>
         /// Equal to TabletThumbnail, so the two names compare equal and a switch cannot have
         /// separate cases for both.
         /// </summary>
         PhoneThumbnail = 160,      // Resize largest side to 160 px, and resize smallest side to same scale factor
-        // The names the Android image operations use; the two ScreenWidth modes are multiplied by half the screen density.
-        OriginalSize = Original,
-        Width800OrHalfResolution = PhoneLarge,
-        Width1024OrHalfResolution = TabletLarge,
+        // The two ScreenWidth modes are multiplied by half the screen density.
         ScreenWidthLarge = 720,
         ScreenWidthSmall = 360,
 	}

@@ -5,14 +5,11 @@ namespace BraraNor.View
     /// </summary>
     public enum DrawMode
     {
-        DRAW,
-        TEXT,
+        Draw,
+        Text,
         /// <summary>
         /// NONE disables input on the drawing surface.
         /// </summary>
-        NONE,
-        // The names the Android drawing view uses.
-        Draw = DRAW,
-        Text = TEXT
+        NONE
     }
 }

@@ -11,6 +11,8 @@ namespace BraraNor.View
         public LoginPage()
         {
             InitializeComponent();
+            ViewModel = new BraraNor.ViewModel.LoginViewModel { NavigationDelegate = this };
+            BindingContext = ViewModel;
         }
     }
 }

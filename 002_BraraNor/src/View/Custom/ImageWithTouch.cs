@@ -45,7 +45,7 @@ namespace BraraNor.View.Custom
         /// the default mode.
         /// </summary>
         public static readonly BindableProperty CurrentDrawModelProperty = BindableProperty.Create<ImageWithTouch, DrawMode>(
-            w => w.CurrentDrawMode, DrawMode.DRAW, BindingMode.TwoWay, null, null, null, null);
+            w => w.CurrentDrawMode, DrawMode.Draw, BindingMode.TwoWay, null, null, null, null);
 
         /// <summary>
         /// Unlike the events below, this holds a single delegate. Each assignment replaces the

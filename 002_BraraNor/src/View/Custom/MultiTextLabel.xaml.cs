@@ -5,12 +5,8 @@ namespace BraraNor.View.Custom
     /// </summary>
     public enum TruncateMode
     {
-        START,
-        MIDDLE,
-        END,
-        // The names the Android link button renderer uses.
-        TruncateHead = START,
-        TruncateMiddle = MIDDLE,
-        TruncateTail = END
+        TruncateHead,
+        TruncateMiddle,
+        TruncateTail
     }
 }

@@ -14,13 +14,7 @@ namespace BraraNor.Tests.DataProvider
         /// </summary>
         public static string Start()
         {
-            var home = Path.Combine(Path.GetTempPath(), "braranor-db-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(home);
-            Environment.SetEnvironmentVariable("HOME", home);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(home, "Documents")).FullName);
-            ServiceLocator.Current.UnregisterAll();
-            App.RegisterServices();
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), "Lex.Db");
+            return Path.Combine(Core.TestApp.Start(), "Documents", "Lex.Db");
         }
 
         /// <summary>

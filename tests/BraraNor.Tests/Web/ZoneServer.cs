@@ -68,13 +68,11 @@ namespace BraraNor.Tests.Web
         }
 
         /// <summary>
-        /// The app as TestApp starts it, with its private folder (HOME/Documents) made at once.
+        /// The app as TestApp starts it, online.
         /// </summary>
         public static void StartApp()
         {
-            var documents = Path.Combine(TestApp.Start(), "Documents");
-            Directory.CreateDirectory(documents);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", documents);
+            TestApp.Start();
             DependencyService.Register<IConnectivity, Online>();
         }
 

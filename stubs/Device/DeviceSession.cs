@@ -39,6 +39,7 @@ namespace AndroidDevice
         (long Timers, int Workers) before;
 
         readonly bool freshData;
+        Assembly app;
 
         DeviceSession(string dataDir, bool freshData)
         {
@@ -81,7 +82,7 @@ namespace AndroidDevice
             }
             app ??= Assembly.Load("BraraNor.Droid");
             packageDirectory ??= PackageOf(app);
-            var session = new DeviceSession(dataDir, fresh);
+            var session = new DeviceSession(dataDir, fresh) { app = app };
             MainThread.Start();
             session.before = MainThread.Activity;
             MainThread.Invoke(() => ActivityThread.Launch(app, packageDirectory));
@@ -119,6 +120,7 @@ namespace AndroidDevice
             var menu = contextMenu;
             contextMenu = null;
             before = MainThread.Activity;
+            string said = "";
             switch (verb)
             {
                 case "tap":
@@ -191,6 +193,11 @@ namespace AndroidDevice
                     Need(args, 1, "open <url>");
                     MainThread.Invoke(() => MainThread.Run(() => ActivityThread.OpenUrl(raw)));
                     break;
+                case "rotate":
+                    // The user turns the phone; the screen follows unless the app holds its orientation.
+                    said = (MainThread.Invoke(() => ActivityThread.Rotate()) ? "the screen turned: " : "the app holds the screen: ")
+                        + ActivityThread.Orientation.ToString().ToLowerInvariant() + Environment.NewLine;
+                    break;
                 case "wait":
                     Need(args, 1, "wait <seconds>");
                     if (!double.TryParse(args[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double seconds))
@@ -203,10 +210,10 @@ namespace AndroidDevice
                     Dispose();
                     return "(the device is off)" + Environment.NewLine;
                 default:
-                    throw new DeviceCommandException("unknown command " + verb + " (tap, longpress, enter, pick, back, answer, menu, scan, photo, push, open, wait, quit)");
+                    throw new DeviceCommandException("unknown command " + verb + " (tap, longpress, enter, pick, back, answer, menu, scan, photo, push, open, rotate, wait, quit)");
             }
             Settle();
-            return Screen();
+            return said + Screen();
         }
 
         /// <summary>
@@ -226,6 +233,7 @@ namespace AndroidDevice
                 Xamarin.Forms.Application.Current = null;
             });
             MainThread.Stop();
+            EndProcess(app);
             if (freshData)
             {
                 try
@@ -235,6 +243,42 @@ namespace AndroidDevice
                 catch (IOException)
                 {
                     // A file still held open stays; the folder is in the temp folder.
+                }
+            }
+        }
+
+        /// <summary>
+        /// What a process's end does to the app's memory that the next start would see in this one: the handlers
+        /// hooked to its static events and to the events of its static singletons are dropped.
+        /// </summary>
+        static void EndProcess(Assembly app)
+        {
+            string family = app.GetName().Name.Split('.')[0];
+            var types = AppDomain.CurrentDomain.GetAssemblies()
+                .Where(a => a == app || a.GetName().Name == family)
+                .SelectMany(a => a.GetTypes())
+                .Where(t => !t.ContainsGenericParameters);
+            const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            foreach (var field in types.SelectMany(t => t.GetFields(all | BindingFlags.Static)).Where(f => !f.IsLiteral))
+            {
+                try
+                {
+                    var value = field.GetValue(null);
+                    if (value is Delegate && field.DeclaringType.GetEvent(field.Name, all | BindingFlags.Static) != null)
+                    {
+                        field.SetValue(null, null);
+                    }
+                    else if (value != null && types.Contains(value.GetType()))
+                    {
+                        foreach (var handler in value.GetType().GetFields(all | BindingFlags.Instance).Where(f => value.GetType().GetEvent(f.Name, all | BindingFlags.Instance) != null))
+                        {
+                            handler.SetValue(value, null);
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                    // A type that cannot start outside a running app holds nothing to drop.
                 }
             }
         }
@@ -345,7 +389,16 @@ namespace AndroidDevice
                 {
                     throw new DeviceCommandException("a dialog is open: answer it first");
                 }
-                var target = Find(screen.Targets.Concat(screen.Inputs), name, t => t.Id, t => t.Names, t => t.Priority);
+                var targets = screen.Targets.Concat(screen.Inputs);
+                // "name @ text": the one of that name in the list row (or group header) showing the text.
+                int at = name.IndexOf(" @ ", StringComparison.Ordinal);
+                if (at > 0)
+                {
+                    string rowText = name.Substring(at + 3).Trim();
+                    targets = targets.Where(t => t.Row != null && t.Row.Any(p => p != null && p.Contains(rowText, StringComparison.OrdinalIgnoreCase)));
+                    name = name.Substring(0, at);
+                }
+                var target = Find(targets, name, t => t.Id, t => t.Names, t => t.Priority);
                 if (target == null)
                 {
                     var notification = ActivityThread.Notifications.FirstOrDefault(p => p.Value.ToString().Contains(name, StringComparison.OrdinalIgnoreCase));

@@ -35,6 +35,11 @@ namespace AndroidDevice
         public Action Tap;
         public Func<bool> LongPress;
         public IList<MenuItem> ContextActions;
+
+        /// <summary>
+        /// The texts of the list row the target is in (null outside lists), for "name @ row text".
+        /// </summary>
+        public List<string> Row;
     }
 
     /// <summary>
@@ -216,30 +221,38 @@ namespace AndroidDevice
         /// <summary>
         /// Makes the renderer of an element shown on screen (the app's registered renderers run).
         /// </summary>
-        void Render(VisualElement element)
+        IVisualElementRenderer Render(VisualElement element)
         {
             try
             {
-                Platform.GetRenderer(element);
+                return Platform.GetRenderer(element);
             }
             catch (Exception e)
             {
                 problems.Add("renderer for " + element.GetType().Name + " failed: " + e.GetBaseException().Message);
+                return null;
             }
         }
+
+        /// <summary>
+        /// How the native text view cuts a text too long for its one line, as its renderer set it.
+        /// </summary>
+        static string Cut(IVisualElementRenderer renderer) =>
+            renderer?.View is Android.Widget.TextView native && native.Ellipsize != null && native.MaxLines == 1 ? " (one line, cut at the " + native.Ellipsize + ")" : "";
 
         /// <summary>
         /// Writes a visible element and its children; inside a list row (row != null) the parts go to the row.
         /// </summary>
         void Walk(Element element, int depth, List<string> row)
         {
+            IVisualElementRenderer renderer = null;
             if (element is VisualElement visual)
             {
                 if (!visual.IsVisible)
                 {
                     return;
                 }
-                Render(visual);
+                renderer = Render(visual);
             }
             string id = Id(element.AutomationId);
             var view = element as View;
@@ -263,8 +276,8 @@ namespace AndroidDevice
                         ? (button.Parent as Layout<View>)?.Children.OfType<Label>().Select(l => l.Text).FirstOrDefault(t => !string.IsNullOrEmpty(t))
                         : null;
                     string buttonText = rowLabel ?? (string.IsNullOrEmpty(button.Text) ? "(" + FileOf(button.ImageSource) + ")" : button.Text);
-                    Line(depth, "[" + buttonText + "]" + id + off, row);
-                    Add(new Target { Id = button.AutomationId, Text = rowLabel ?? button.Text, Priority = 2, Enabled = enabled, Element = button, Tap = button.SendClicked, LongPress = () => LongClick(button) });
+                    Line(depth, "[" + buttonText + "]" + id + off + Cut(renderer), row);
+                    Add(new Target { Id = button.AutomationId, Text = rowLabel ?? (string.IsNullOrEmpty(button.Text) ? FileOf(button.ImageSource) : button.Text), Priority = 2, Enabled = enabled, Element = button, Tap = button.SendClicked, LongPress = () => LongClick(button), Row = row });
                     return;
                 case ImageButton imageButton:
                     Line(depth, "[(" + FileOf(imageButton.Source) + ")]" + id + off, row);
@@ -317,8 +330,14 @@ namespace AndroidDevice
                     if (id != "" || taps.Count > 0)
                     {
                         Line(depth, "Image" + id + " (" + FileOf(image.Source) + ")", row);
-                        AddTappable(view, FileOf(image.Source), taps, enabled);
+                        AddTappable(view, FileOf(image.Source), taps, enabled, row);
                     }
+                    return;
+                case WebView web:
+                    // A web page: the address it opens, or the text of the HTML it was given.
+                    string page = web.Source is UrlWebViewSource address ? address.Url
+                        : System.Text.RegularExpressions.Regex.Replace((web.Source as HtmlWebViewSource)?.Html ?? "", @"<[^>]*>|\s+", " ").Trim();
+                    Line(depth, "WebView" + id + ": " + page, row);
                     return;
                 case ListView list:
                     List(list, depth, id);
@@ -339,26 +358,33 @@ namespace AndroidDevice
                 AddTappable(view, string.Join(" ", parts), taps, enabled);
                 return;
             }
-            AddTappable(view, null, taps, enabled);
+            // Inside a list row a tappable part is named after its first text.
+            int first = row?.Count ?? 0;
+            var part = AddTappable(view, null, taps, enabled, row);
             foreach (var child in ((IElementController)element).LogicalChildren)
             {
                 Walk(child, depth, row);
             }
+            if (part != null && row != null && row.Count > first)
+            {
+                part.Text = row[first];
+            }
         }
 
-        void AddTappable(View view, string text, List<TapGestureRecognizer> taps, bool enabled)
+        Target AddTappable(View view, string text, List<TapGestureRecognizer> taps, bool enabled, List<string> row = null)
         {
             if (taps.Count == 0)
             {
-                return;
+                return null;
             }
-            Add(new Target
+            var target = new Target
             {
                 Id = view.AutomationId,
                 Text = text,
                 Priority = 2,
                 Enabled = enabled,
                 Element = view,
+                Row = row,
                 Tap = () =>
                 {
                     foreach (var tap in taps)
@@ -366,7 +392,9 @@ namespace AndroidDevice
                         tap.SendTapped(view);
                     }
                 },
-            });
+            };
+            Add(target);
+            return target;
         }
 
         /// <summary>

@@ -122,10 +122,12 @@ On(J + "UserService/resetPassword", true, c =>
 On(J + "UserService/recoverPassword", false, c =>
 {
     Zone(c.Body.Str("zoneUrl"));
-    var (user, mail) = (s.User(c.Body.Str("username")), c.Body.Str("emailAddress")?.Trim());
-    Check(user != null && string.Equals((string)user["email"], mail, NoCase), "The user name and e-mail address do not belong to the same account in this zone.");
-    s.A("recoveries").Add(JObject.FromObject(new { username = user["username"], email = mail, requested = DateTime.UtcNow }));
-    return new { message = $"Password recovery instructions were sent to {mail}." };
+    // The app asks for the user name, the e-mail address or both; given both, they must name the same account.
+    var (name, mail) = (c.Body.Str("username"), c.Body.Str("emailAddress")?.Trim());
+    var user = string.IsNullOrWhiteSpace(name) ? (JObject)s.A("users").FirstOrDefault(u => string.Equals((string)u["email"], mail, NoCase)) : s.User(name);
+    Check(user != null && (string.IsNullOrEmpty(mail) || string.Equals((string)user["email"], mail, NoCase)), "The user name and e-mail address do not belong to the same account in this zone.");
+    s.A("recoveries").Add(JObject.FromObject(new { username = user["username"], email = user["email"], requested = DateTime.UtcNow }));
+    return new { message = $"Password recovery instructions were sent to {user["email"]}." };
 });
 
 // ---- reference data
@@ -457,6 +459,50 @@ On("/admin/actionItems", false, c =>
     return new { id = item["id"] };
 });
 On("/admin/appVersion", false, c => new { version = s.O("appVersions")[c.Body.Str("platform") ?? "Android"] = c.Body.Str("version") ?? throw new ApiError(2, "The version is missing.") });
+// Ends every session of the user {username}: the app's stored token is refused (responseCode 1) from then on.
+On("/admin/endSessions", false, c =>
+{
+    s.DropSessions(s.User(c.Body.Str("username")) ?? throw new ApiError(2, "Unknown user."));
+    return new { };
+});
+
+// ---- the zone's single sign-on identity provider (a plain stand-in): /oauth/authorize signs in the user the browser
+// names (&username=…) and sends it back to the app's redirect link with a one-time code; /oauth/token trades a code or
+// a refresh token for tokens; /oauth/userinfo names the user of an access token. Kept in memory only.
+var idp = new System.Collections.Concurrent.ConcurrentDictionary<string, string>();
+string Take(string kind, string key) => key != null && idp.TryRemove(kind + ":" + key, out var user) ? user : null;
+string NewKey(string kind, string user)
+{
+    var key = Convert.ToHexString(RandomNumberGenerator.GetBytes(16));
+    idp[kind + ":" + key] = user;
+    return key;
+}
+app.MapGet("/oauth/authorize", (HttpRequest r) =>
+{
+    string user = r.Query["username"], redirect = r.Query["redirect_uri"];
+    if (!s.A("ssoConfig").Any(k => (string)k["key"] == "clientId" && (string)k["value"] == r.Query["client_id"]) || string.IsNullOrEmpty(redirect))
+    {
+        return Results.BadRequest("Unknown client or no redirect_uri.");
+    }
+    return string.IsNullOrWhiteSpace(user)
+        ? Results.Text("Sign in: open this address again with &username=<your user name> added.")
+        : Results.Redirect(redirect + (redirect.Contains('?') ? "&" : "?") + "code=" + NewKey("code", user.Trim()));
+});
+app.MapPost("/oauth/token", async (HttpRequest r) =>
+{
+    var form = await r.ReadFormAsync();
+    var user = form["grant_type"] == "authorization_code" ? Take("code", form["code"]) : form["grant_type"] == "refresh_token" ? Take("refresh", form["refresh_token"]) : null;
+    return user == null
+        ? Results.Json(new { error = "invalid_grant" }, statusCode: 400)
+        : Results.Json(new { access_token = NewKey("access", user), refresh_token = NewKey("refresh", user), token_type = "Bearer", expires_in = 3600 });
+});
+app.MapGet("/oauth/userinfo", (HttpRequest r) =>
+{
+    var bearer = r.Headers.Authorization.ToString();
+    return bearer.StartsWith("Bearer ") && idp.TryGetValue("access:" + bearer.Substring(7).Trim(), out var user)
+        ? Results.Json(new { preferred_username = user })
+        : Results.Unauthorized();
+});
 
 app.Run();
 

@@ -33,6 +33,14 @@ namespace Xamarin.Forms
         public static void Init(global::Android.Content.Context activity, global::Android.OS.Bundle bundle)
         {
             Context = activity;
+            // Each launch starts with the app's own dependencies, as a new process would; Forms may also have
+            // looked for them before the app's assembly was loaded.
+            var register = typeof(DependencyService).GetMethods().First(m => m.Name == "Register" && m.GetGenericArguments().Length == 1);
+            foreach (var attribute in AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetCustomAttributesData())
+                .Where(a => a.AttributeType == typeof(DependencyAttribute)))
+            {
+                register.MakeGenericMethod((Type)attribute.ConstructorArguments[0].Value).Invoke(null, null);
+            }
             if (IsInitialized)
             {
                 return;
@@ -43,13 +51,6 @@ namespace Xamarin.Forms
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
-            // Forms may have looked for dependencies before the app's assembly was loaded; register them again.
-            var register = typeof(DependencyService).GetMethods().First(m => m.Name == "Register" && m.GetGenericArguments().Length == 1);
-            foreach (var attribute in AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetCustomAttributesData())
-                .Where(a => a.AttributeType == typeof(DependencyAttribute)))
-            {
-                register.MakeGenericMethod((Type)attribute.ConstructorArguments[0].Value).Invoke(null, null);
-            }
             IsInitialized = true;
         }
 

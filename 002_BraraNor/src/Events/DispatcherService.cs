@@ -57,6 +57,14 @@ namespace BraraNor.Events
         }
 
         /// <summary>
+        /// A single sign-on attempt failed; the menu tells the user why.
+        /// </summary>
+        public void OnSsoFailed(object sender, SsoFailedEventArgs e)
+        {
+            SsoFailedEvent?.Invoke(sender, e);
+        }
+
+        /// <summary>
         /// Notify all Observation View Models to do a full reload.
         /// </summary>
         public void OnSyncEvent(object sender, EventArgs e)
@@ -74,6 +82,35 @@ namespace BraraNor.Events
         }
 
         /// <summary>
+        /// The open issues download began: the list shows that it is fetching.
+        /// </summary>
+        public void OnIssueDownloadStarted(object sender, EventArgs e)
+        {
+            IssueDownloadStarted?.Invoke(sender, e);
+        }
+
+        /// <summary>
+        /// The open issues download stored the server's issues: lists and counts reload.
+        /// </summary>
+        public void OnIssueDownloadCompleted(object sender, EventArgs e)
+        {
+            IssueDownloadCompleted?.Invoke(sender, e);
+        }
+
+        public void OnIssueDownloadFailed(object sender, EventArgs e)
+        {
+            IssueDownloadFailed?.Invoke(sender, e);
+        }
+
+        /// <summary>
+        /// The issues changed on this device were sent: the menu's counts change.
+        /// </summary>
+        public void OnIssueUploadCompleted(object sender, EventArgs e)
+        {
+            IssueUploadCompleted?.Invoke(sender, e);
+        }
+
+        /// <summary>
         /// The argument is the QR code's inspection group id.
         /// </summary>
         public void OnQRCodeDetected(object sender, int groupId)
@@ -81,9 +118,22 @@ namespace BraraNor.Events
             QRCodeEvent?.Invoke(sender, groupId);
         }
 
+        /// <summary>
+        /// An inspection was saved or deleted on this device: the menu's unsynced count changes.
+        /// </summary>
+        public void OnInspectionListChanged(object sender, EventArgs e)
+        {
+            InspectionListChangeEvent?.Invoke(sender, e);
+        }
+
         public void InvokeJhaCollectionChanged(object sender, EventArgs e)
         {
             JhaCollectionChangedEvent?.Invoke(sender, e);
+        }
+
+        public void InvokePttCollectionChanged(object sender, EventArgs e)
+        {
+            PttCollectionChangedEvent?.Invoke(sender, e);
         }
 
         public void InvokeValuePickerValueChanged(object sender, ValuePickerValueChangedEventArgs e)

@@ -17,7 +17,8 @@ namespace BraraNor.Model
             return new[]
             {
                 Group("Help",
-                    Item("Help Topics", "How to use the app", "help.png", SupportType.HELP_TOPIC)),
+                    Item("Help Topics", "How to use the app", "help.png", SupportType.HELP_TOPIC),
+                    Item("Safety Resources", "https://www.osha.gov/safety-management", "resources.png", SupportType.USER_RESOURCE)),
                 Group("Contact Us",
                     Item("Send Feedback", "Tell us what you think", "feedback.png", SupportType.EMAIL_FEEDBACK),
                     Item("Report a Problem", "Send a problem report with the app's data", "report.png", SupportType.EMAIL_SUPPORT),

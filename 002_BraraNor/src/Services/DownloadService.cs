@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using BraraNor.DataProvider.Abstraction;
+using BraraNor.Events;
 using BraraNor.Model;
 using BraraNor.ServiceModel;
 using BraraNor.Services.Abstraction;
@@ -12,6 +13,7 @@ using BraraNor.Services.WebServices;
 using BraraNor.Utility;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
 
 namespace BraraNor.Services
 {
@@ -26,6 +28,7 @@ namespace BraraNor.Services
 
         public async Task PullZoneSettingsAsync(CancellationToken cancelToken)
         {
+            MessageService.Instance.UpdateSyncStatus("Downloading zone settings");
             var response = await Fetch<IMyZoneSettingsWebService, GetAllConfigResponse>(cancelToken);
 
             // Values keep their ids (observations point at them); values the server dropped go.
@@ -65,6 +68,7 @@ namespace BraraNor.Services
 
         public async Task DownloadInspectionDashboardInfoAsync(CancellationToken cancelToken)
         {
+            MessageService.Instance.UpdateSyncStatus("Downloading dashboard");
             var response = await Fetch<IInspectionDashboardWebService, InspectionDashboardResponse>(cancelToken);
 
             using (var db = ServiceLocator.Current.Get<IInspectionDashboardProviderV2>(true))
@@ -84,6 +88,7 @@ namespace BraraNor.Services
         /// </summary>
         public async Task ChecklistSync(CancellationToken cancelToken)
         {
+            MessageService.Instance.UpdateSyncStatus("Downloading checklists");
             var response = await Fetch<IChecklistWebService, GetInspectionTypesResponse>(cancelToken);
 
             using (var typeDb = ServiceLocator.Current.Get<IInspectionTypeProvider>(true))
@@ -148,6 +153,7 @@ namespace BraraNor.Services
 
         public async Task IncidentDataAsync(CancellationToken cancelToken)
         {
+            MessageService.Instance.UpdateSyncStatus("Downloading incident data");
             var response = await Fetch<IIncidentCustomDataWebService, GetIncidentMetaDataResponse>(cancelToken);
 
             using (var fieldDb = ServiceLocator.Current.Get<ICustomDataFieldProvider>(true))
@@ -171,7 +177,8 @@ namespace BraraNor.Services
         /// </summary>
         public async Task DownloadJhaDefinitionAsync(CancellationToken cancelToken)
         {
-            var json = await ServiceLocator.Current.Get<IJhaDefinitionWebService>().Execute(null, cancelToken);
+            MessageService.Instance.UpdateSyncStatus("Downloading form definitions");
+            var json = await Execute<IJhaDefinitionWebService>(null, cancelToken);
             JsonConvert.DeserializeObject<CollectWebResponse>(json).Validate();
 
             // Each definition is stored as the server sent it, so nothing is lost to a round trip
@@ -185,6 +192,7 @@ namespace BraraNor.Services
 
         public async Task DownloadCategoryGroupsAsync(CancellationToken cancelToken)
         {
+            MessageService.Instance.UpdateSyncStatus("Downloading QR category groups");
             var response = await Fetch<ICategoryGroupWebService, CategoryGroupResponse>(cancelToken);
 
             using (var db = ServiceLocator.Current.Get<ICategoryGroupProvider>(true))
@@ -203,6 +211,7 @@ namespace BraraNor.Services
         /// </summary>
         public async Task PullContractorsAsync(CancellationToken cancelToken)
         {
+            MessageService.Instance.UpdateSyncStatus("Downloading contractors");
             var response = await Fetch<IMyContractorsWebService, GetMyContractorResponse>(cancelToken);
 
             using (var companyDb = ServiceLocator.Current.Get<ICompanyProvider>(true))
@@ -233,6 +242,7 @@ namespace BraraNor.Services
         /// </summary>
         public async Task PullMyProjectsAsync(CancellationToken cancelToken)
         {
+            MessageService.Instance.UpdateSyncStatus("Downloading projects");
             var response = await Fetch<IMyProjectsWebService, GetMyProjectsResponse>(cancelToken);
 
             using (var projectDb = ServiceLocator.Current.Get<IProjectProvider>(true))
@@ -264,6 +274,7 @@ namespace BraraNor.Services
         /// </summary>
         public async Task DownloadActionItemsAsync(CancellationToken cancelToken)
         {
+            MessageService.Instance.UpdateSyncStatus("Downloading action items");
             var contactId = LoginService.Instance.CurrentAccount?.ContactId;
             var request = new ActionItemQueryRequest
             {
@@ -314,6 +325,7 @@ namespace BraraNor.Services
         public async Task GetOpenIssuesAsync(CancellationToken cancelToken)
         {
             SettingsService.Instance.LastKnownIssueDownloadStatus = SyncOperationStatus.Started;
+            Device.BeginInvokeOnMainThread(() => DispatcherService.Instance.OnIssueDownloadStarted(this, EventArgs.Empty));
             try
             {
                 var response = await Fetch<IMyOpenIssuesWebService, OpenIssueFetchResponse>(cancelToken);
@@ -365,10 +377,12 @@ namespace BraraNor.Services
                 }
 
                 SettingsService.Instance.LastKnownIssueDownloadStatus = SyncOperationStatus.Completed;
+                Device.BeginInvokeOnMainThread(() => DispatcherService.Instance.OnIssueDownloadCompleted(this, EventArgs.Empty));
             }
             catch
             {
                 SettingsService.Instance.LastKnownIssueDownloadStatus = SyncOperationStatus.Failed;
+                Device.BeginInvokeOnMainThread(() => DispatcherService.Instance.OnIssueDownloadFailed(this, EventArgs.Empty));
                 throw;
             }
         }
@@ -393,10 +407,33 @@ namespace BraraNor.Services
             where TService : IWebService
             where TResponse : BaseWebServiceResponse
         {
-            var json = await ServiceLocator.Current.Get<TService>().Execute(requestBody, cancelToken);
+            var json = await Execute<TService>(requestBody, cancelToken);
             var response = JsonConvert.DeserializeObject<TResponse>(json);
             response.Validate();
             return response;
+        }
+
+        /// <summary>
+        /// A server that cannot be reached (or answers with an HTTP error) gives ConnectionException
+        /// and one that does not answer in time WebServiceTimeoutException, whose messages the sync
+        /// page shows, as a login does.
+        /// </summary>
+        private static async Task<string> Execute<TService>(string requestBody, CancellationToken cancelToken)
+            where TService : IWebService
+        {
+            try
+            {
+                return await ServiceLocator.Current.Get<TService>().Execute(requestBody, cancelToken);
+            }
+            catch (System.Net.WebException ex)
+            {
+                await Logging.Log.Instance.Write("Download failed - WebException - " + ex.Message);
+                throw new Exceptions.ConnectionException();
+            }
+            catch (TaskCanceledException) when (!cancelToken.IsCancellationRequested)
+            {
+                throw new Exceptions.WebServiceTimeoutException();
+            }
         }
 
         /// <summary>

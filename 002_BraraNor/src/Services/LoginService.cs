@@ -199,6 +199,7 @@ namespace BraraNor.Services
 
             var jsonResponse = await service.Execute(jsonRequest);
             var registrationResponse = JsonConvert.DeserializeObject<RegistrationResponse>(jsonResponse);
+            registrationResponse.Validate();
             return registrationResponse;
         }
 

@@ -80,7 +80,7 @@ namespace BraraNor.Services
 			{
 				string syncContractorObsCounts = SettingsStore.GetValueForKey("ShowContractorObservationCounts");
 				// When the key was never written, it is saved as "true" so later reads find it.
-				if (syncContractorObsCounts == null)
+				if (string.IsNullOrEmpty(syncContractorObsCounts))
 				{
 					SettingsStore.SetValueForKey("ShowContractorObservationCounts", "true");
 					return true;

@@ -93,6 +93,7 @@ namespace BraraNor.Services
             Authenticator.Completed -= OnAuthenticatorCompleted;
             if (!e.IsAuthenticated)
             {
+                Failed("The identity provider did not sign you in.");
                 return;
             }
 
@@ -112,11 +113,20 @@ namespace BraraNor.Services
                     ZoneUrl = zoneUrl
                 };
                 await LoginService.Instance.GetNewRegistrationKeyFromAccountAsync(account);
+                SettingsService.Instance.Username = account.Username;
+                SettingsService.Instance.ZoneUrl = zoneUrl;
+                Xamarin.Forms.Device.BeginInvokeOnMainThread(() => Events.DispatcherService.Instance.OnLogin(this, EventArgs.Empty));
             }
             catch (Exception ex)
             {
                 await Logging.Log.Instance.LogException(ex);
+                Failed(ex.Message);
             }
+        }
+
+        private void Failed(string reason)
+        {
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(() => Events.DispatcherService.Instance.OnSsoFailed(this, new Events.SsoFailedEventArgs("Single sign-on failed: " + reason)));
         }
     }
 }

@@ -306,6 +306,7 @@ namespace BraraNor.Services
                     }
                 }
             }
+            Device.BeginInvokeOnMainThread(() => DispatcherService.Instance.OnIssueUploadCompleted(this, EventArgs.Empty));
         }
 
         public async Task SendJhaForms(IServiceLocator serviceLocator)
@@ -317,6 +318,7 @@ namespace BraraNor.Services
         public async Task SendPttForms(IServiceLocator serviceLocator)
         {
             await SendForms(serviceLocator, "pttform");
+            DispatcherService.Instance.InvokePttCollectionChanged(this, new EventArgs());
         }
 
         /// <summary>
@@ -420,7 +422,22 @@ namespace BraraNor.Services
             where TService : IWebService
             where TResponse : BaseWebServiceResponse
         {
-            var json = await ServiceLocator.Current.Get<TService>().Execute(PrepareJson(body));
+            string json;
+            try
+            {
+                json = await ServiceLocator.Current.Get<TService>().Execute(PrepareJson(body));
+            }
+            catch (System.Net.WebException ex)
+            {
+                // As in DownloadService: an unreachable server shows the connection message, a silent one
+                // the timeout message.
+                await Log("Upload failed - WebException - " + ex.Message);
+                throw new Exceptions.ConnectionException();
+            }
+            catch (TaskCanceledException)
+            {
+                throw new Exceptions.WebServiceTimeoutException();
+            }
             var response = JsonConvert.DeserializeObject<TResponse>(json);
             response.Validate();
             return response;

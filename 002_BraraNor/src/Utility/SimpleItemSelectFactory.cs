@@ -47,6 +47,75 @@ namespace BraraNor.Utility
                 }
             }
 
+            // The contractor observations are recorded for (checklist, observation): the companies
+            // observed on a project (parent, its id), by local id.
+            if (itemType == "Contractor")
+            {
+                using (var db = serviceLocator.Get<IProjectProvider>(true))
+                {
+                    var project = db.SelectById(int.Parse(parentItemId));
+                    return project == null ? new List<MultiSelectItem>()
+                        : project.ObservableCompanies.OrderBy(c => c.Name).Select(c => c.ToMultiSelectItem(false)).ToList();
+                }
+            }
+
+            // An observation's contact: the contacts of its contractor (parent, a local id), by
+            // local id.
+            if (itemType == "Contact")
+            {
+                using (var db = serviceLocator.Get<IContactProvider>(true))
+                {
+                    return db.SelectByCompanyId(int.Parse(parentItemId)).OrderBy(c => c.FullName).Select(c => c.ToMultiSelectItem(false)).ToList();
+                }
+            }
+
+            // The inspection header: the projects on the phone, and a project's segments and
+            // inspectors (none before a project is chosen); identifiers are ids.
+            if (itemType == "Project")
+            {
+                using (var db = serviceLocator.Get<IProjectProvider>(true))
+                {
+                    return db.SelectAll().OrderBy(p => p.title).Select(p => p.ToMultiSelectItem()).ToList();
+                }
+            }
+            if (itemType == "Segment")
+            {
+                using (var db = serviceLocator.Get<ISegmentProvider>(true))
+                {
+                    return db.SelectByProjectId(int.Parse(parentItemId)).OrderBy(s => s.name).Select(s => new MultiSelectItem(s.Id, s.name)).ToList();
+                }
+            }
+            if (itemType == "Inspector")
+            {
+                using (var db = serviceLocator.Get<IProjectProvider>(true))
+                {
+                    var project = db.SelectById(int.Parse(parentItemId));
+                    return project == null ? new List<MultiSelectItem>()
+                        : project.Inspectors.OrderBy(c => c.FullName).Select(c => c.ToMultiSelectItem(false)).ToList();
+                }
+            }
+
+            // The JHA/PTT entity selects: a project's contractors or contacts, or every contractor;
+            // identifiers are server ids, which the forms send.
+            if (itemType == "JHA_Contractor" || itemType == "JHA_Contact")
+            {
+                using (var db = serviceLocator.Get<IProjectProvider>(true))
+                {
+                    var project = db.SelectById(int.Parse(parentItemId));
+                    var items = project == null ? new MultiSelectItem[0] : itemType == "JHA_Contact"
+                        ? project.ObservableContacts.Where(c => c.ServerId.HasValue).OrderBy(c => c.FullName).Select(c => c.ToMultiSelectItem(true)).ToArray()
+                        : project.ObservableCompanies.Where(c => c.ServerId.HasValue).OrderBy(c => c.Name).Select(c => c.ToMultiSelectItem(true)).ToArray();
+                    return items.ToList();
+                }
+            }
+            if (itemType == "AllPossibleCompanies")
+            {
+                using (var db = serviceLocator.Get<ICompanyProvider>(true))
+                {
+                    return db.SelectAll().Where(c => c.ServerId.HasValue).OrderBy(c => c.Name).Select(c => c.ToMultiSelectItem(true)).ToList();
+                }
+            }
+
             using (var db = serviceLocator.Get<IIssueProvider>(true))
             {
                 switch (itemType)

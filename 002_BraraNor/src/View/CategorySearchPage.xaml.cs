@@ -1,6 +1,5 @@
 using BraraNor.DataProvider;
 using BraraNor.DataProvider.Abstraction;
-using BraraNor.Domain.SearchResults;
 using BraraNor.Resources;
 using BraraNor.Services;
 using BraraNor.ViewModel;

@@ -4,7 +4,7 @@ using Xamarin.Forms.Xaml;
 
 namespace BraraNor.View {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class CompanyCreatePage : BraraNor.View.Custom.GarnoTecPopupPage {
+    public partial class CompanyCreatePage : GarnoTecPopupPage {
         public CompanyCreatePage() {
             this.InitializeComponent();
         }

@@ -15,5 +15,14 @@ namespace BraraNor.View
             ViewModel = new MainViewModel(this);
             BindingContext = ViewModel;
         }
+
+        /// <summary>
+        /// When the menu shows, the server's latest app version is checked (once per menu) for the upgrade banner.
+        /// </summary>
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            await ((MainViewModel)ViewModel).CheckForNewAppVersionAsync();
+        }
     }
 }

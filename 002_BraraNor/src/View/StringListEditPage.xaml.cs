@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 
 using XLabs.Forms.Controls;
-using MR.Gestures;
 using Rg.Plugins.Popup.Extensions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using BraraNor.DataProvider.Abstraction;
+using BraraNor.Events;
 using BraraNor.Services;
 using BraraNor.ViewModel.ListItems;
 
@@ -17,6 +18,9 @@ namespace BraraNor.ViewModel
         public ActionItemsListViewModel()
         {
             Title = LabelService.Instance.GetLabel("ActionItem.menuTitle");
+            // A push about a new action item refreshes the live list; a sync downloads the list again.
+            ViewModelLocator.Instance.Register<ActionItemsListViewModel>(this);
+            DispatcherService.Instance.SyncEvent += async (sender, e) => await Refresh();
         }
 
         public ObservableCollection<ActionItemViewModel> Items { get; } = new ObservableCollection<ActionItemViewModel>();
@@ -53,11 +57,11 @@ namespace BraraNor.ViewModel
         }
 
         /// <summary>
-        /// Opens an action item; the action items issue joins it to the detail page.
+        /// Opens an action item's detail page, where the user sets their progress.
         /// </summary>
         public Task Select(ActionItemViewModel item)
         {
-            return Task.CompletedTask;
+            return NavigationDelegate.PushModalAsync("BraraNor.View.ActionItemDetailPage", new ActionItemDetailViewModel(item));
         }
     }
 }

@@ -61,8 +61,8 @@ namespace BraraNor.ViewModel
 				// refreshed by searching.
 				foreach (var i in CategoryProvider.SelectRecentParentCategories(5))
 				{
-					var safeCnt = CategoryProvider.SelectSafeObservationCount(ObservationProvider, CategoryProvider, UnsafeDetailsProvider, i.Id, InspectionTypeId);
-					var unsafeCnt = CategoryProvider.SelectUnsafeObservationCount(ObservationProvider, CategoryProvider, UnsafeDetailsProvider, i.Id, InspectionTypeId);
+					var safeCnt = CategoryProvider.SelectSafeObservationCount(ObservationProvider, CategoryProvider, UnsafeDetailsProvider, i.Id, InspectionId, null, null);
+					var unsafeCnt = CategoryProvider.SelectUnsafeObservationCount(ObservationProvider, CategoryProvider, UnsafeDetailsProvider, i.Id, InspectionId, null, null);
 
 					var vm = new CategorySearchResultListItemViewModel(i.Id, i.ParentId, i.Label,
 						(i.InspectionTypeIdFK > 0) ? i.InspectionType.label : string.Empty, safeCnt, unsafeCnt);
@@ -83,7 +83,7 @@ namespace BraraNor.ViewModel
 
 				//Get the matching category groups on the current inspection type
 				superInspTypeCategories = InspectionTypeId > 0 ? 
-					all.Where(c => (InspectionTypeId > 0 && c.InspectionTypeIdFK == InspectionTypeId)).ToArray() : 
+					all.Where(c => !c.ParentId.HasValue && (InspectionTypeId > 0 && c.InspectionTypeIdFK == InspectionTypeId)).ToArray() : 
 					Enumerable.Empty<Category>();
 
 				//Get the matching category groups in other inspection types. 
@@ -201,10 +201,10 @@ namespace BraraNor.ViewModel
 																		   c.Label.IndexOf(spaceAndLabelText, StringComparison.CurrentCultureIgnoreCase) >= 0).ToArray())
 					{
 						var safeCnt = CategoryProvider.SelectSafeObservationCount(ObservationProvider, CategoryProvider, UnsafeDetailsProvider,
-							i.Id, InspectionId);
+							i.Id, InspectionId, null, null);
 
 						var unsafeCnt = CategoryProvider.SelectUnsafeObservationCount(ObservationProvider, CategoryProvider, UnsafeDetailsProvider,
-															i.Id, InspectionId);
+															i.Id, InspectionId, null, null);
 
 						var vm = new CategorySearchResultListItemViewModel(i.Id, i.ParentId, i.Label,
 							string.Empty, safeCnt, unsafeCnt);
@@ -216,10 +216,10 @@ namespace BraraNor.ViewModel
 																		  c.Label.IndexOf(spaceAndLabelText, StringComparison.CurrentCultureIgnoreCase) >= 0).ToArray())
 					{
 						var safeCnt = CategoryProvider.SelectSafeObservationCount(ObservationProvider, CategoryProvider, UnsafeDetailsProvider,
-										i.Id, InspectionId);
+										i.Id, InspectionId, null, null);
 
 						var unsafeCnt = CategoryProvider.SelectUnsafeObservationCount(ObservationProvider, CategoryProvider, UnsafeDetailsProvider,
-															i.Id, InspectionId);
+															i.Id, InspectionId, null, null);
 
 						//Nullable check
 						var inspectionType = (i.InspectionTypeIdFK > 0 && i.InspectionTypeFromDb(InspectionTypeProvider) is { }) ?
@@ -234,10 +234,10 @@ namespace BraraNor.ViewModel
 																	  c.Label.IndexOf(spaceAndLabelText, StringComparison.CurrentCultureIgnoreCase) >= 0).ToArray())
 					{
 						var safeCnt = CategoryProvider.SelectSafeObservationCount(ObservationProvider, CategoryProvider, UnsafeDetailsProvider,
-										i.Id, InspectionId);
+										i.Id, InspectionId, null, null);
 
 						var unsafeCnt = CategoryProvider.SelectUnsafeObservationCount(ObservationProvider, CategoryProvider, UnsafeDetailsProvider,
-															i.Id, InspectionId);
+															i.Id, InspectionId, null, null);
 
 						// The subtitle is the parent label, then the parent's inspection type when
 						// found, for example "Scaffolding, Site walk". It is empty if there is no

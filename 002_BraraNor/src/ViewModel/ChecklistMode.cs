@@ -10,5 +10,10 @@ namespace BraraNor.ViewModel
         /// QrCode means the list comes from a scanned code.
         /// </summary>
         QrCode,
+        /// <summary>
+        /// Totals are counted per parent category: each group is a parent category of the
+        /// inspection type (or the one found by a search) and its items are the subcategories.
+        /// </summary>
+        Observation,
     }
 }

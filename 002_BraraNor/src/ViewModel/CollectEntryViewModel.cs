@@ -185,7 +185,7 @@ namespace BraraNor.ViewModel
             var saved = await this.SaveFormAsync();
             if (saved)
             {
-                await NavigationDelegate.PopAsync(isAnimated: true);
+                await NavigationDelegate.PopAsync(animated: true);
             }
         }
         /// <summary>
@@ -258,8 +258,8 @@ namespace BraraNor.ViewModel
             var formJson = JsonConvert.SerializeObject(CurrentForm);
             Sl.Get<IStorageService>(forceNewInstance: false).SaveTextToFile(
                 text: formJson,
-                folderPath: formFolder,
-                filename: $"{CurrentForm.FormId}.json");
+                folder: formFolder,
+                fileName: $"{CurrentForm.FormId}.json");
             // Runs only after the file is written, so anything the subclass notifies will see the
             // saved form.
             CallDispather();

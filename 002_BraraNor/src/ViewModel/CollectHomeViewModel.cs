@@ -71,8 +71,8 @@ namespace BraraNor.ViewModel
         {
             await Log.Instance.Write($"Deleting Collect form from {formFolder}...");
             Sl.Get<IStorageService>(forceNewInstance: false).DeleteFile(
-                folderPath: formFolder,
-                filename: jhaListItem.FileName);
+                folder: formFolder,
+                fileName: jhaListItem.FileName);
 
             CallDispatcher();
         }
@@ -91,7 +91,7 @@ namespace BraraNor.ViewModel
             var listItems = files.Select(f => new CollectListItemViewModel(f)).ToList();
             var unsynchedJhaListItemsGroup = new ListItemGroup<IListViewItemViewModel>(
                 name: LabelCodes.UnsynchedJhaHeader,
-                items: listItems);
+                listItems: listItems);
 
             groupedListItems.Add(newFormItemsGroup);
             // An empty folder shows only the "add new" group, with no empty header.

@@ -1,7 +1,6 @@
 using System;
 using BraraNor.Services;
 using System.Threading.Tasks;
-using BraraNor.Tools;
 
 namespace BraraNor.ViewModel
 {

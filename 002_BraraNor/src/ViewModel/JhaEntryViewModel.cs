@@ -1,5 +1,4 @@
 using System;
-using BraraNor.Controls;
 using BraraNor.DataProvider.Abstraction;
 using BraraNor.Events;
 using BraraNor.Logging;
@@ -8,12 +7,9 @@ using BraraNor.Services;
 using BraraNor.Services.Abstraction;
 using BraraNor.Utility;
 using BraraNor.View;
-using BraraNor.ViewModelCommand;
-using XLabs.Ioc;
 using Xamarin.Forms;
 using BraraNor.ViewModel.ListItems;
 using BraraNor.ViewModel.ListItems.Abstraction;
-using BraraNor.View.SwipeCell;
 using BraraNor.Delegates;
 
 namespace BraraNor.ViewModel

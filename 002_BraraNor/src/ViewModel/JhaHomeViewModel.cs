@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using BraraNor.Controls;
 using BraraNor.DataProvider.Abstraction;
 using BraraNor.Events;
 using BraraNor.Logging;
@@ -9,12 +8,9 @@ using BraraNor.Services;
 using BraraNor.Services.Abstraction;
 using BraraNor.Utility;
 using BraraNor.View;
-using BraraNor.ViewModelCommand;
-using XLabs.Ioc;
 using Xamarin.Forms;
 using BraraNor.ViewModel.ListItems;
 using BraraNor.ViewModel.ListItems.Abstraction;
-using BraraNor.View.SwipeCell;
 using BraraNor.Delegates;
 
 namespace BraraNor.ViewModel
@@ -43,11 +39,10 @@ namespace BraraNor.ViewModel
 
         /// <summary>
         /// Removes the handlers so the singleton dispatcher no longer keeps this instance alive.
-        /// LogoutEvent is detached too, although this class never attaches it.
         /// </summary>
         public override void Dispose()
         {
-            DispatcherService.Instance.LogoutEvent -= OnCollectionChanged;
+            DispatcherService.Instance.LogoutEvent -= OnLogout;
             DispatcherService.Instance.JhaCollectionChangedEvent -= OnCollectionChanged;
         }
 

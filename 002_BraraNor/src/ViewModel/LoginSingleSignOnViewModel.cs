@@ -9,7 +9,6 @@ using BraraNor.Services;
 using BraraNor.Services.Abstraction;
 using BraraNor.Utility;
 using BraraNor.View;
-using BraraNor.ViewModelCommand;
 using Xamarin.Forms;
 
 namespace BraraNor.ViewModel

@@ -26,9 +26,16 @@ namespace BraraNor.ViewModel
             username = SettingsService.Instance.Username;
             serverUrl = SettingsService.Instance.ZoneUrl;
             LoginCommand = GetCommand(LoginAsync);
+            SsoCommand = GetCommand(() => NavigationDelegate.PushPopupAsync("BraraNor.View.LoginSingleSignOnPage",
+                new LoginSingleSignOnViewModel { ServerUrl = ServerUrl }, NavigationDelegate));
         }
 
         public ICommand LoginCommand { get; }
+
+        /// <summary>
+        /// Opens the single sign-on popup for the zone URL entered so far.
+        /// </summary>
+        public ICommand SsoCommand { get; }
 
         public string Username
         {

@@ -55,7 +55,7 @@ namespace BraraNor.ViewModel
             }
         }
         
-        public string CancelButtonText => LabelCodes.Close;
+        public string CancelText => LabelCodes.Close;
 
         T newItem;
         public T NewItem

@@ -7,9 +7,7 @@ using BraraNor.DataProvider.Abstraction;
 using BraraNor.Model;
 using BraraNor.Services;
 using BraraNor.Utility;
-using BraraNor.Utility.Command;
 using BraraNor.View;
-using BraraNor.ViewModel.Extensions;
 using Xamarin.Forms;
 using BraraNor.ViewModel.Enumerations;
 
@@ -124,7 +122,7 @@ namespace BraraNor.ViewModel
         /// </summary>
         private async Task Delete(ObservationListItemViewModel item)
         {
-            ObservationService.Instance.DeleteObservationsAndRelatedData(item.ObservationId);
+            ObservationService.Instance.DeleteObservationsAndRelatedData(new[] { item.ObservationId });
 
             try
             {

@@ -93,8 +93,7 @@ namespace BraraNor.ViewModel
                         await NavigationDelegate.PushAsync("BraraNor.View.SupportContactView", new SupportContactViewModel(SupportContactMode.Feedback, account));
                         break;
                     case SupportType.EMAIL_SUPPORT:
-                        // account is still null here, so the From field starts empty for support
-                        // requests, unlike feedback.
+                        account = LoginService.Instance.CurrentAccount;
                         await NavigationDelegate.PushAsync("BraraNor.View.SupportContactView", new SupportContactViewModel(SupportContactMode.Issue, account));
                         break;
                     case SupportType.ACCOUNT_PASSWORD_CHANGE:

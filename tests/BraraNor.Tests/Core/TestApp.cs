@@ -38,9 +38,10 @@ namespace BraraNor.Tests.Core
                     Device.PlatformServices = new TestPlatformServices();
                 }
 
-                DependencyService.Register<ISettingsStore, FileSettingsStore>();
                 platformReady = true;
             }
+
+            DependencyService.Register<ISettingsStore, FileSettingsStore>();
 
             ServiceLocator.Current.UnregisterAll();
             App.RegisterServices();

@@ -1,5 +1,10 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
 using AndroidDevice;
 using BraraNor.Tests.Web;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace BraraNor.Tests.Login
@@ -49,14 +54,104 @@ namespace BraraNor.Tests.Login
             Assert.Contains("Please Tap to Login", device.Run("menu"));
         }
 
+        [Fact]
+        public void RefusedTokenDuringSync_AsksForThePassword_ThenTheSyncGoesOn()
+        {
+            using var server = new ZoneServer();
+            using var device = Start(server);
+            WaitForSync(device, LogIn(device, "jsmith", "Safety#2024"));
+            using (var http = new HttpClient())
+            {
+                http.PostAsync(server.Url + "/admin/endSessions", new StringContent("{\"username\":\"jsmith\"}")).Result.EnsureSuccessStatusCode();
+            }
+
+            device.Run("menu");
+            Assert.Contains("[ReauthenticatePage] (top)", device.Run("tap SyncButton"));
+            device.Run("enter \"Enter Password\" Wrong#2024");
+            var screen = device.Run("tap Continue");
+            Assert.Contains("[ReauthenticatePage] (top)", screen);
+            Assert.Contains("Label: Invalid user name or password.", screen);
+
+            device.Run("enter \"Enter Password\" Safety#2024");
+            screen = WaitForSync(device, device.Run("tap Continue"));
+            // The popup opened a new session and the sync ran on to its end (its page closed).
+            Assert.DoesNotContain("[ReauthenticatePage]", screen);
+            Assert.DoesNotContain("[SyncPage]", screen);
+            var sessions = server.State().Result["tokens"].Children<JProperty>();
+            Assert.Single(sessions, t => (string)t.Value["username"] == "jsmith");
+        }
+
+        [Theory]
+        [InlineData("jsmith", null, "(Jordan Smith | Northwind Demo) #MenuHeader")]
+        [InlineData("nobody", "Single sign-on failed: No account in this zone for 'nobody'.", "Please Tap to Login")]
+        public void SingleSignOn_ThroughTheIdentityProvider_AndBackThroughTheRedirectLink(string user, string alert, string menuHeader)
+        {
+            using var server = new ZoneServer();
+            using var device = Start(server);
+            device.Run("tap SsoButton");
+            device.Run("enter SsoServerUrlEntry demo.braranor.example");
+            var screen = device.Run("tap SsoContinueButton");
+            const string browser = "to another app: android.intent.action.VIEW ";
+            var signIn = screen.Split('\n').Single(l => l.StartsWith(browser)).Substring(browser.Length).Trim();
+
+            // The browser: the user signs in at the identity provider, which sends it to the app's link.
+            string link;
+            using (var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }))
+            {
+                link = http.GetAsync(signIn + "&username=" + user).Result.Headers.Location.ToString();
+            }
+            screen = WaitForSync(device, device.Run("open " + link));
+            if (alert != null)
+            {
+                Assert.Contains(alert, screen);
+                device.Run("answer Okay");
+            }
+            Assert.Contains(menuHeader, device.Run("menu"));
+        }
+
+        [Fact]
+        public void RestartAfterLogin_StartsLoggedIn()
+        {
+            using var server = new ZoneServer();
+            var data = Path.Combine(Path.GetTempPath(), "braranor-restart-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                using (var device = Start(server, data))
+                {
+                    WaitForSync(device, LogIn(device, "jsmith", "Safety#2024"));
+                }
+                using (var device = Start(server, data))
+                {
+                    Assert.DoesNotContain("[LoginPage]", device.Screen());
+                    Assert.Contains("(Jordan Smith | Northwind Demo) #MenuHeader", device.Run("menu"));
+                }
+            }
+            finally
+            {
+                Directory.Delete(data, true);
+            }
+        }
+
+        /// <summary>
+        /// Waits while the sync page is open (the sync runs).
+        /// </summary>
+        private static string WaitForSync(DeviceSession device, string screen)
+        {
+            for (int i = 0; i < 30 && screen.Contains("[SyncPage]"); i++)
+            {
+                screen = device.Run("wait 1");
+            }
+            return screen;
+        }
+
         /// <summary>
         /// The device pointed at the server, with the device's own settings store also when an
         /// earlier test put its file store in place (Dispose puts the file store back for the tests after).
         /// </summary>
-        private static DeviceSession Start(ZoneServer server)
+        private static DeviceSession Start(ZoneServer server, string dataDir = null)
         {
             Xamarin.Forms.DependencyService.Register<BraraNor.Utility.ISettingsStore, BraraNor.Droid.Implementations.SettingsStore>();
-            return DeviceSession.Start(server.Url);
+            return DeviceSession.Start(server.Url, dataDir);
         }
 
         private static string LogIn(DeviceSession device, string user, string password)

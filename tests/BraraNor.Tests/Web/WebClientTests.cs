@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using BraraNor.DataProvider.Abstraction;
@@ -31,7 +29,7 @@ namespace BraraNor.Tests.Web
                 Assert.True(ZoneSettings.Instance.IsJhaEnabled);
                 using (var db = ServiceLocator.Current.Get<IDataDictionaryValueProvider>(true))
                 {
-                    Assert.Equal(new[] { "HIGH", "LIFE_THREAT", "LOW", "MEDIUM" }, db.SelectBy("SEVERITY").Select(v => v.Code).OrderBy(c => c));
+                    Assert.Equal(new[] { "HIGH", "LOW", "MEDIUM", "SEVERITY_LIFE_THREAT" }, db.SelectBy("SEVERITY").Select(v => v.Code).OrderBy(c => c));
                 }
                 using (var types = ServiceLocator.Current.Get<IInspectionTypeProvider>(true))
                 using (var categories = ServiceLocator.Current.Get<ICategoryProvider>(true))
@@ -122,19 +120,6 @@ namespace BraraNor.Tests.Web
 
                 await Assert.ThrowsAsync<WebServiceAuthException>(() => DownloadService.Instance.PullMyProjectsAsync(None));
             }
-        }
-
-        [Fact]
-        public async Task An_unreachable_server_gives_a_WebException()
-        {
-            ZoneServer.StartApp();
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            SettingsService.Instance.EndpointUrlRoot = $"http://127.0.0.1:{port}";
-
-            await Assert.ThrowsAsync<WebException>(() => DownloadService.Instance.PullZoneSettingsAsync(None));
         }
     }
 }

@@ -28,9 +28,8 @@ namespace BraraNor.View.ListItems
             // type.
             var observationVM = item as ObservationListItemViewModel; if (observationVM != null)
             {
-                // Only Safe gets SafeTemplate; every other BehaviorType value shares
-                // UnsafeTemplate.
-                if (observationVM.ObservationType != Model.BehaviorType.Safe) return UnsafeTemplate;
+                // Only Safe gets SafeTemplate; Unsafe gets UnsafeTemplate.
+                if (observationVM.ObservationType != ViewModel.Enumerations.ObservationType.Safe) return UnsafeTemplate;
                 return SafeTemplate;
             }
             else

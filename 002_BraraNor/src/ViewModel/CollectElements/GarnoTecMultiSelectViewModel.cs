@@ -58,7 +58,7 @@ namespace BraraNor.ViewModel.CollectElements
 
 		/// <summary>
 		/// When the parent changes, this element hides if the parent was cleared (ValueId 0 or
-		/// less) and resets its stored value. The new parent id is kept for filtering the next
+		/// less) and clears its selection. The new parent id is kept for filtering the next
 		/// list.
 		/// </summary>
 		private void OnValuePickerValueChanged(object sender, ValuePickerValueChangedEventArgs e)
@@ -67,8 +67,7 @@ namespace BraraNor.ViewModel.CollectElements
 			{
 				IsVisible = e.ValueId > 0;
 				//clear our stored values
-				ValueId = 0;
-				Value = null;
+				SelectedItems = null;
 
 				//update our parent selected value id
 				parentSelectedValueId = e.ValueId.ToString();
@@ -87,7 +86,7 @@ namespace BraraNor.ViewModel.CollectElements
 			if (response == null)
 				return;
 
-			var items = response.ToMultiSelectItems(EntityManager.Instance.GetEntityMapper(Entity));
+			var items = response.ToMultiSelectItems(Sl);
 			SelectedItems = items;
 		}
 	}

@@ -95,7 +95,7 @@ namespace BraraNor.ViewModel.CollectElements
 				return;
 
 			//load item
-			var item = response.ToMultiSelectItem(EntityManager.Instance.GetEntityMapper(Entity));
+			var item = response.ToMultiSelectItem(Sl);
 			//set identifier
 			selectedItemId = item?.Identifier;
 			//set displayvalue

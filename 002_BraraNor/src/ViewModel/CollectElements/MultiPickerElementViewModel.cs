@@ -18,15 +18,15 @@ namespace BraraNor.ViewModel.CollectElements
 			Id = element.ElementId;
 			if (response != null)
 			{
-				// The join keeps only options whose Value matches a stored id. Stored ids with no
+				// The join keeps only options whose Key matches a stored id. Stored ids with no
 				// matching option are dropped, and the order follows element.Options.
 				SelectedItems = element.Options
-					.Join(response.Value, o => o.Value, selectedId => selectedId, (o, selectedId) => new MultiSelectItem(o.Value, o.Key, true, false, MultiSelectItemType.Generic))
+					.Join(response.Value, o => o.Key, selectedId => selectedId, (o, selectedId) => new MultiSelectItem(o.Key, o.Value, true, false, MultiSelectItemType.Generic))
 					.ToArray();
 			}
 			// The full option list, all unselected. The popup receives the current selection
 			// separately.
-			items = element.Options.Select(o => new MultiSelectItem(o.Value, o.Key, false, false, MultiSelectItemType.Generic)).ToArray();
+			items = element.Options.Select(o => new MultiSelectItem(o.Key, o.Value, false, false, MultiSelectItemType.Generic)).ToArray();
 			Command = GetCommand(ShowListItemsAsync);
 			NavigationDelegate = navigationDelegate;
 		}
@@ -49,7 +49,7 @@ namespace BraraNor.ViewModel.CollectElements
 
 		private async Task ShowListItemsAsync()
 		{
-			MultiItemSelectViewModel viewModel = new MultiItemSelectViewModel(null, SelectedItems, Title, null, false, OnSave);
+			MultiItemSelectViewModel viewModel = new MultiItemSelectViewModel(null, SelectedItems, Label, null, false, OnSave);
 			viewModel.DisplaySelectableItems(items.ToList());
 			await NavigationDelegate.PushPopupAsync("BraraNor.View.MultiItemSelectPage", viewModel, NavigationDelegate);
 		}

@@ -72,7 +72,7 @@ namespace BraraNor.ViewModel.CollectElements
 		{
 			get
 			{
-				return (bool)Element.Required;
+				return Element.IsRequired();
 			}
 		}
 

@@ -15,15 +15,15 @@ namespace BraraNor.ViewModel.CollectElements
         private readonly MultiSelectItem[] items;
 
         public SingleSelectListViewModel(SingleSelectListElement element, SingleSelectListResponse response, INavigationDelegate navigationDelegate)
-            : base(element.Label, element?.GetKeyByValue(response?.Value), 0, element.IsRequired(), null, true)
+            : base(element.Label, element.Options?.FirstOrDefault(o => o.Key == response?.Value)?.Value, 0, element.IsRequired(), null, true)
         {
             Command = GetCommand(ShowListAsync);
             NavigationDelegate = navigationDelegate;
             Id = element.ElementId;
 
-            // An option starts selected when its value equals the stored response value. The popup
+            // An option starts selected when its key equals the stored response value. The popup
             // list shares these same item objects.
-            this.items = element.Options.Select(i => new MultiSelectItem(i.Value, i.Key, i.Value == response?.Value)).ToArray();
+            this.items = element.Options.Select(i => new MultiSelectItem(i.Key, i.Value, i.Key == response?.Value)).ToArray();
             if (response != null)
             {
                 // If several options share that value, the first one supplies the shown value, id

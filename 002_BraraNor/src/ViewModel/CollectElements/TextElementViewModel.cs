@@ -1,7 +1,6 @@
 using BraraNor.Model.Collect.Elements;
 using BraraNor.Model.Collect.Responses;
 using BraraNor.Delegates;
-using BraraNor.Constants;
 
 namespace BraraNor.ViewModel.CollectElements
 {

@@ -3,7 +3,6 @@ using BraraNor.ExtensionMethods;
 using BraraNor.Services;
 using BraraNor.Utility;
 using System;
-using XLabs.Ioc;
 
 namespace BraraNor.ViewModel.CustomControls
 {

@@ -1,0 +1,64 @@
+using System.Linq;
+using AndroidDevice;
+using BraraNor.Tests.Core;
+using BraraNor.Tests.Web;
+using BraraNor.Utility;
+using Xunit;
+
+namespace BraraNor.Tests.Checklist
+{
+    public class ChecklistTests : System.IDisposable
+    {
+        public void Dispose()
+        {
+            Xamarin.Forms.DependencyService.Register<ISettingsStore, FileSettingsStore>();
+        }
+
+        [Fact]
+        public void SafeTapsAndALongPressCount_AreTotalled_FinishNeedsTheRequiredField_ThenFinishAndSyncUploadsThem()
+        {
+            using var server = new ZoneServer();
+            Xamarin.Forms.DependencyService.Register<ISettingsStore, BraraNor.Droid.Implementations.SettingsStore>();
+            using var device = DeviceSession.Start(server.Url);
+            device.Run("enter UserNameEntry jsmith");
+            device.Run("enter PasswordEntry Safety#2024");
+            device.Run("enter ServerUrlEntry demo.braranor.example");
+            var screen = device.Run("tap LoginButton");
+            for (int i = 0; i < 30 && screen.Contains("[SyncPage]"); i++)
+            {
+                screen = device.Run("wait 1");
+            }
+            device.Run("menu");
+            device.Run("tap Inspections");
+            device.Run("tap NewInspection");
+            device.Run("tap Required");
+            device.Run("tap Harbor View Tower");
+            Assert.Contains("[CheckListPage] (top)", device.Run("tap StartInspectionButton"));
+
+            device.Run("tap Required");
+            device.Run("tap Apex Electrical");
+            device.Run("tap Fall protection");
+            device.Run("tap SafeButton @ Ladders");
+            device.Run("longpress SafeButton @ Guardrails");
+            screen = device.Run("answer 4");
+            Assert.Contains("group: Fall protection | (5,0)", screen);
+            Assert.Contains("- Guardrails | [4] #SafeButton", screen);
+
+            Assert.Contains("Please complete all required fields.\nCrew foreman", device.Run("tap Finished").Replace("\r", ""));
+            device.Run("answer Okay");
+            device.Run("enter (Required) Sam Lee");
+            Assert.Contains("Safe Observations: 5", device.Run("tap Finished"));
+            device.Run("tap FinishAndSyncButton");
+            screen = device.Run("tap QuickSyncButton");
+            for (int i = 0; i < 30 && screen.Contains("[SyncPage]"); i++)
+            {
+                screen = device.Run("wait 1");
+            }
+
+            var state = server.State().Result;
+            Assert.Equal("Sam Lee", (string)state["inspections"].Single()["body"]["customData"][0]["text"]);
+            Assert.Equal(new[] { ("Ladders", 1), ("Guardrails", 4) },
+                state["observations"].Select(o => ((string)o["safetySubCategoryLabel"], (int)o["count"])));
+        }
+    }
+}

@@ -1,0 +1,83 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using AndroidDevice;
+using BraraNor.Tests.Web;
+using Xunit;
+
+namespace BraraNor.Tests.Forms
+{
+    /// <summary>
+    /// A JHA form filled on the device, saved on the phone and sent by the next sync.
+    /// </summary>
+    public class FormsTests : IDisposable
+    {
+        public void Dispose()
+        {
+            Xamarin.Forms.DependencyService.Register<BraraNor.Utility.ISettingsStore, BraraNor.Tests.Core.FileSettingsStore>();
+        }
+
+        [Fact]
+        public async Task JhaForm_SavedWithItsRequiredAnswers_IsSentByTheNextSync()
+        {
+            using var server = new ZoneServer();
+            using var device = LogIn(server);
+            device.Run("menu");
+            device.Run("tap JHA");
+            device.Run("tap Start New");
+            Assert.Contains("alert \"Required Fields\"", device.Run("tap SaveForm"));
+            device.Run("answer Okay");
+
+            Pick(device, "project", "Harbor View Tower");
+            device.Run("tap task");
+            device.Run("enter TextField Pour concrete");
+            device.Run("tap CommentSaveButton");
+            Pick(device, "risk", "Medium");
+            Pick(device, "tools", "4");
+            Pick(device, "briefing", "2");
+            Assert.Contains("Label: 4.00", device.Screen());
+            var screen = device.Run("tap SaveForm");
+            Assert.Contains("group: Not Synced", screen);
+
+            device.Run("menu");
+            device.Run("tap SyncButton");
+            WaitWhile(device.Run("tap QuickSyncButton"), device, "[SyncPage]");
+            var form = (await server.State())["forms"].Single()["form"];
+            Assert.Equal("fd-jha-1", (string)form["formDefinitionId"]);
+            Assert.Equal("M", (string)form["responses"]["risk"]["value"]);
+            Assert.Equal("4.00", (string)form["responses"]["readiness"]["value"]);
+            device.Run("menu");
+            Assert.DoesNotContain("Not Synced", device.Run("tap JHA"));
+        }
+
+        private static void Pick(DeviceSession device, string element, string item)
+        {
+            // The picker fills its list a moment after it opens.
+            WaitWhile(device.Run("tap " + element), device, "[SimpleItemSelectPage]", "- " + item);
+            device.Run("tap " + item);
+        }
+
+        private static string WaitWhile(string screen, DeviceSession device, string shown, string missing = null)
+        {
+            for (int i = 0; i < 60 && screen.Contains(shown) && (missing == null || !screen.Contains(missing + Environment.NewLine)); i++)
+            {
+                screen = device.Run("wait 0.5");
+            }
+            return screen;
+        }
+
+        /// <summary>
+        /// Logs jsmith in on the device, as LoginTests does, and waits for the first sync's page to close.
+        /// </summary>
+        private static DeviceSession LogIn(ZoneServer server)
+        {
+            Xamarin.Forms.DependencyService.Register<BraraNor.Utility.ISettingsStore, BraraNor.Droid.Implementations.SettingsStore>();
+            var device = DeviceSession.Start(server.Url);
+            device.Run("enter UserNameEntry jsmith");
+            device.Run("enter PasswordEntry Safety#2024");
+            device.Run("enter ServerUrlEntry demo.braranor.example");
+            WaitWhile(device.Run("tap LoginButton"), device, "[SyncPage]");
+            return device;
+        }
+    }
+}

@@ -82,5 +82,43 @@ namespace BraraNor
             locator.Register<UploadService, UploadService>();
             locator.Register<SsoService, SsoService>();
         }
+
+        /// <summary>
+        /// Puts the mock web services (Services/Mock) in place of the real ones: every web service then answers
+        /// with the replies given to it through IMockWebService.SetResponseData, and none reaches a server.
+        /// </summary>
+        public static void RegisterMockWebServices()
+        {
+            var locator = ServiceLocator.Current;
+
+            locator.Register<Services.Abstraction.ILoginWebService, Services.Mock.MockLoginWebService>();
+            locator.Register<Services.Abstraction.WebServices.IRegisterSsoWebService, Services.Mock.MockRegisterSsoWebService>();
+            locator.Register<Services.Abstraction.WebServices.ISsoConfigWebService, Services.Mock.MockSsoConfigWebService>();
+            locator.Register<Services.Abstraction.WebServices.IPasswordPolicyWebService, Services.Mock.MockPasswordPolicyWebService>();
+            locator.Register<Services.Abstraction.WebServices.IPasswordRecoveryWebService, Services.Mock.MockPasswordRecoveryWebService>();
+            locator.Register<Services.Abstraction.WebServices.IChangePasswordWebService, Services.Mock.MockChangePasswordWebService>();
+            locator.Register<Services.Abstraction.WebServices.IAppVersionWebService, Services.Mock.MockAppVersionWebService>();
+            locator.Register<Services.Abstraction.WebServices.IMyZoneSettingsWebService, Services.Mock.MockMyZoneSettingsWebService>();
+            locator.Register<Services.Abstraction.WebServices.IHandheldSettingsWebService, Services.Mock.MockHandheldSettingsWebService>();
+            locator.Register<Services.Abstraction.WebServices.IInspectionDashboardWebService, Services.Mock.MockInspectionDashboardWebService>();
+            locator.Register<Services.Abstraction.WebServices.IChecklistWebService, Services.Mock.MockChecklistWebService>();
+            locator.Register<Services.Abstraction.WebServices.IIncidentCustomDataWebService, Services.Mock.MockIncidentCustomDataWebService>();
+            locator.Register<Services.Abstraction.WebServices.IJhaDefinitionWebService, Services.Mock.MockJhaDefinitionWebService>();
+            locator.Register<Services.Abstraction.WebServices.ICategoryGroupWebService, Services.Mock.MockCategoryGroupWebService>();
+            locator.Register<Services.Abstraction.WebServices.IMyContractorsWebService, Services.Mock.MockMyContractorsWebService>();
+            locator.Register<Services.Abstraction.WebServices.IMyProjectsWebService, Services.Mock.MockWebMyProjectsService>();
+            locator.Register<Services.Abstraction.WebServices.IGetActionItemsWebService, Services.Mock.MockGetActionItemsWebService>();
+            locator.Register<Services.Abstraction.WebServices.IActionItemProgressWebService, Services.Mock.MockActionItemProgressWebService>();
+            locator.Register<Services.Abstraction.WebServices.IMyOpenIssuesWebService, Services.Mock.MockMyOpenIssuesWebService>();
+            locator.Register<Services.Abstraction.WebServices.IInspectionIssuesCorrectWebService, Services.Mock.MockInspectionIssuesCorrectWebService>();
+            locator.Register<Services.Abstraction.WebServices.IInspectionUnreconciledWebService, Services.Mock.MockInspectionUnreconciledWebService>();
+            locator.Register<Services.Abstraction.WebServices.IInspectionAsInactiveWebService, Services.Mock.MockInspectionAsInactiveWebService>();
+            locator.Register<Services.Abstraction.WebServices.IInspectionObservationUploadWebService, Services.Mock.MockInspectionObservationUploadWebService>();
+            locator.Register<Services.Abstraction.WebServices.IInspectionActivateWebService, Services.Mock.MockInspectionActivateWebService>();
+            locator.Register<Services.Abstraction.WebServices.ISendInspectionReportWebService, Services.Mock.MockSendInspectionReportWebService>();
+            locator.Register<Services.Abstraction.WebServices.IIncidentWebService, Services.Mock.MockIncidentWebService>();
+            locator.Register<Services.Abstraction.WebServices.ISupportIssueCreateWebService, Services.Mock.MockSupportIssueCreateService>();
+            locator.Register<Services.Abstraction.WebServices.ISupportIssueAttachmentWebService, Services.Mock.MockSupportAttachmentService>();
+        }
     }
 }

@@ -1,6 +1,12 @@
+using System.Linq;
+using System.Net.Http;
 using System.Threading.Tasks;
 using BraraNor.Services;
+using BraraNor.Services.Abstraction;
+using BraraNor.Services.Mock;
 using BraraNor.View;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 
 namespace BraraNor
@@ -83,10 +89,27 @@ namespace BraraNor
         }
 
         /// <summary>
-        /// Issue 21 (mock-service mode) fills this in.
+        /// Mock-service mode, for UI tests: every web service is replaced by its mock, which answers with the
+        /// replies in data, e.g. {"ILoginWebService": [{"url": "", "method": "POST", "response": {...}}]}: per
+        /// web service interface, its replies by URL (the mocks answer under "") and verb (GET when the
+        /// app sends no body, POST when it does). A response may be JSON or a string. Replies set before are dropped.
         /// </summary>
         public void SetMockServiceData(string data)
         {
+            RegisterMockWebServices();
+            var get = typeof(IServiceLocator).GetMethod(nameof(IServiceLocator.Get));
+            foreach (var service in JObject.Parse(data).Properties())
+            {
+                var type = typeof(IWebService).Assembly.GetTypes().Single(t => t.IsInterface && t.Name == service.Name);
+                var mock = (IMockWebService)get.MakeGenericMethod(type).Invoke(ServiceLocator.Current, new object[] { false });
+                foreach (var reply in service.Value)
+                {
+                    var response = reply["response"];
+                    mock.SetResponseData((string)reply["url"] ?? string.Empty,
+                        response.Type == JTokenType.String ? (string)response : response.ToString(Formatting.None),
+                        new HttpMethod((string)reply["method"] ?? "GET"));
+                }
+            }
         }
 
         /// <summary>

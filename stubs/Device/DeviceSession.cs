@@ -206,14 +206,33 @@ namespace AndroidDevice
                     }
                     System.Threading.Thread.Sleep(TimeSpan.FromSeconds(seconds));
                     break;
+                case "backdoor":
+                    Need(args, 1, "backdoor <method> [text]");
+                    Backdoor(args[0], raw.Substring(args[0].Length).Trim());
+                    break;
                 case "quit":
                     Dispose();
                     return "(the device is off)" + Environment.NewLine;
                 default:
-                    throw new DeviceCommandException("unknown command " + verb + " (tap, longpress, enter, pick, back, answer, menu, scan, photo, push, open, rotate, wait, quit)");
+                    throw new DeviceCommandException("unknown command " + verb + " (tap, longpress, enter, pick, back, answer, menu, scan, photo, push, open, rotate, wait, backdoor, quit)");
             }
             Settle();
             return said + Screen();
+        }
+
+        /// <summary>
+        /// Calls the method the activity on top exports to Java ([Export]) under the name, as UI test tools do, with
+        /// the text (if any) as its one argument (a Java string when it takes one).
+        /// </summary>
+        void Backdoor(string name, string text)
+        {
+            var activity = ActivityThread.Foreground ?? throw new DeviceCommandException("no activity is running");
+            var method = activity.GetType().GetMethods().FirstOrDefault(m => m.GetCustomAttribute<Java.Interop.ExportAttribute>()?.Name == name)
+                ?? throw new DeviceCommandException(activity.GetType().Name + " exports no method " + name);
+            var parameters = method.GetParameters();
+            var values = parameters.Length == 0 ? new object[0]
+                : new object[] { parameters[0].ParameterType == typeof(string) ? text : new Java.Lang.String(text) };
+            MainThread.Invoke(() => MainThread.Run(() => method.Invoke(activity, BindingFlags.DoNotWrapExceptions, null, values, null)));
         }
 
         /// <summary>

@@ -33,14 +33,8 @@ namespace Xamarin.Forms
         public static void Init(global::Android.Content.Context activity, global::Android.OS.Bundle bundle)
         {
             Context = activity;
-            // Each launch starts with the app's own dependencies, as a new process would; Forms may also have
-            // looked for them before the app's assembly was loaded.
-            var register = typeof(DependencyService).GetMethods().First(m => m.Name == "Register" && m.GetGenericArguments().Length == 1);
-            foreach (var attribute in AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetCustomAttributesData())
-                .Where(a => a.AttributeType == typeof(DependencyAttribute)))
-            {
-                register.MakeGenericMethod((Type)attribute.ConstructorArguments[0].Value).Invoke(null, null);
-            }
+            // Forms may have looked for dependencies before the app's assembly was loaded.
+            RegisterDependencies();
             if (IsInitialized)
             {
                 return;
@@ -52,6 +46,20 @@ namespace Xamarin.Forms
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
             IsInitialized = true;
+        }
+
+        /// <summary>
+        /// Registers the [assembly: Dependency] implementations of the loaded assemblies, as a new process's first
+        /// lookup would find them.
+        /// </summary>
+        public static void RegisterDependencies()
+        {
+            var register = typeof(DependencyService).GetMethods().First(m => m.Name == "Register" && m.GetGenericArguments().Length == 1);
+            foreach (var attribute in AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetCustomAttributesData())
+                .Where(a => a.AttributeType == typeof(DependencyAttribute)))
+            {
+                register.MakeGenericMethod((Type)attribute.ConstructorArguments[0].Value).Invoke(null, null);
+            }
         }
 
         internal static void SendViewInitialized(VisualElement view, AView nativeView) =>

@@ -126,6 +126,14 @@ namespace BraraNor.Events
             InspectionListChangeEvent?.Invoke(sender, e);
         }
 
+        /// <summary>
+        /// An incident was saved, deleted or uploaded: the incident list and the menu count change.
+        /// </summary>
+        public void OnIncidentListChanged(object sender, EventArgs e)
+        {
+            IncidentListChangeEvent?.Invoke(sender, e);
+        }
+
         public void InvokeJhaCollectionChanged(object sender, EventArgs e)
         {
             JhaCollectionChangedEvent?.Invoke(sender, e);

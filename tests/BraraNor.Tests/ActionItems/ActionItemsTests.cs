@@ -34,7 +34,7 @@ namespace BraraNor.Tests.ActionItems
             Assert.Contains("1 items to sync", device.Run("menu"));
 
             device.Run("tap SyncButton");
-            WaitForSync(device, device.Run("tap ContinueSyncButton"));
+            ZoneServer.WaitWhileSyncing(device, device.Run("tap ContinueSyncButton"));
 
             var item = (await server.State())["actionItems"].First(a => (int)a["id"] == 9001);
             Assert.Equal("COMPLETE", (string)item["assignee"].First(a => (int)a["contactID"] == 101)["progress"]);
@@ -76,15 +76,7 @@ namespace BraraNor.Tests.ActionItems
             device.Run("enter UserNameEntry jsmith");
             device.Run("enter PasswordEntry Safety#2024");
             device.Run("enter ServerUrlEntry demo.braranor.example");
-            WaitForSync(device, device.Run("tap LoginButton"));
-        }
-
-        private static void WaitForSync(DeviceSession device, string screen)
-        {
-            for (int i = 0; i < 30 && screen.Contains("[SyncPage]"); i++)
-            {
-                screen = device.Run("wait 1");
-            }
+            ZoneServer.WaitWhileSyncing(device, device.Run("tap LoginButton"));
         }
 
         /// <summary>

@@ -18,16 +18,7 @@ namespace BraraNor.Tests.Checklist
         public void SafeTapsAndALongPressCount_AreTotalled_FinishNeedsTheRequiredField_ThenFinishAndSyncUploadsThem()
         {
             using var server = new ZoneServer();
-            Xamarin.Forms.DependencyService.Register<ISettingsStore, BraraNor.Droid.Implementations.SettingsStore>();
-            using var device = DeviceSession.Start(server.Url);
-            device.Run("enter UserNameEntry jsmith");
-            device.Run("enter PasswordEntry Safety#2024");
-            device.Run("enter ServerUrlEntry demo.braranor.example");
-            var screen = device.Run("tap LoginButton");
-            for (int i = 0; i < 30 && screen.Contains("[SyncPage]"); i++)
-            {
-                screen = device.Run("wait 1");
-            }
+            using var device = server.StartLoggedIn();
             device.Run("menu");
             device.Run("tap Inspections");
             device.Run("tap NewInspection");
@@ -40,7 +31,7 @@ namespace BraraNor.Tests.Checklist
             device.Run("tap Fall protection");
             device.Run("tap SafeButton @ Ladders");
             device.Run("longpress SafeButton @ Guardrails");
-            screen = device.Run("answer 4");
+            var screen = device.Run("answer 4");
             Assert.Contains("group: Fall protection | (5,0)", screen);
             Assert.Contains("- Guardrails | [4] #SafeButton", screen);
 
@@ -50,7 +41,7 @@ namespace BraraNor.Tests.Checklist
             Assert.Contains("Safe Observations: 5", device.Run("tap Finished"));
             device.Run("tap FinishAndSyncButton");
             screen = device.Run("tap QuickSyncButton");
-            for (int i = 0; i < 30 && screen.Contains("[SyncPage]"); i++)
+            for (int i = 0; i < 30 && (screen.Contains("[SyncPage]") || screen.Contains("[LoginPage] (top)")); i++)
             {
                 screen = device.Run("wait 1");
             }

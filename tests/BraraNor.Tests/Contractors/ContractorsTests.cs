@@ -30,14 +30,7 @@ namespace BraraNor.Tests.Contractors
         public async Task AddedContractor_IsPicked_AndTheSyncReconcilesIt()
         {
             using var server = new ZoneServer();
-            DependencyService.Register<ISettingsStore, BraraNor.Droid.Implementations.SettingsStore>();
-            using var device = DeviceSession.Start(server.Url);
-            device.Run("enter UserNameEntry jsmith");
-            device.Run("enter PasswordEntry Safety#2024");
-            device.Run("enter ServerUrlEntry demo.braranor.example");
-            for (var screen = device.Run("tap LoginButton"); screen.Contains("[SyncPage]"); screen = device.Run("wait 1"))
-            {
-            }
+            using var device = server.StartLoggedIn();
 
             MultiSelectItem picked = null;
             var picker = new ContractorSelectViewModel(ContractorSelectMode.CONTRACTOR_SELECT, 501, 0, null, null, "Contractor", item => picked = item);

@@ -71,13 +71,7 @@ namespace BraraNor.Tests.Forms
         /// </summary>
         private static DeviceSession LogIn(ZoneServer server)
         {
-            Xamarin.Forms.DependencyService.Register<BraraNor.Utility.ISettingsStore, BraraNor.Droid.Implementations.SettingsStore>();
-            var device = DeviceSession.Start(server.Url);
-            device.Run("enter UserNameEntry jsmith");
-            device.Run("enter PasswordEntry Safety#2024");
-            device.Run("enter ServerUrlEntry demo.braranor.example");
-            WaitWhile(device.Run("tap LoginButton"), device, "[SyncPage]");
-            return device;
+            return server.StartLoggedIn();
         }
     }
 }

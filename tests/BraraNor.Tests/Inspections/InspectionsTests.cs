@@ -24,16 +24,7 @@ namespace BraraNor.Tests.Inspections
         public void NewInspection_NeedsAProject_StartsItsChecklist_IsListedAndContinued_DeletedByItsRowMenu_AndAQrLinkStartsOneForItsGroup()
         {
             using var server = new ZoneServer();
-            Xamarin.Forms.DependencyService.Register<ISettingsStore, BraraNor.Droid.Implementations.SettingsStore>();
-            using var device = DeviceSession.Start(server.Url);
-            device.Run("enter UserNameEntry jsmith");
-            device.Run("enter PasswordEntry Safety#2024");
-            device.Run("enter ServerUrlEntry demo.braranor.example");
-            var screen = device.Run("tap LoginButton");
-            for (int i = 0; i < 30 && screen.Contains("[SyncPage]"); i++)
-            {
-                screen = device.Run("wait 1");
-            }
+            using var device = server.StartLoggedIn();
             device.Run("menu");
             device.Run("tap Inspections");
             device.Run("tap NewInspection");
@@ -46,7 +37,7 @@ namespace BraraNor.Tests.Inspections
             Assert.Contains("(Level 2)", device.Run("tap Level 2"));
             Assert.Contains("[CheckListPage] (top)", device.Run("tap StartInspectionButton"));
             device.Run("menu");
-            screen = device.Run("tap Inspections");
+            var screen = device.Run("tap Inspections");
             Assert.Matches(@"- Harbor View Tower \| [0-9/]+ [0-9:]+ \| Jordan Smith \| 0 \| 0", screen);
             Assert.Contains("[CheckListPage] (top)", device.Run("tap Harbor View Tower"));
             device.Run("menu");

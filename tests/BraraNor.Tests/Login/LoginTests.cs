@@ -25,7 +25,7 @@ namespace BraraNor.Tests.Login
             var screen = LogIn(device, "jsmith", "Safety#2024");
             Assert.DoesNotContain("[LoginPage]", screen);
             // The login starts the first sync; its page closes when the sync is done.
-            for (int i = 0; i < 30 && screen.Contains("[SyncPage]"); i++)
+            for (int i = 0; i < 30 && (screen.Contains("[SyncPage]") || screen.Contains("[LoginPage] (top)")); i++)
             {
                 screen = device.Run("wait 1");
             }
@@ -137,7 +137,7 @@ namespace BraraNor.Tests.Login
         /// </summary>
         private static string WaitForSync(DeviceSession device, string screen)
         {
-            for (int i = 0; i < 30 && screen.Contains("[SyncPage]"); i++)
+            for (int i = 0; i < 30 && (screen.Contains("[SyncPage]") || screen.Contains("[LoginPage] (top)")); i++)
             {
                 screen = device.Run("wait 1");
             }

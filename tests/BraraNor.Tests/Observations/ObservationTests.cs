@@ -18,16 +18,7 @@ namespace BraraNor.Tests.Observations
         public async Task UnsafeOnTheChecklist_RecordsSeverityAntecedentsDueDateAndComment_ListedAndSentByTheSync()
         {
             using var server = new ZoneServer();
-            Xamarin.Forms.DependencyService.Register<ISettingsStore, BraraNor.Droid.Implementations.SettingsStore>();
-            using var device = DeviceSession.Start(server.Url);
-            device.Run("enter UserNameEntry jsmith");
-            device.Run("enter PasswordEntry Safety#2024");
-            device.Run("enter ServerUrlEntry demo.braranor.example");
-            var screen = device.Run("tap LoginButton");
-            for (int i = 0; i < 30 && screen.Contains("[SyncPage]"); i++)
-            {
-                screen = device.Run("wait 1");
-            }
+            using var device = server.StartLoggedIn();
             device.Run("menu");
             device.Run("tap Inspections");
             device.Run("tap NewInspection");
@@ -62,8 +53,8 @@ namespace BraraNor.Tests.Observations
 
             device.Run("menu");
             device.Run("tap SyncButton");
-            screen = device.Run("tap ContinueSyncButton");
-            for (int i = 0; i < 30 && screen.Contains("[SyncPage]"); i++)
+            var screen = device.Run("tap ContinueSyncButton");
+            for (int i = 0; i < 30 && (screen.Contains("[SyncPage]") || screen.Contains("[LoginPage] (top)")); i++)
             {
                 screen = device.Run("wait 1");
             }

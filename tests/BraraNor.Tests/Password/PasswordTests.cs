@@ -121,12 +121,7 @@ namespace BraraNor.Tests.Password
             device.Run("enter UserNameEntry jsmith");
             device.Run("enter PasswordEntry " + password);
             device.Run("enter ServerUrlEntry demo.braranor.example");
-            var screen = device.Run("tap LoginButton");
-            for (int i = 0; i < 30 && screen.Contains("[SyncPage]"); i++)
-            {
-                screen = device.Run("wait 1");
-            }
-            return screen;
+            return ZoneServer.WaitWhileSyncing(device, device.Run("tap LoginButton"));
         }
     }
 }

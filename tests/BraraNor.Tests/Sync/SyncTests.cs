@@ -121,18 +121,7 @@ namespace BraraNor.Tests.Sync
         /// </summary>
         private static DeviceSession LogIn(ZoneServer server)
         {
-            Xamarin.Forms.DependencyService.Register<BraraNor.Utility.ISettingsStore, BraraNor.Droid.Implementations.SettingsStore>();
-            var device = DeviceSession.Start(server.Url);
-            device.Run("enter UserNameEntry jsmith");
-            device.Run("enter PasswordEntry Safety#2024");
-            device.Run("enter ServerUrlEntry demo.braranor.example");
-            var screen = device.Run("tap LoginButton");
-            for (int i = 0; i < 30 && screen.Contains("[SyncPage]"); i++)
-            {
-                screen = device.Run("wait 1");
-            }
-            Assert.DoesNotContain("[LoginPage]", screen);
-            return device;
+            return server.StartLoggedIn();
         }
     }
 }

@@ -1,3 +1,4 @@
+using AndroidDevice;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -65,6 +66,33 @@ namespace BraraNor.Tests.Web
             SettingsService.Instance.EndpointUrlRoot = server.Url;
             await LoginService.Instance.LoginAsync(new RegistrationRequest("jsmith", "Safety#2024", null, "demo.braranor.example", "device-1"));
             return server;
+        }
+
+        /// <summary>
+        /// Starts the device pointed at this server (on the given private folder, else a fresh one), logs jsmith in
+        /// through the login page and waits until the login page and the first sync's page have closed.
+        /// </summary>
+        public DeviceSession StartLoggedIn(string password = "Safety#2024", string dataDir = null)
+        {
+            Xamarin.Forms.DependencyService.Register<BraraNor.Utility.ISettingsStore, BraraNor.Droid.Implementations.SettingsStore>();
+            var device = DeviceSession.Start(Url, dataDir);
+            device.Run("enter UserNameEntry jsmith");
+            device.Run("enter PasswordEntry " + password);
+            device.Run("enter ServerUrlEntry demo.braranor.example");
+            WaitWhileSyncing(device, device.Run("tap LoginButton"));
+            return device;
+        }
+
+        /// <summary>
+        /// Waits, up to half a minute, while the login page or the sync page is on top; returns the screen then.
+        /// </summary>
+        public static string WaitWhileSyncing(DeviceSession device, string screen)
+        {
+            for (int i = 0; i < 30 && (screen.Contains("[SyncPage]") || screen.Contains("[LoginPage] (top)")); i++)
+            {
+                screen = device.Run("wait 1");
+            }
+            return screen;
         }
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace BraraNor.ViewModel.ListItems
                     // as the raw code, e.g. two codes give "LabelA, LabelB".
                     for (int ix = 0; ix < typeCodes.Count; ix++)
                     {
-                        var ddv = db.SelectBy(typeCodes[ix], "INCIDENT_TYPE", dbConnection: true);
+                        var ddv = db.SelectBy(typeCodes[ix], "INCIDENT_TYPE", null);
                         typeBuilder.Append(ddv != null ? ddv.Label : typeCodes[ix]);
                         if (ix < typeCodes.Count - 1)
                             typeBuilder.Append(", ");
@@ -35,6 +35,7 @@ namespace BraraNor.ViewModel.ListItems
 			}
             Type = typeBuilder.ToString();
             Date = incident.IncidentDate;
+            Status = incident.StatusCode?.Label;
 
             using (var db = ServiceLocator.Current.Get<IPhotoProvider>(true))
             {
@@ -56,6 +57,8 @@ namespace BraraNor.ViewModel.ListItems
         public string Type { get; private set; }
 
         public DateTime Date { get; private set; }
+
+        public string Status { get; private set; }
 
         public byte[] ThumbnailBytes { get; private set; }
 

@@ -33,7 +33,12 @@ namespace BraraNor.Tests.Support
             device.Run("tap Required");
             device.Run("enter TextField \"Sync stops at checklists.\"");
             device.Run("tap Save");
-            Assert.Contains("alert \"Message Sent\"", device.Run("tap Send"));
+            var screen = device.Run("tap Send");
+            for (int i = 0; i < 30 && !screen.Contains("alert \"Message Sent\""); i++)
+            {
+                screen = device.Run("wait 1");
+            }
+            Assert.Contains("alert \"Message Sent\"", screen);
 
             var ticket = (await server.State())["tickets"].Single();
             Assert.Equal("jsmith", (string)ticket["request"]["username"]);

@@ -17,16 +17,7 @@ namespace BraraNor.Tests.Photos
         public void UnsafeObservation_TakesAPhoto_ItsOptionsOpenTheAnnotatePage()
         {
             using var server = new ZoneServer();
-            Xamarin.Forms.DependencyService.Register<ISettingsStore, BraraNor.Droid.Implementations.SettingsStore>();
-            using var device = DeviceSession.Start(server.Url);
-            device.Run("enter UserNameEntry jsmith");
-            device.Run("enter PasswordEntry Safety#2024");
-            device.Run("enter ServerUrlEntry demo.braranor.example");
-            var screen = device.Run("tap LoginButton");
-            for (int i = 0; i < 30 && screen.Contains("[SyncPage]"); i++)
-            {
-                screen = device.Run("wait 1");
-            }
+            using var device = server.StartLoggedIn();
             device.Run("menu");
             device.Run("tap Inspections");
             device.Run("tap NewInspection");

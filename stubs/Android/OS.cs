@@ -64,14 +64,15 @@ namespace Android.OS
     }
 
     /// <summary>
-    /// Shared ("external") storage sits in the "external" folder of the app's private folder.
+    /// Shared ("external") storage sits in the "external" folder of the app's private folder; its standard folders
+    /// exist, as on a phone.
     /// </summary>
     public class Environment : Java.Lang.Object
     {
         public static string DirectoryPictures { get; set; } = "Pictures";
 
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) =>
-            new Java.IO.File(System.IO.Path.Combine(App.Application.PrivateFolder, "external", type));
+            new Java.IO.File(System.IO.Directory.CreateDirectory(System.IO.Path.Combine(App.Application.PrivateFolder, "external", type)).FullName);
     }
 
     /// <summary>

@@ -441,7 +441,7 @@ namespace Android.Widget
         public abstract T this[int position] { get; }
     }
 
-    public abstract class AdapterView<T> : ViewGroup where T : IAdapter
+    public abstract class AdapterView<T> : AdapterView where T : IAdapter
     {
         protected AdapterView(Context context) : base(context)
         {
@@ -461,17 +461,6 @@ namespace Android.Widget
             public LayoutParams(int w, int h) : base(w, h)
             {
             }
-        }
-    }
-
-    public class GridView : AbsListView
-    {
-        public GridView(Context context) : base(context)
-        {
-        }
-
-        protected override void OnLayout(bool changed, int l, int t, int r, int b)
-        {
         }
     }
 }

@@ -11,6 +11,8 @@ using Android.App;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+using AView = Android.Views.View;
+using Finger = Android.Views.MotionEventActions;
 
 namespace AndroidDevice
 {
@@ -185,6 +187,10 @@ namespace AndroidDevice
                     }
                     Plugin.Media.CrossMedia.DevicePhoto(Path.GetFullPath(rest));
                     break;
+                case "stroke":
+                    Need(args, 4, "stroke <x1> <y1> <x2> <y2>");
+                    Stroke(args.Take(4).Select(Pixels).ToArray());
+                    break;
                 case "push":
                     Need(args, 1, "push <json or key=value ...>");
                     ActivityThread.DeliverPush(Push.From(raw), Push.Parse(raw));
@@ -214,7 +220,7 @@ namespace AndroidDevice
                     Dispose();
                     return "(the device is off)" + Environment.NewLine;
                 default:
-                    throw new DeviceCommandException("unknown command " + verb + " (tap, longpress, enter, pick, back, answer, menu, scan, photo, push, open, rotate, wait, backdoor, quit)");
+                    throw new DeviceCommandException("unknown command " + verb + " (tap, longpress, enter, pick, back, answer, menu, scan, photo, stroke, push, open, rotate, wait, backdoor, quit)");
             }
             Settle();
             return said + Screen();
@@ -458,6 +464,47 @@ namespace AndroidDevice
                 }
             });
         }
+
+        static float Pixels(string word) => float.TryParse(word, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float pixels)
+            ? pixels : throw new DeviceCommandException("stroke takes pixels: " + word);
+
+        /// <summary>
+        /// A finger drawn straight from (x1, y1) to (x2, y2), in 8-pixel moves, on the first view of the page on top
+        /// that takes the touch going down (coordinates in that view's pixels).
+        /// </summary>
+        static void Stroke(float[] p)
+        {
+            MainThread.Invoke(() =>
+            {
+                var app = Platform.Application ?? throw new DeviceCommandException("no app on screen");
+                var top = PopupNavigation.Instance.PopupStack.LastOrDefault() ?? app.MainPage?.Navigation.ModalStack.LastOrDefault() ?? app.MainPage;
+                AView view = null;
+                MainThread.Run(() => view = Views(top).FirstOrDefault(v => Touch(v, Finger.Down, p[0], p[1])));
+                if (view == null)
+                {
+                    throw new DeviceCommandException("nothing on screen takes a touch at " + p[0] + " " + p[1]);
+                }
+                int steps = (int)Math.Max(1, Math.Max(Math.Abs(p[2] - p[0]), Math.Abs(p[3] - p[1])) / 8);
+                // The display draws the view in a frame after the finger lands and after it lifts (a quick stroke's
+                // moves come between), as a phone redraws a view that invalidated itself.
+                var frame = new Android.Graphics.Canvas(Android.Graphics.Bitmap.CreateBitmap(view.Width, view.Height, Android.Graphics.Bitmap.Config.Argb8888));
+                MainThread.Run(() =>
+                {
+                    view.Draw(frame);
+                    for (int i = 1; i <= steps; i++)
+                    {
+                        Touch(view, Finger.Move, p[0] + (p[2] - p[0]) * i / steps, p[1] + (p[3] - p[1]) * i / steps);
+                    }
+                    Touch(view, Finger.Up, p[2], p[3]);
+                    view.Draw(frame);
+                });
+            });
+        }
+
+        static bool Touch(AView view, Finger action, float x, float y) => view.OnTouchEvent(Android.Views.MotionEvent.Obtain(action, x, y));
+
+        static IEnumerable<AView> Views(VisualElement element) => !element.IsVisible ? Enumerable.Empty<AView>()
+            : new[] { Platform.GetRenderer(element).View }.Concat(((IElementController)element).LogicalChildren.OfType<VisualElement>().SelectMany(Views));
 
         /// <summary>
         /// A tap on a switch or check box turns it; on a text field it only focuses it.

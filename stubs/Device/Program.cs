@@ -10,7 +10,7 @@ namespace AndroidDevice
     {
         const string Usage = "usage: Device [--server URL] [--data DIR] [--app ASSEMBLY.dll] [--package DIR] [COMMAND-FILE]\n" +
             "commands: tap <id|text>, longpress <id|text>, enter <id|placeholder> <text>, pick <picker> <item>, back,\n" +
-            "  answer <button>, menu, scan <text>, photo <file>, push <json|key=value ...>, open <url>, rotate, wait <seconds>,\n" +
+            "  answer <button>, menu, scan <text>, photo <file>, stroke <x1> <y1> <x2> <y2>, push <json|key=value ...>, open <url>, rotate, wait <seconds>,\n" +
             "  backdoor <method> [text], quit";
 
         static int Main(string[] args)

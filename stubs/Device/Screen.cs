@@ -342,6 +342,9 @@ namespace AndroidDevice
                 case ListView list:
                     List(list, depth, id);
                     return;
+                case View _ when renderer?.View is Android.Widget.GridView grid:
+                    Grid(grid, depth, id);
+                    return;
                 case TableView table:
                     Table(table, depth, id);
                     return;
@@ -439,6 +442,29 @@ namespace AndroidDevice
             if (list.FooterElement != null)
             {
                 Walk(list.FooterElement, depth + 1, null);
+            }
+        }
+
+        /// <summary>
+        /// A native grid (a gallery's): each item as its adapter makes it, named by its place and showing the texts of
+        /// the Forms view inside; a tap clicks the item.
+        /// </summary>
+        void Grid(Android.Widget.GridView grid, int depth, string id)
+        {
+            Line(depth, "Grid" + id + ":", null);
+            var adapter = (Android.Widget.BaseAdapter)grid.Adapter;
+            for (int i = 0; i < adapter.Count; i++)
+            {
+                var native = adapter.GetView(i, null, grid);
+                var parts = new List<string>();
+                if ((native as Android.Views.ViewGroup)?.GetChildAt(0) is IVisualElementRenderer inside)
+                {
+                    Walk(inside.Element, 0, parts);
+                }
+                string name = "item " + (i + 1);
+                int ii = i;
+                Line(depth + 1, "- " + string.Join(" | ", new[] { name }.Concat(parts.Where(p => !string.IsNullOrEmpty(p)))), null);
+                Add(new Target { Text = name, Parts = parts, Priority = 1, Tap = () => grid.PerformItemClick(native, ii, adapter.GetItemId(ii)) });
             }
         }
 

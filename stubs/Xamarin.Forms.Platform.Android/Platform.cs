@@ -240,8 +240,34 @@ namespace Xamarin.Forms.Platform.Android
             }
             foreach (var page in came)
             {
-                GetRenderer(page);
+                Render(page, false);
+                Render(page, true);
                 page.SendAppearing();
+            }
+        }
+
+        /// <summary>
+        /// As on a phone, the visible views of a page that comes on screen get their renderers (first pass), then
+        /// their sizes (second pass: each layout lays out its children again, now that they are on the platform),
+        /// before it appears. Pages inside it come on their own.
+        /// </summary>
+        static void Render(VisualElement element, bool layOut)
+        {
+            if (!element.IsVisible)
+            {
+                return;
+            }
+            if (layOut)
+            {
+                (element as Layout)?.ForceLayout();
+            }
+            else
+            {
+                GetRenderer(element);
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren.OfType<VisualElement>().Where(c => !(c is Page)))
+            {
+                Render(child, layOut);
             }
         }
 

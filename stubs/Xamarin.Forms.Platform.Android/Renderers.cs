@@ -87,18 +87,26 @@ namespace Xamarin.Forms.Platform.Android
             if (old != null)
             {
                 old.PropertyChanged -= OnElementPropertyChanged;
+                old.SizeChanged -= OnElementSizeChanged;
             }
             Element = element;
             if (element != null)
             {
                 element.PropertyChanged += OnElementPropertyChanged;
+                element.SizeChanged += OnElementSizeChanged;
             }
             OnElementChanged(new ElementChangedEventArgs<TElement>(old, element));
             if (element != null)
             {
                 Forms.SendViewInitialized(element, View);
+                UpdateLayout();
             }
         }
+
+        /// <summary>
+        /// The native view follows the element's size, as Forms lays it out.
+        /// </summary>
+        void OnElementSizeChanged(object sender, EventArgs e) => UpdateLayout();
 
         void IVisualElementRenderer.SetElement(VisualElement element) => SetElement((TElement)element);
 
@@ -120,7 +128,7 @@ namespace Xamarin.Forms.Platform.Android
             if (Element != null)
             {
                 var bounds = Element.Bounds;
-                Layout(0, 0, (int)(bounds.Width * Resources.DisplayMetrics.Density), (int)(bounds.Height * Resources.DisplayMetrics.Density));
+                Layout(0, 0, Math.Max(0, (int)(bounds.Width * Resources.DisplayMetrics.Density)), Math.Max(0, (int)(bounds.Height * Resources.DisplayMetrics.Density)));
             }
         }
     }
@@ -147,6 +155,11 @@ namespace Xamarin.Forms.Platform.Android
         public TNativeView Control { get; private set; }
 
         public override AView View => (AView)Control ?? this;
+
+        /// <summary>
+        /// The native control fills the renderer.
+        /// </summary>
+        protected override void OnLayout(bool changed, int l, int t, int r, int b) => Control?.Layout(0, 0, r - l, b - t);
 
         protected void SetNativeControl(TNativeView control)
         {

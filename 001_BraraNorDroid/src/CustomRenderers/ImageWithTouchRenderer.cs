@@ -31,13 +31,13 @@ namespace BraraNor.Droid.CustomRenderers
 
             if (e.OldElement != null)
             {
-                e.OldElement.OnClearDraw -= mSketch.ClearDraw;
-                e.OldElement.OnClearAll -= mSketch.ClearAll;
-                e.OldElement.OnSave -= mSketch.Save;
-                e.OldElement.OnCancel -= mSketch.Cancel;
-                mSketch.OnLabelChange -= UpdateLabel;
-                mSketch.OnTextColorChange -= TextColorChaged;
-                mSketch.OnDrawColorChange -= DrawColorChanged;
+                e.OldElement.OnClearDraw -= Control.ClearDraw;
+                e.OldElement.OnClearAll -= Control.ClearAll;
+                e.OldElement.OnSave -= Control.Save;
+                e.OldElement.OnCancel -= Control.Cancel;
+                Control.OnLabelChange -= UpdateLabel;
+                Control.OnTextColorChange -= TextColorChaged;
+                Control.OnDrawColorChange -= DrawColorChanged;
 
 
             }

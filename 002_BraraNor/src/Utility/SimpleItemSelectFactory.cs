@@ -47,28 +47,6 @@ namespace BraraNor.Utility
                 }
             }
 
-            // The contractor observations are recorded for (checklist, observation): the companies
-            // observed on a project (parent, its id), by local id.
-            if (itemType == "Contractor")
-            {
-                using (var db = serviceLocator.Get<IProjectProvider>(true))
-                {
-                    var project = db.SelectById(int.Parse(parentItemId));
-                    return project == null ? new List<MultiSelectItem>()
-                        : project.ObservableCompanies.OrderBy(c => c.Name).Select(c => c.ToMultiSelectItem(false)).ToList();
-                }
-            }
-
-            // An observation's contact: the contacts of its contractor (parent, a local id), by
-            // local id.
-            if (itemType == "Contact")
-            {
-                using (var db = serviceLocator.Get<IContactProvider>(true))
-                {
-                    return db.SelectByCompanyId(int.Parse(parentItemId)).OrderBy(c => c.FullName).Select(c => c.ToMultiSelectItem(false)).ToList();
-                }
-            }
-
             // The inspection header: the projects on the phone, and a project's segments and
             // inspectors (none before a project is chosen); identifiers are ids.
             if (itemType == "Project")

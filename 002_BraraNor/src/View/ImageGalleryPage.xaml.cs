@@ -18,6 +18,7 @@ namespace BraraNor.View
             InitializeComponent();
 
             this.ViewModel = new ImageGalleryViewModel();
+            ViewModel.NavigationDelegate = this;
             BindingContext = ViewModel;
         }
 

@@ -513,18 +513,11 @@ namespace BraraNor.ViewModel
             await NavigationDelegate.PushPopupAsync("BraraNor.View.SimpleItemSelectPage", vm, NavigationDelegate);
         }
 
-        private async Task PickContractor()
+        private Task PickContractor() => ContractorSelectViewModel.Open(NavigationDelegate, ContractorSelectMode.CONTRACTOR_SELECT, projectId, InspectionId, Contractor, null, () =>
         {
-            var vm = new SimpleItemSelectViewModel("Contractor", Contractor.ValueId.ToString(), Contractor.Label, projectId.ToString(),
-                action: item =>
-                {
-                    Contractor.Value = item?.DisplayValue;
-                    Contractor.ValueId = item?.Id ?? 0;
-                    NotifyPropertyChanged("InitialMessageVisible");
-                    RefreshTotals();
-                });
-            await NavigationDelegate.PushPopupAsync("BraraNor.View.SimpleItemSelectPage", vm, NavigationDelegate);
-        }
+            NotifyPropertyChanged("InitialMessageVisible");
+            RefreshTotals();
+        });
 
         /// <summary>
         /// The search's choice shows alone and open: a parent category, or the parent of a

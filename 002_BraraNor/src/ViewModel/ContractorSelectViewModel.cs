@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using BraraNor.DataProvider.Abstraction;
+using BraraNor.Delegates;
 using BraraNor.Events;
 using BraraNor.Model;
 using BraraNor.Services;
@@ -28,6 +29,7 @@ namespace BraraNor.ViewModel
         private bool showObservationCounts;
         private bool loadingCounts;
         private bool isLandscape;
+        private MultiSelectItem contactsOf;
 
         /// <param name="companyId">For the contact modes, the contractor whose contacts are listed.</param>
         /// <param name="inspectionId">The inspection whose observations are counted; null hides the counts switch.</param>
@@ -144,10 +146,43 @@ namespace BraraNor.ViewModel
             if (ZoneSettings.Instance.IsAllowSelectContact)
             {
                 companyId = int.Parse(identifier);
+                contactsOf = UnfilteredItems.FirstOrDefault(i => i.Identifier == identifier);
                 ItemSelectedId = null;
                 SwitchMode(ContractorSelectMode.CONTACT_SELECT);
             }
             return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Opens the selector for a contractor field, or in a contact mode for its contact field. A
+        /// contact chosen through a contractor row's contact icon sets that contractor too; a chosen
+        /// contractor clears the contact. A contact shows by its full name.
+        /// </summary>
+        public static Task Open(INavigationDelegate navigation, ContractorSelectMode mode, int projectId, int? inspectionId,
+            ValuePickerViewModel contractor, ValuePickerViewModel contact, Action changed = null)
+        {
+            var picker = IsContactMode(mode) ? contact : contractor;
+            ContractorSelectViewModel vm = null;
+            vm = new ContractorSelectViewModel(mode, projectId, contractor.ValueId, inspectionId, picker.ValueId.ToString(), picker.Label, item =>
+            {
+                var isContact = item?.ItemType == MultiSelectItemType.Contact;
+                var company = isContact ? vm.contactsOf : item;
+                if (company != null)
+                {
+                    contractor.ValueId = company.Id;
+                    contractor.Value = company.DisplayValue;
+                }
+                if (contact != null)
+                {
+                    contact.ValueId = isContact ? item.Id : 0;
+                    using (var db = ServiceLocator.Current.Get<IContactProvider>(true))
+                    {
+                        contact.Value = isContact ? db.SelectById(item.Id)?.FullName : null;
+                    }
+                }
+                changed?.Invoke();
+            });
+            return navigation.PushPopupAsync("BraraNor.View.ContractorSelectPage", vm, navigation);
         }
 
         private Task AssociateAsync()

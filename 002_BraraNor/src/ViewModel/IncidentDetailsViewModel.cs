@@ -8,6 +8,7 @@ using BraraNor.Delegates;
 using BraraNor.Events;
 using BraraNor.Model;
 using BraraNor.Services;
+using BraraNor.Services.Abstraction;
 using BraraNor.Strings.enUS;
 using BraraNor.ViewModel.CustomControls;
 
@@ -22,6 +23,7 @@ namespace BraraNor.ViewModel
         private readonly Incident incident;
         private bool generalTabExtended = true;
         private bool supplimentalTabExtended;
+        private List<PhotoViewModel> photos = new List<PhotoViewModel>();
 
         public IncidentDetailsViewModel(INavigationDelegate navDelegate, int? incidentId = null)
         {
@@ -32,6 +34,15 @@ namespace BraraNor.ViewModel
                 using (var db = ServiceLocator.Current.Get<IIncidentProvider>(true))
                 {
                     incident = db.SelectById(incidentId.Value);
+                }
+                using (var photoDb = ServiceLocator.Current.Get<IPhotoProvider>(true))
+                {
+                    photos = photoDb.SelectByEntityTypeAndId(Photo.PhotoEntityType.INCIDENT, incidentId.Value).Select(p => new PhotoViewModel
+                    {
+                        Id = p.Id,
+                        FileNameFullRes = p.imageFullResLocalPath,
+                        PreviewBytes = ServiceLocator.Current.Get<IStorageService>().GetFromPhotoFolder(p.imageFullResLocalPath),
+                    }).ToList();
                 }
             }
             IsNew = incident == null;
@@ -75,6 +86,11 @@ namespace BraraNor.ViewModel
 
             GeneralHeaderClicked = GetCommand(() => { GeneralTabExtended = !GeneralTabExtended; return Task.CompletedTask; });
             SupplimentalHeaderClicked = GetCommand(() => { SupplimentalTabExtended = !SupplimentalTabExtended; return Task.CompletedTask; });
+            AttachmentsHeaderClicked = GetCommand(() => NavigationDelegate.PushAsync("BraraNor.View.ImageGalleryPage", new ImageGalleryViewModel(photos, images =>
+            {
+                photos = images;
+                NotifyPropertyChanged(nameof(AttachmentsMessageLabel));
+            })));
             SaveIncident = GetCommand(Save);
             CancelIncident = GetCommand(async () => await NavigationDelegate.PopAsync());
         }
@@ -84,6 +100,10 @@ namespace BraraNor.ViewModel
         public string HeaderLabel { get; }
 
         public string AttachmentsTabLabel => "Attachments";
+
+        public string AttachmentsMessageLabel => photos.Count == 1 ? "1 Photo" : photos.Count + " Photos";
+
+        public ICommand AttachmentsHeaderClicked { get; }
 
         public string GeneralTabLabel => LabelService.Instance.LabelIncidentGeneralHeader();
 
@@ -221,6 +241,14 @@ namespace BraraNor.ViewModel
                 saved.Id = db.Save(saved);
             }
             SaveCustomFields(saved.Id);
+            foreach (var photo in photos.Where(p => !p.Id.HasValue))
+            {
+                var fileName = ServiceLocator.Current.Get<IStorageService>().SavePhotoAndGetFileName(photo.PreviewBytes, "incident_");
+                using (var photoDb = ServiceLocator.Current.Get<IPhotoProvider>(true))
+                {
+                    photo.Id = photoDb.Save(new Photo(saved.Id, Photo.PhotoEntityType.INCIDENT, false, null, imageFullResLocalFilename: fileName));
+                }
+            }
             DispatcherService.Instance.OnIncidentListChanged(this, EventArgs.Empty);
             await NavigationDelegate.PopAsync();
         }
@@ -282,13 +310,9 @@ namespace BraraNor.ViewModel
             Contact.ValueId = 0;
         });
 
-        private Task PickContractor() => Pick("Contractor", Contractor, Project.ValueId.ToString(), () =>
-        {
-            Contact.Value = null;
-            Contact.ValueId = 0;
-        });
+        private Task PickContractor() => ContractorSelectViewModel.Open(NavigationDelegate, ContractorSelectMode.CONTRACTOR_SELECT, Project.ValueId, null, Contractor, Contact);
 
-        private Task PickContact() => Pick("Contact", Contact, Contractor.ValueId.ToString());
+        private Task PickContact() => ContractorSelectViewModel.Open(NavigationDelegate, ContractorSelectMode.CONTACT_SELECT, Project.ValueId, null, Contractor, Contact);
 
         /// <summary>
         /// Opens the selector of one picker; the choice (or none) is written back to it.

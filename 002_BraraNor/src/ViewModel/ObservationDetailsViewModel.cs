@@ -132,9 +132,9 @@ namespace BraraNor.ViewModel
             }
 
             Contractor = Picker(labels.LabelContractor(), CompanyName(observation.CompanyIdFK), observation.CompanyIdFK, true,
-                () => PickValue(Contractor, "Contractor", projectId.ToString(), null, () => { Contact.ValueId = 0; Contact.Value = null; }));
+                () => ContractorSelectViewModel.Open(NavigationDelegate, ContractorSelectMode.CONTRACTOR_SELECT, projectId, inspectionId, Contractor, Contact));
             Contact = Picker(labels.LabelContact(), ContactName(observation.ContactIdFK), observation.ContactIdFK ?? 0, false,
-                () => PickValue(Contact, "Contact", Contractor.ValueId.ToString(), null), zone.IsAllowSelectContact);
+                () => ContractorSelectViewModel.Open(NavigationDelegate, ContractorSelectMode.CONTACT_SELECT, projectId, inspectionId, Contractor, Contact), zone.IsAllowSelectContact);
             Count = new EntryPickerViewModel("Count", observation.Count.ToString(), true, true);
             Comments = new CommentsPickerViewModel(IsUnsafe ? labels.LabelObservationUnsafeComments(inspectionTypeCode) : labels.LabelObservationSafeComments(inspectionTypeCode),
                 observation.Comments, IsUnsafe ? zone.IsCommentRequiredForUnsafe : zone.IsCommentRequiredForSafe, NavigationDelegate);
@@ -408,7 +408,7 @@ namespace BraraNor.ViewModel
                 changed?.Invoke();
             };
             // A contact is shown by its full name.
-            var vm = itemType.EndsWith("Contacts") || itemType == "Contact"
+            var vm = itemType.EndsWith("Contacts")
                 ? new ContactItemSelectViewModel(itemType, picker.ValueId.ToString(), picker.Label, parentItemId, !picker.IsRequired, chosen, secondaryItemId)
                 : new SimpleItemSelectViewModel(itemType, picker.ValueId.ToString(), picker.Label, parentItemId, !picker.IsRequired, chosen, secondaryItemId);
             await NavigationDelegate.PushPopupAsync("BraraNor.View.SimpleItemSelectPage", vm, NavigationDelegate);

@@ -7,16 +7,15 @@ using BraraNor.Services;
 using BraraNor.Tests.Core;
 using BraraNor.Tests.Web;
 using BraraNor.Utility;
-using BraraNor.View;
 using BraraNor.ViewModel;
 using Xamarin.Forms;
-using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace BraraNor.Tests.Contractors
 {
     /// <summary>
-    /// The contractor picker on the device: a contractor added on the phone is chosen, sent at the
+    /// The checklist's contractor picker on the device: a contact picked through a contractor's
+    /// contact icon sets that contractor; a contractor added on the phone is chosen, sent at the
     /// next sync, and marked reconciled with the server's id.
     /// </summary>
     public class ContractorsTests : System.IDisposable
@@ -31,33 +30,33 @@ namespace BraraNor.Tests.Contractors
         {
             using var server = new ZoneServer();
             using var device = server.StartLoggedIn();
-
-            MultiSelectItem picked = null;
-            var picker = new ContractorSelectViewModel(ContractorSelectMode.CONTRACTOR_SELECT, 501, 0, null, null, "Contractor", item => picked = item);
-            MainThread.Invoke(() =>
-            {
-                var page = (GarnoTecPage)((NavigationPage)((MasterDetailPage)Application.Current.MainPage).Detail).CurrentPage;
-                page.PushPopupAsync("BraraNor.View.ContractorSelectPage", picker, page);
-            });
-            var list = device.Run("wait 1");
-            Assert.Contains("Apex Electrical", list);
+            device.Run("menu");
+            device.Run("tap Inspections");
+            device.Run("tap NewInspection");
+            device.Run("tap Required");
+            device.Run("tap Riverside Clinic");
+            device.Run("tap StartInspectionButton");
+            var list = device.Run("tap Required");
+            Assert.Contains("[ContractorSelectPage] (top)", list);
+            Assert.Contains("- Apex Electrical", list);
             Assert.DoesNotContain("Summit Scaffolding", list);
+            Assert.Contains("- Lopez, Maria", device.Run("tap img_contact.png @ Apex Electrical"));
+            Assert.Contains("(Apex Electrical)", device.Run("tap Lopez, Maria"));
 
+            device.Run("tap Apex Electrical");
             device.Run("tap Add Contractor");
             Assert.Contains("Name should not be empty", device.Run("tap Create"));
             device.Run("enter Name Harbor Cranes");
-            Assert.Contains("Harbor Cranes", device.Run("tap Create"));
-            Assert.DoesNotContain("[ContractorSelectPage]", device.Run("tap Harbor Cranes"));
-            Assert.Equal("Harbor Cranes", picked.DisplayValue);
+            Assert.Contains("- Harbor Cranes", device.Run("tap Create"));
+            Assert.Contains("(Harbor Cranes)", device.Run("tap Harbor Cranes"));
 
             device.Run("menu");
-            for (var screen = device.Run("tap SyncButton"); screen.Contains("[SyncPage]"); screen = device.Run("wait 1"))
-            {
-            }
+            device.Run("tap SyncButton");
+            ZoneServer.WaitWhileSyncing(device, device.Run("tap QuickSyncButton"));
             var added = (await server.State())["contractors"].Single(c => (string)c["name"] == "Harbor Cranes");
             using (var db = ServiceLocator.Current.Get<ICompanyProvider>(true))
             {
-                var company = db.SelectById(picked.Id);
+                var company = db.SelectAll().Single(c => c.Name == "Harbor Cranes");
                 Assert.True(company.IsReconciled);
                 Assert.Equal((int)added["id"], company.ServerId);
             }

@@ -19,13 +19,22 @@ namespace BraraNor.Tests.Incidents
         }
 
         [Fact]
-        public void NewIncident_NeedsItsRequiredFields_IsListed_AndTheSyncUploadsAndRemovesIt()
+        public void NewIncident_NeedsItsRequiredFields_TakesAPhotoInTheGallery_IsListed_AndTheSyncUploadsAndRemovesIt()
         {
             using var server = new ZoneServer();
             using var device = server.StartLoggedIn();
             device.Run("menu");
             device.Run("tap Incidents");
             device.Run("tap New Incident");
+            var photo = System.IO.Path.Combine(device.DataDir, "..", "incident.jpg");
+            System.IO.File.WriteAllBytes(photo, new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2 });
+            Assert.Contains("[ImageGalleryPage] (top)", device.Run("tap Attachments"));
+            device.Run("tap Add Photo");
+            device.Run("tap PhotoTake");
+            Assert.Contains("Grid:\n  - item 1\n", device.Run("photo " + photo).Replace("\r", ""));
+            Assert.Contains("[PhotoViewPage] (top)", device.Run("tap item 1"));
+            device.Run("back");
+            Assert.Contains("Label: 1 Photo", device.Run("tap Finish"));
 
             Assert.Contains("Please complete all required fields.\nProject*\nContractor*\nStatus*", device.Run("tap Save").Replace("\r", ""));
             device.Run("answer Okay");
@@ -46,9 +55,12 @@ namespace BraraNor.Tests.Incidents
                 screen = device.Run("wait 1");
             }
             Assert.Contains("Label: No Incidents", device.Run("menu"));
-            var incident = server.State().Result["incidents"].Single()["incident"];
+            var uploaded = server.State().Result["incidents"].Single();
+            var incident = uploaded["incident"];
             Assert.Equal("CASE-17", (string)incident["caseNumber"]);
             Assert.Equal("OPEN", (string)incident["statusCode"]);
+            var file = server.State().Result["files"][(string)uploaded["files"].Single()];
+            Assert.Equal(System.IO.File.ReadAllBytes(photo), System.Convert.FromBase64String((string)file["data"]));
         }
     }
 }

@@ -1,8 +1,17 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using AndroidDevice;
+using Android.Graphics;
+using BraraNor.Droid;
+using BraraNor.Droid.Implementations;
+using BraraNor.Interfaces;
+using BraraNor.Tests.Core;
 using BraraNor.Tests.Web;
 using BraraNor.Utility;
+using Newtonsoft.Json;
 using Xunit;
+using Path = System.IO.Path;
 
 namespace BraraNor.Tests.Photos
 {
@@ -14,7 +23,7 @@ namespace BraraNor.Tests.Photos
         }
 
         [Fact]
-        public void UnsafeObservation_TakesAPhoto_ItsOptionsOpenTheAnnotatePage()
+        public void UnsafeObservation_PhotoAnnotated_IsStoredShrunkWithTheStroke_AndItsEditReopens()
         {
             using var server = new ZoneServer();
             using var device = server.StartLoggedIn();
@@ -29,13 +38,8 @@ namespace BraraNor.Tests.Photos
             device.Run("tap ParentCategoryFrame @ Personal protective equipment");
             device.Run("tap UnSafeButton @ Hard hats");
 
-            var jpeg = Path.Combine(device.DataDir, "..", "taken.jpg");
-            var picture = Android.Graphics.Bitmap.CreateBitmap(40, 30, Android.Graphics.Bitmap.Config.Argb8888);
-            new Android.Graphics.Canvas(picture).DrawColor(Android.Graphics.Color.White);
-            using (var file = File.Create(jpeg))
-            {
-                picture.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 90, file);
-            }
+            // A white picture, 40 x 30: the screen turns for it, and the drawing shows it from x 396 to 1524.
+            var jpeg = Jpeg(Path.Combine(device.DataDir, "..", "taken.jpg"), 40, 30);
             Assert.Contains("[PhotoOptionsPopupPage]", device.Run("tap ObservedPhotoButton"));
             device.Run("tap PhotoTake");
             device.Run("photo " + jpeg);
@@ -44,9 +48,68 @@ namespace BraraNor.Tests.Photos
             Assert.Contains("[Remove] #PhotoRemove", options);
             Assert.Contains("=== modal: Observed Photo [PhotoAnnotatePage] (top)", device.Run("tap PhotoAnnotate"));
             device.Run("tap AnnotateBlue");
+            device.Run("stroke 900 300 1300 500");
             device.Run("tap AnnotateText");
             Assert.Contains("Entry #AnnotateNote (Note): Loose strap", device.Run("enter AnnotateNote Loose strap"));
-            Assert.Contains("[ObservationDetailsPage] (top)", device.Run("back"));
+            Assert.Contains("[ObservationDetailsPage] (top)", device.Run("tap AnnotateSave"));
+
+            var stored = File.ReadAllBytes(Directory.GetFiles(Path.Combine(device.DataDir, "Documents", "images"), "*.jpg").Single());
+            var image = StbImageSharp.ImageResult.FromMemory(stored, StbImageSharp.ColorComponents.RedGreenBlue);
+            Assert.Equal(800, System.Math.Max(image.Width, image.Height));
+            Assert.Contains(Enumerable.Range(0, image.Width * image.Height), i => image.Data[3 * i + 2] - image.Data[3 * i] > 100);
+
+            device.Run("tap ObservedPhotoButton");
+            device.Run("tap PhotoAnnotate");
+            Assert.Contains("Entry #AnnotateNote (Note): Loose strap", device.Run("tap AnnotateText"));
+        }
+
+        [Fact]
+        public void EditFile_WrittenUnderThePhotoName_ReadsBackTheStrokesAndNote_NoFileNoEdit()
+        {
+            TestApp.Start();
+            var edit = new SNPhoto
+            {
+                image = new byte[] { 1, 2 },
+                commentText = "Loose strap",
+                commentTextX = 5,
+                commentTextY = 6,
+                commentTextColor = Color.Magenta,
+                pathInfos = new List<NewSerializablePath> { new NewSerializablePath(1, 2, 3, 4, DrawAction.QUAD, Color.Magenta) },
+            };
+            edit.writeSNPhotoFile("a.jpg.sn");
+
+            var folder = new BraraNor.Shared.Storage().PhotoDirectoryPath;
+            Assert.Equal(JsonConvert.SerializeObject(edit), JsonConvert.SerializeObject(SNPhoto.FromFileName(Path.Combine(folder, "a.jpg.sn"))));
+            Assert.Null(SNPhoto.FromFileName(Path.Combine(folder, "b.jpg.sn")));
+        }
+
+        [Fact]
+        public void Resize_FitsTheLongestSideToTheMode_NeverEnlarges_OriginalSizeLeavesTheFile()
+        {
+            var home = TestApp.Start();
+            string big = Jpeg(Path.Combine(home, "big.jpg"), 1000, 2000), small = Jpeg(Path.Combine(home, "small.jpg"), 100, 50);
+            var before = File.ReadAllBytes(big);
+
+            new ImageOperations().Resize(big, ImageOperationsRescaleMode.OriginalSize);
+            Assert.Equal(before, File.ReadAllBytes(big));
+            new ImageOperations().Resize(big, ImageOperationsRescaleMode.TabletMedium);
+            new ImageOperations().Resize(small, ImageOperationsRescaleMode.TabletMedium);
+            var (resized, kept) = (BitmapFactory.DecodeFile(big, null), BitmapFactory.DecodeFile(small, null));
+            Assert.Equal((300, 600, 100, 50), (resized.Width, resized.Height, kept.Width, kept.Height));
+        }
+
+        /// <summary>
+        /// A white JPEG of the size, written to the path.
+        /// </summary>
+        static string Jpeg(string path, int width, int height)
+        {
+            var picture = Bitmap.CreateBitmap(width, height, Bitmap.Config.Argb8888);
+            new Canvas(picture).DrawColor(Color.White);
+            using (var file = File.Create(path))
+            {
+                picture.Compress(Bitmap.CompressFormat.Jpeg, 90, file);
+            }
+            return path;
         }
     }
 }

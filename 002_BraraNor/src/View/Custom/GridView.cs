@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using Xamarin.Forms;
 
@@ -5,6 +6,7 @@ namespace BraraNor.View.Custom
 {
     /// <summary>
     /// Grid of cells made from ItemTemplate, one per item of ItemsSource, each ItemWidth by ItemHeight.
+    /// The renderer reports a tapped item through InvokeItemSelectedEvent.
     /// </summary>
     public class GridView : Xamarin.Forms.View
     {
@@ -22,6 +24,16 @@ namespace BraraNor.View.Custom
 
         public static readonly BindableProperty PaddingProperty =
             BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(GridView), default(Thickness));
+
+        public static readonly BindableProperty RowSpacingProperty =
+            BindableProperty.Create(nameof(RowSpacing), typeof(double), typeof(GridView), 0.0);
+
+        public static readonly BindableProperty ColumnSpacingProperty =
+            BindableProperty.Create(nameof(ColumnSpacing), typeof(double), typeof(GridView), 0.0);
+
+        public event EventHandler<EventArgs<object>> ItemSelected;
+
+        public void InvokeItemSelectedEvent(object sender, object item) => ItemSelected?.Invoke(sender, new EventArgs<object>(item));
 
         public IEnumerable ItemsSource
         {
@@ -51,6 +63,18 @@ namespace BraraNor.View.Custom
         {
             get => (Thickness)GetValue(PaddingProperty);
             set => SetValue(PaddingProperty, value);
+        }
+
+        public double RowSpacing
+        {
+            get => (double)GetValue(RowSpacingProperty);
+            set => SetValue(RowSpacingProperty, value);
+        }
+
+        public double ColumnSpacing
+        {
+            get => (double)GetValue(ColumnSpacingProperty);
+            set => SetValue(ColumnSpacingProperty, value);
         }
     }
 }

@@ -1,5 +1,4 @@
 using BraraNor.ViewModel;
-using BraraNor.Utilities.Constants;
 using BraraNor.ViewModel.CustomControls;
 
 using Xamarin.Forms;

@@ -38,7 +38,7 @@ namespace AndroidDevice
         const string ServerKey = "EndpointUrlRoot";
 
         IList<MenuItem> contextMenu;
-        (long Timers, int Workers) before;
+        (IDictionary<object, object> Timers, int Workers) before;
 
         readonly bool freshData;
         Assembly app;

@@ -4,6 +4,8 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 
 namespace Xamarin.Forms.Platform.Android
@@ -19,6 +21,7 @@ namespace Xamarin.Forms.Platform.Android
         static int httpInFlight;
         static readonly ConcurrentQueue<Exception> errors = new ConcurrentQueue<Exception>();
         static IDisposable httpListenerSubscription;
+        const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
         /// <summary>
         /// Runs when the queue has drained (the platform shows pages that were navigated to).
@@ -157,7 +160,7 @@ namespace Xamarin.Forms.Platform.Android
         /// and no more pool threads busy than before the command (the caller's own, a test runner's), all for a short
         /// while; or until the cap. Returns whether it became idle.
         /// </summary>
-        public static bool Settle(TimeSpan cap, (long Timers, int Workers) before)
+        public static bool Settle(TimeSpan cap, (IDictionary<object, object> Timers, int Workers) before)
         {
             var watch = Stopwatch.StartNew();
             int quiet = 0;
@@ -169,7 +172,7 @@ namespace Xamarin.Forms.Platform.Android
                 quiet = idle ? quiet + 1 : 0;
                 // Short delays and timers the command started are waited for, up to a second of quiet; timers that
                 // stay (periodic ones, connection pools) end the wait then.
-                if (quiet >= 6 && (Timer.ActiveCount <= before.Timers || quiet >= 50))
+                if (quiet >= 6 && (Started(before.Timers) == 0 || quiet >= 50))
                 {
                     return true;
                 }
@@ -180,7 +183,44 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>
         /// The timers and busy pool threads now, before a command, to pass to Settle after it.
         /// </summary>
-        public static (long Timers, int Workers) Activity => (Timer.ActiveCount, BusyWorkers());
+        public static (IDictionary<object, object> Timers, int Workers) Activity => (Timers(), BusyWorkers());
+
+        /// <summary>
+        /// The timers (Task.Delay's too) started since the timers before, less those that took the place of one of the
+        /// same kind that ended (a polling loop's next wait). A count of all timers would let one that ends (an earlier
+        /// command's, a connection pool's) hide one that the command started.
+        /// </summary>
+        static int Started(IDictionary<object, object> before)
+        {
+            var now = Timers();
+            var ended = before.Where(t => !now.ContainsKey(t.Key)).Select(t => t.Value).ToList();
+            return now.Count(t => !before.ContainsKey(t.Key) && !ended.Remove(t.Value));
+        }
+
+        /// <summary>
+        /// The runtime's active timers, by identity, with their kind (callback and delay).
+        /// </summary>
+        static IDictionary<object, object> Timers()
+        {
+            var timers = new Dictionary<object, object>();
+            var type = typeof(Timer).Assembly.GetType("System.Threading.TimerQueue");
+            foreach (var queue in (Array)type.GetProperty("Instances", All).GetValue(null))
+            {
+                using (((Lock)type.GetProperty("SharedLock", All).GetValue(queue)).EnterScope())
+                {
+                    foreach (var list in new[] { "_shortTimers", "_longTimers" })
+                    {
+                        for (var timer = type.GetField(list, All).GetValue(queue); timer != null; timer = Field(timer, "_next"))
+                        {
+                            timers[timer] = (((Delegate)Field(timer, "_timerCallback")).Method, Field(timer, "_dueTime"));
+                        }
+                    }
+                }
+            }
+            return timers;
+        }
+
+        static object Field(object timer, string name) => timer.GetType().GetField(name, All).GetValue(timer);
 
         static int BusyWorkers()
         {

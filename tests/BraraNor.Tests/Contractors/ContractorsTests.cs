@@ -30,12 +30,7 @@ namespace BraraNor.Tests.Contractors
         {
             using var server = new ZoneServer();
             using var device = server.StartLoggedIn();
-            device.Run("menu");
-            device.Run("tap Inspections");
-            device.Run("tap NewInspection");
-            device.Run("tap Required");
-            device.Run("tap Riverside Clinic");
-            device.Run("tap StartInspectionButton");
+            ZoneServer.StartInspection(device, "Riverside Clinic");
             var list = device.Run("tap Required");
             Assert.Contains("[ContractorSelectPage] (top)", list);
             Assert.Contains("- Apex Electrical", list);

@@ -19,12 +19,7 @@ namespace BraraNor.Tests.Observations
         {
             using var server = new ZoneServer();
             using var device = server.StartLoggedIn();
-            device.Run("menu");
-            device.Run("tap Inspections");
-            device.Run("tap NewInspection");
-            device.Run("tap Required");
-            device.Run("tap Harbor View Tower");
-            device.Run("tap StartInspectionButton");
+            ZoneServer.StartInspection(device, "Harbor View Tower");
             device.Run("tap Required");
             device.Run("tap Apex Electrical");
             device.Run("tap ParentCategoryFrame @ Personal protective equipment");

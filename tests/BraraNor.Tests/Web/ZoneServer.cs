@@ -84,6 +84,19 @@ namespace BraraNor.Tests.Web
         }
 
         /// <summary>
+        /// From the menu, starts a new inspection of the project; returns the screen then (the checklist).
+        /// </summary>
+        public static string StartInspection(DeviceSession device, string project)
+        {
+            device.Run("menu");
+            device.Run("tap Inspections");
+            device.Run("tap NewInspection");
+            device.Run("tap Required");
+            device.Run("tap " + project);
+            return device.Run("tap StartInspectionButton");
+        }
+
+        /// <summary>
         /// Waits, up to half a minute, while the login page or the sync page is on top; returns the screen then.
         /// </summary>
         public static string WaitWhileSyncing(DeviceSession device, string screen)

@@ -144,11 +144,22 @@ namespace Android.Graphics
             }
         }
 
-        static Bitmap Decode(Stream stream, Options opts)
+        static Bitmap Decode(Stream file, Options opts)
         {
+            var stream = new Ending();
+            file.CopyTo(stream);
+            stream.Position = 0;
             if (opts != null && opts.InJustDecodeBounds)
             {
-                var info = ImageInfo.FromStream(stream);
+                ImageInfo? info;
+                try
+                {
+                    info = ImageInfo.FromStream(stream);
+                }
+                catch (EndOfStreamException)
+                {
+                    info = null;
+                }
                 opts.OutWidth = info?.Width ?? -1;
                 opts.OutHeight = info?.Height ?? -1;
                 return null;
@@ -178,6 +189,19 @@ namespace Android.Graphics
                 opts.OutHeight = bitmap.Height;
             }
             return bitmap;
+        }
+
+        /// <summary>
+        /// The file's bytes; reading past their end throws, so a cut-off image is no image (as on Android)
+        /// instead of being read as endless zeros.
+        /// </summary>
+        sealed class Ending : MemoryStream
+        {
+            public override int ReadByte()
+            {
+                var read = base.ReadByte();
+                return read >= 0 ? read : throw new EndOfStreamException();
+            }
         }
     }
 

@@ -2,6 +2,8 @@ using Android.Content.PM;
 using BraraNor.Droid.Implementations;
 using BraraNor.Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BraraNor.Droid.Implementations.OrientationHandler))]
+
 namespace BraraNor.Droid.Implementations
 {
     /// <summary>

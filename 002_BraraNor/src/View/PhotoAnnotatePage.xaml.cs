@@ -34,6 +34,15 @@ namespace BraraNor.View
             Drawing.CurrentPhotoViewModel = photo;
         }
 
+        /// <summary>
+        /// The drawing turns the screen to the photo's shape; the page hands it back as it closes.
+        /// </summary>
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            DependencyService.Get<IOrientationHandler>().ForseUnspecified();
+        }
+
         private void OnDraw(object sender, EventArgs e)
         {
             Drawing.CurrentDrawMode = DrawMode.Draw;
@@ -64,7 +73,8 @@ namespace BraraNor.View
         private async void OnSave(object sender, EventArgs e)
         {
             var options = (PhotoOptionsViewModel)BindingContext;
-            var fileName = options.Photo.FileNameFullRes ?? $"annotated_{Guid.NewGuid()}.jpg";
+            // A stored photo keeps its files until its owner is saved: the annotated copy gets its own.
+            var fileName = (options.Photo.Id.HasValue ? null : options.Photo.FileNameFullRes) ?? $"annotated_{Guid.NewGuid()}.jpg";
             var path = Path.Combine(DependencyService.Get<IStorage>().PhotoDirectoryPath, fileName);
             var before = File.Exists(path) ? File.GetLastWriteTimeUtc(path) : DateTime.MinValue;
             Drawing.SavePhoto(fileName);

@@ -243,11 +243,7 @@ namespace BraraNor.ViewModel
             SaveCustomFields(saved.Id);
             foreach (var photo in photos.Where(p => !p.Id.HasValue))
             {
-                var fileName = ServiceLocator.Current.Get<IStorageService>().SavePhotoAndGetFileName(photo.PreviewBytes, "incident_");
-                using (var photoDb = ServiceLocator.Current.Get<IPhotoProvider>(true))
-                {
-                    photo.Id = photoDb.Save(new Photo(saved.Id, Photo.PhotoEntityType.INCIDENT, false, null, imageFullResLocalFilename: fileName));
-                }
+                photo.Store(saved.Id, Photo.PhotoEntityType.INCIDENT, "incident_");
             }
             DispatcherService.Instance.OnIncidentListChanged(this, EventArgs.Empty);
             await NavigationDelegate.PopAsync();

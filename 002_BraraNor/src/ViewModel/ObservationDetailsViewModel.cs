@@ -462,17 +462,22 @@ namespace BraraNor.ViewModel
         }
 
         /// <summary>
-        /// A photo taken on the page is written to the photo folder and stored for the upload.
+        /// The photos on the page replace the stored ones: a new, replaced or annotated photo is
+        /// stored, and a stored photo no longer on the page is deleted with its files.
         /// </summary>
         private void SavePhotos()
         {
-            var photos = new[] { ObservationPhotoPickerViewModel.ObservedPhoto, CorrectedVisible ? ObservationPhotoPickerViewModel.CorrectedPhoto : null };
-            foreach (var photo in photos.Where(p => p != null && !p.Id.HasValue && p.PreviewBytes != null))
+            var photos = new[] { ObservationPhotoPickerViewModel.ObservedPhoto, CorrectedVisible ? ObservationPhotoPickerViewModel.CorrectedPhoto : null }.Where(p => p != null).ToList();
+            foreach (var photo in photos.Where(p => !p.Id.HasValue && p.PreviewBytes != null))
             {
-                var fileName = ServiceLocator.Current.Get<IStorageService>().SavePhotoAndGetFileName(photo.PreviewBytes, "observation_");
-                using (var photoDb = ServiceLocator.Current.Get<IPhotoProvider>(true))
+                photo.Store(observation.Id, Photo.PhotoEntityType.OBSERVATION, "observation_");
+            }
+            using (var photoDb = ServiceLocator.Current.Get<IPhotoProvider>(true))
+            {
+                foreach (var stored in photoDb.SelectByObservationId(observation.Id).Where(s => !photos.Any(p => p.Id == s.Id)).ToList())
                 {
-                    photo.Id = photoDb.Save(new Photo(observation.Id, Photo.PhotoEntityType.OBSERVATION, photo.Corrected, null, imageFullResLocalFilename: fileName));
+                    ServiceLocator.Current.Get<IStorageService>().DeletePhotoFilesForPhoto(stored);
+                    photoDb.DeleteById(stored.Id);
                 }
             }
         }
@@ -488,7 +493,8 @@ namespace BraraNor.ViewModel
             {
                 Id = photo.Id,
                 PreviewBytes = path != null ? ServiceLocator.Current.Get<IStorageService>().GetFromPhotoFolder(path) : null,
-                Corrected = photo.corrected
+                Corrected = photo.corrected,
+                FileNameFullRes = photo.imageFullResLocalPath
             };
         }
 

@@ -1,3 +1,11 @@
+using System.IO;
+using BraraNor.DataProvider.Abstraction;
+using BraraNor.Interfaces;
+using BraraNor.Model;
+using BraraNor.Services;
+using BraraNor.Services.Abstraction;
+using Xamarin.Forms;
+
 namespace BraraNor.ViewModel
 {
     /// <summary>
@@ -17,5 +25,31 @@ namespace BraraNor.ViewModel
         /// edit file is named after it.
         /// </summary>
         public string FileNameFullRes { get; set; }
+
+        /// <summary>
+        /// Stores the photo for its entity: the full-size file (the one it already has, e.g. an
+        /// annotated photo, else a new one), reduced and thumbnail copies made by the platform's
+        /// IImageOperations, and the row naming them; the row's id becomes the photo's Id.
+        /// </summary>
+        public void Store(int entityId, Photo.PhotoEntityType entityType, string fileNamePrefix)
+        {
+            var storage = ServiceLocator.Current.Get<IStorageService>();
+            FileNameFullRes = FileNameFullRes ?? storage.SavePhotoAndGetFileName(PreviewBytes, fileNamePrefix);
+            var phone = Device.Idiom == TargetIdiom.Phone;
+            var reduced = Copy(storage, fileNamePrefix, phone ? ImageOperationsRescaleMode.PhoneMedium : ImageOperationsRescaleMode.TabletMedium);
+            var thumbnail = Copy(storage, fileNamePrefix, phone ? ImageOperationsRescaleMode.PhoneThumbnail : ImageOperationsRescaleMode.TabletThumbnail);
+            using (var photoDb = ServiceLocator.Current.Get<IPhotoProvider>(true))
+            {
+                Id = photoDb.Save(new Photo(entityId, entityType, Corrected, null, imageFullResLocalFilename: FileNameFullRes,
+                    imageThumbnailLocalFilename: thumbnail, imageReducedResLocalFilename: reduced));
+            }
+        }
+
+        private string Copy(IStorageService storage, string fileNamePrefix, ImageOperationsRescaleMode mode)
+        {
+            var fileName = storage.SavePhotoAndGetFileName(PreviewBytes, fileNamePrefix);
+            DependencyService.Get<IImageOperations>().Resize(Path.Combine(storage.GetPhotoDirectoryPath(), fileName), mode);
+            return fileName;
+        }
     }
 }

@@ -19,7 +19,7 @@ namespace BraraNor.Tests.Incidents
         }
 
         [Fact]
-        public void NewIncident_NeedsItsRequiredFields_TakesAPhotoInTheGallery_IsListed_AndTheSyncUploadsAndRemovesIt()
+        public void NewIncident_NeedsItsRequiredFields_TakesPhotosInTheGallery_IsListedWithTheirCount_AndTheSyncUploadsAndRemovesIt()
         {
             using var server = new ZoneServer();
             using var device = server.StartLoggedIn();
@@ -34,7 +34,10 @@ namespace BraraNor.Tests.Incidents
             Assert.Contains("Grid:\n  - item 1\n", device.Run("photo " + photo).Replace("\r", ""));
             Assert.Contains("[PhotoViewPage] (top)", device.Run("tap item 1"));
             device.Run("back");
-            Assert.Contains("Label: 1 Photo", device.Run("tap Finish"));
+            device.Run("tap Add Photo");
+            device.Run("tap PhotoTake");
+            device.Run("photo " + photo);
+            Assert.Contains("Label: 2 Photos", device.Run("tap Finish"));
 
             Assert.Contains("Please complete all required fields.\nProject*\nContractor*\nStatus*", device.Run("tap Save").Replace("\r", ""));
             device.Run("answer Okay");
@@ -45,7 +48,7 @@ namespace BraraNor.Tests.Incidents
             device.Run("tap Required");
             device.Run("tap Open");
             device.Run("enter Optional CASE-17");
-            Assert.Contains("- CASE-17 | Harbor View Tower | ", device.Run("tap Save"));
+            Assert.Matches(@"- CASE-17 \| Harbor View Tower \| .* \| Open \| 2\n", device.Run("tap Save").Replace("\r", ""));
 
             device.Run("menu");
             device.Run("tap SyncButton");
@@ -59,7 +62,8 @@ namespace BraraNor.Tests.Incidents
             var incident = uploaded["incident"];
             Assert.Equal("CASE-17", (string)incident["caseNumber"]);
             Assert.Equal("OPEN", (string)incident["statusCode"]);
-            var file = server.State().Result["files"][(string)uploaded["files"].Single()];
+            var file = server.State().Result["files"][(string)uploaded["files"].First()];
+            Assert.Equal(2, uploaded["files"].Count());
             Assert.Equal(System.IO.File.ReadAllBytes(photo), System.Convert.FromBase64String((string)file["data"]));
         }
     }

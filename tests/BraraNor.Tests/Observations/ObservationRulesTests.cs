@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using BraraNor.DataProvider.Abstraction;
@@ -82,6 +83,41 @@ namespace BraraNor.Tests.Observations
             var other = new ObservationDetailsViewModel(ServiceLocator.Current, inspectionId, ObservationType.Safe, SavedSafeObservation(), null, null);
             await other.LoadAsync();
             Assert.True(string.IsNullOrEmpty(other.Comments.Value));
+        }
+
+        [Fact]
+        public async Task SavedPhoto_Replaced_IsStoredOnceWithItsCopies_Removed_LeavesNoRowAndNoFile()
+        {
+            await Seed();
+            var id = SavedSafeObservation();
+            var folder = new BraraNor.Shared.Storage().PhotoDirectoryPath;
+            await SavePhoto(id, new byte[] { 1 });
+            await SavePhoto(id, new byte[] { 2 });
+            using (var db = ServiceLocator.Current.Get<IPhotoProvider>(true))
+            {
+                var stored = db.SelectByObservationId(id).Single();
+                Assert.Equal(new byte[] { 2 }, File.ReadAllBytes(Path.Combine(folder, stored.imageFullResLocalPath)));
+                Assert.Equal(new[] { stored.imageFullResLocalPath, stored.imageReducedResLocalPath, stored.imageThumbnailLocalPath }.OrderBy(n => n),
+                    Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n));
+            }
+
+            await SavePhoto(id, null);
+            using (var db = ServiceLocator.Current.Get<IPhotoProvider>(true))
+            {
+                Assert.Empty(db.SelectByObservationId(id));
+            }
+            Assert.Empty(Directory.GetFiles(folder));
+        }
+
+        /// <summary>
+        /// Opens the saved observation, puts the photo on it (none: removes it) and saves.
+        /// </summary>
+        private async Task SavePhoto(int observationId, byte[] photo)
+        {
+            var details = new ObservationDetailsViewModel(ServiceLocator.Current, inspectionId, ObservationType.Safe, observationId, new Photos.PhotoPickerTests.Navigation(), null);
+            await details.LoadAsync();
+            details.ObservationPhotoPickerViewModel.ObservedPhoto = photo == null ? null : new PhotoViewModel { PreviewBytes = photo };
+            await details.Save();
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace BraraNor.Tests.Photos
         }
 
         [Fact]
-        public void UnsafeObservation_PhotoAnnotated_IsStoredShrunkWithTheStroke_AndItsEditReopens()
+        public async System.Threading.Tasks.Task UnsafeObservation_PhotoAnnotated_IsStoredShrunkWithTheStroke_ItsEditReopensOnceSaved_AndTheSyncSendsItOnce()
         {
             using var server = new ZoneServer();
             using var device = server.StartLoggedIn();
@@ -56,6 +56,32 @@ namespace BraraNor.Tests.Photos
             device.Run("tap ObservedPhotoButton");
             device.Run("tap PhotoAnnotate");
             Assert.Contains("Entry #AnnotateNote (Note): Loose strap", device.Run("tap AnnotateText"));
+            device.Run("tap AnnotateCancel");
+            Assert.Contains("the screen turned", device.Run("rotate"));
+
+            // Saved, reopened and annotated again, the photo reaches the server once, as annotated.
+            device.Run("tap Required");
+            device.Run("tap Life threatening");
+            device.Run("answer Yes");
+            device.Run("tap (Required)");
+            device.Run("enter TextField Chin strap");
+            device.Run("tap CommentSaveButton");
+            device.Run("tap Save");
+            device.Run("tap Hard hats");
+            device.Run("tap Apex Electrical");
+            device.Run("tap ObservedPhotoButton");
+            device.Run("tap PhotoAnnotate");
+            Assert.Contains("Entry #AnnotateNote (Note): Loose strap", device.Run("tap AnnotateText"));
+            device.Run("stroke 900 600 1300 700");
+            device.Run("tap AnnotateSave");
+            device.Run("tap Save");
+            var annotated = Directory.GetFiles(Path.Combine(device.DataDir, "Documents", "images"), "annotated_*.jpg").Select(File.ReadAllBytes).ToList();
+            device.Run("menu");
+            device.Run("tap SyncButton");
+            ZoneServer.WaitWhileSyncing(device, device.Run("tap QuickSyncButton"));
+            var state = await server.State();
+            var sent = state["files"][(string)state["observations"].Single()["images"].Single()];
+            Assert.Contains(annotated, bytes => bytes.SequenceEqual(System.Convert.FromBase64String((string)sent["data"])));
         }
 
         [Fact]

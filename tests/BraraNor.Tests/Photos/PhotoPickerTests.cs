@@ -56,7 +56,7 @@ namespace BraraNor.Tests.Photos
         /// <summary>
         /// Records the popup a control opens; the popup closes when asked.
         /// </summary>
-        private class Navigation : INavigationDelegate
+        internal class Navigation : INavigationDelegate
         {
             private BaseViewModel popup;
             public int PopupsClosed;

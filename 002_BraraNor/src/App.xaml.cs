@@ -47,10 +47,19 @@ namespace BraraNor
         /// </summary>
         public static async Task<App> CreateAsync(GarnoTecLaunchOptions launchOptions)
         {
+            await InitServicesAsync();
+            return new App();
+        }
+
+        /// <summary>
+        /// Registers the services afresh and restores the user signed in before; also for a push that comes
+        /// with no activity alive.
+        /// </summary>
+        public static async Task InitServicesAsync()
+        {
             ServiceLocator.Current.UnregisterAll();
             RegisterServices();
             await LoginService.Instance.InitUserAsync();
-            return new App();
         }
 
         public void GoToMainRootPage(GarnoTecLaunchOptions launchOptions = null)

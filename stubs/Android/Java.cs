@@ -173,6 +173,7 @@ namespace Java.Util.Concurrent.Atomic
             value = initialValue;
         }
 
+        public int Get() => Volatile.Read(ref value);
         public int IncrementAndGet() => Interlocked.Increment(ref value);
         public int GetAndAdd(int delta) => Interlocked.Add(ref value, delta) - delta;
     }

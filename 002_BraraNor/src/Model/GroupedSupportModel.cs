@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using BraraNor.Services;
 
 namespace BraraNor.Model
 {
@@ -10,7 +12,7 @@ namespace BraraNor.Model
         public string supportGroupItemTitle { get; set; }
 
         /// <summary>
-        /// The support screen's rows, grouped as the screen shows them.
+        /// The support screen's rows, grouped as the screen shows them; Change Password only for a signed-in user.
         /// </summary>
         public static IEnumerable<GroupedSupportModel> GetSupportItems()
         {
@@ -32,7 +34,7 @@ namespace BraraNor.Model
         private static GroupedSupportModel Group(string title, params SupportModel[] items)
         {
             var group = new GroupedSupportModel { supportGroupItemTitle = title };
-            group.AddRange(items);
+            group.AddRange(items.Where(i => i.supportType != SupportType.ACCOUNT_PASSWORD_CHANGE || LoginService.Instance.CurrentAccount != null));
             return group;
         }
 

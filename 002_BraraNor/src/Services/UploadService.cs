@@ -312,13 +312,13 @@ namespace BraraNor.Services
         public async Task SendJhaForms(IServiceLocator serviceLocator)
         {
             await SendForms(serviceLocator, "jhaform");
-            DispatcherService.Instance.InvokeJhaCollectionChanged(this, new EventArgs());
+            Device.BeginInvokeOnMainThread(() => DispatcherService.Instance.InvokeJhaCollectionChanged(this, new EventArgs()));
         }
 
         public async Task SendPttForms(IServiceLocator serviceLocator)
         {
             await SendForms(serviceLocator, "pttform");
-            DispatcherService.Instance.InvokePttCollectionChanged(this, new EventArgs());
+            Device.BeginInvokeOnMainThread(() => DispatcherService.Instance.InvokePttCollectionChanged(this, new EventArgs()));
         }
 
         /// <summary>

@@ -60,6 +60,18 @@ namespace BraraNor.Tests.ActionItems
             Assert.Contains("Fence the excavation", screen);
         }
 
+        [Fact]
+        public async Task Push_WithNoActivityAlive_DownloadsTheItem_AndItsNotificationOpensTheList()
+        {
+            using var server = new ZoneServer();
+            using var device = SignIn(server);
+            var id = await AddActionItem(server, "Fence the excavation");
+            device.Run("back");
+
+            Assert.Contains("notification 0: New action item", device.Run("push actionItemID=" + id + " title=\"New action item\""));
+            Assert.Contains("Fence the excavation", device.Run("tap New action item"));
+        }
+
         private static DeviceSession SignIn(ZoneServer server)
         {
             Xamarin.Forms.DependencyService.Register<BraraNor.Utility.ISettingsStore, BraraNor.Droid.Implementations.SettingsStore>();

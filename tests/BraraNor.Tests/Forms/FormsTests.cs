@@ -41,7 +41,10 @@ namespace BraraNor.Tests.Forms
 
             device.Run("menu");
             device.Run("tap SyncButton");
-            WaitWhile(device.Run("tap QuickSyncButton"), device, "[SyncPage]");
+            // The sync runs on a worker thread; the JHA list on screen is refilled on the UI thread.
+            screen = device.Run("tap QuickSyncButton");
+            Assert.DoesNotContain("the app crashed", screen);
+            WaitWhile(screen, device, "[SyncPage]");
             var form = (await server.State())["forms"].Single()["form"];
             Assert.Equal("fd-jha-1", (string)form["formDefinitionId"]);
             Assert.Equal("M", (string)form["responses"]["risk"]["value"]);

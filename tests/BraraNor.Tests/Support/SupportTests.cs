@@ -50,6 +50,16 @@ namespace BraraNor.Tests.Support
             Assert.Contains(new ZipArchive(zip).Entries, e => e.Name == "Project.json");
         }
 
+        [Fact]
+        public void SignedOut_SupportDoesNotOfferChangePassword()
+        {
+            using var server = new ZoneServer();
+            Xamarin.Forms.DependencyService.Register<ISettingsStore, BraraNor.Droid.Implementations.SettingsStore>();
+            using var device = DeviceSession.Start(server.Url);
+
+            Assert.DoesNotContain("Change Password", device.Run("back"));
+        }
+
         [Theory]
         [InlineData("1.0.0", "1.2.0", -1)]
         [InlineData("1.10", "1.9", 1)]

@@ -22,6 +22,9 @@ namespace BraraNor.Droid.Implementations.PushNotifications
         // dropped without a notification.
         public override async void OnMessageReceived(string from, Bundle data)
         {
+            // With no activity alive, OnDestroy has unregistered the services (or no activity has made them).
+            if (MainActivity.launchCount.Get() == 0)
+                await App.InitServicesAsync();
             if (LoginService.Instance.CurrentAccount != null)
             {
                 var fallbackMessage = data.GetString(GCM_MESSAGE_MESSAGE_KEY);

@@ -492,8 +492,13 @@ namespace AndroidDevice
         {
             try
             {
+                // Android's list makes a row's view when the row comes into sight, and raises ItemAppearing for it then.
                 var native = cellViews.GetValue(cell, c =>
-                    Registrar.Registered.GetHandlerForObject<CellRenderer>(c)?.GetCell(c, null, null, Forms.Context));
+                {
+                    var made = Registrar.Registered.GetHandlerForObject<CellRenderer>(c)?.GetCell(c, null, null, Forms.Context);
+                    (list as IListViewController)?.SendCellAppearing(c);
+                    return made;
+                });
                 if (native != null && native.Visibility == Android.Views.ViewStates.Gone)
                 {
                     return;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Xml.Serialization;
 using BraraNor.DataProvider.Abstraction;
 using BraraNor.Services;
@@ -33,6 +34,21 @@ namespace BraraNor.Model
         public DateTime InspectionDate { get; set; }
         public string InspectorName { get; set; }
         public string[] SecondaryInspectorName { get; set; }
+
+        /// <summary>
+        /// The labels of the antecedents (comma separated), the required action and the assignee, as shown.
+        /// </summary>
+        public string AntecedentValue { get; set; }
+        public string ActionRequiredValue { get; set; }
+        public string AssignedToValue { get; set; }
+        public string AssignedToContactName { get; set; }
+        public DateTime? DueDate { get; set; }
+        public string RecommendationComments { get; set; }
+
+        /// <summary>
+        /// The custom values as shown, by their field's name, e.g. "Workers exposed" = "4".
+        /// </summary>
+        public Dictionary<string, string> CustomValues { get; set; }
 
         public bool IsCorrected { get; set; }
         public bool IsModified { get; set; }

@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 
 namespace BraraNor.Model
 {
@@ -15,14 +16,14 @@ namespace BraraNor.Model
 
         public int Id { get; set; }
 
-        /// <summary>
-        /// Sort fields as shown in the picker, e.g. "Project" or "Date Descending"; the Type
-        /// members hold the same choice as an enum.
-        /// </summary>
-        public string SortField1 { get; set; }
-        public string SortField2 { get; set; }
         public OpenIssuesSortFieldType SortField1Type { get; set; }
         public OpenIssuesSortFieldType SortField2Type { get; set; }
+
+        /// <summary>
+        /// The Type members as shown in the picker, e.g. "Project" or "Date Descending".
+        /// </summary>
+        public string SortField1 => EnumToString(SortField1Type);
+        public string SortField2 => EnumToString(SortField2Type);
 
         public bool ShowResolvedIssues { get; set; }
         public bool ShowUnresolvedIssues { get; set; }
@@ -56,10 +57,8 @@ namespace BraraNor.Model
         /// </summary>
         public void Init()
         {
-            SortField1 = "Project";
-            SortField2 = "Date Descending";
-            SortField1Type = StringToEnum(SortField1);
-            SortField2Type = StringToEnum(SortField2);
+            SortField1Type = OpenIssuesSortFieldType.Project;
+            SortField2Type = OpenIssuesSortFieldType.DateDescending;
             ShowResolvedIssues = true;
             ShowUnresolvedIssues = true;
             FilterCategory = FilterCompany = FilterContact = FilterInspector = null;
@@ -80,5 +79,10 @@ namespace BraraNor.Model
                 ? type
                 : OpenIssuesSortFieldType.Project;
         }
+
+        /// <summary>
+        /// The picker text of a sort field, the reverse of StringToEnum (DateAscending gives "Date Ascending").
+        /// </summary>
+        public static string EnumToString(OpenIssuesSortFieldType type) => Regex.Replace(type.ToString(), "(?<=[a-z])(?=[A-Z])", " ");
     }
 }

@@ -334,6 +334,7 @@ namespace BraraNor.Services
                 using (var commentDb = ServiceLocator.Current.Get<IIssueCommentProvider>(true))
                 using (var photoDb = ServiceLocator.Current.Get<IPhotoProvider>(true))
                 using (var ddValueDb = ServiceLocator.Current.Get<IDataDictionaryValueProvider>(true))
+                using (var fieldDb = ServiceLocator.Current.Get<ICustomDataFieldProvider>(true))
                 {
                     var modified = issueDb.SelectModifiedIssues().Select(i => i.Id).ToList();
                     foreach (var id in issueDb.SelectAllIds().Except(modified).ToArray())
@@ -347,6 +348,7 @@ namespace BraraNor.Services
                     {
                         foreach (var observation in (inspection.observations ?? new OpenIssueObservation[0]).Where(o => !modified.Contains(o.id)))
                         {
+                            string Label(string code, string categoryCode) => ddValueDb.SelectBy(code, categoryCode, observation.inspectionTypeCode)?.Label ?? code;
                             issueDb.Save(new Issue
                             {
                                 Id = observation.id,
@@ -357,11 +359,22 @@ namespace BraraNor.Services
                                 CategoryLabel = observation.safetyCategoryLabel,
                                 SubCategoryLabel = observation.safetySubCategoryLabel,
                                 SeverityCode = observation.severityCode,
-                                SeverityValue = ddValueDb.SelectBy(observation.severityCode, "SEVERITY", observation.inspectionTypeCode)?.Label ?? observation.severityCode,
+                                SeverityValue = Label(observation.severityCode, "SEVERITY"),
                                 Comments = observation.comments,
                                 InspectionDate = inspection.inspectionDate,
                                 InspectorName = inspection.inspector,
-                                SecondaryInspectorName = inspection.secondaryInspectors
+                                SecondaryInspectorName = inspection.secondaryInspectors,
+                                AntecedentValue = string.Join(", ", (observation.antecedentCode ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(c => Label(c, "SAFETY_ANTECEDENT"))),
+                                ActionRequiredValue = Label(observation.actionRequiredCode, "SAFETY_ACTION_REQUIRED"),
+                                AssignedToValue = Label(observation.assignedToCode, "SAFETY_ASSIGNED_TO"),
+                                AssignedToContactName = observation.assignedToContactName,
+                                DueDate = observation.dueDate,
+                                RecommendationComments = observation.recommendationComments,
+                                // The server sends each custom value in the slot its field's code names (customDataNumeric1 …).
+                                CustomValues = fieldDb.SelectByInspectionTypeAndEntityType(observation.inspectionTypeID, EntityType.Observation).OrderBy(f => f.displayOrder)
+                                    .Select(f => (Field: f, Value: typeof(OpenIssueObservation).GetProperty(f.code)?.GetValue(observation))).Where(v => v.Value != null)
+                                    .ToDictionary(v => v.Field.Name, v => v.Value is DateTime date ? date.ToString("MMM d yyyy")
+                                        : v.Field.dataType == CustomDataType.Lookup ? Label((string)v.Value, v.Field.lookupCategoryCode) : v.Value.ToString())
                             });
 
                             foreach (var comment in observation.commentsList ?? new OpenIssueComment[0])

@@ -208,7 +208,7 @@ namespace BraraNor.Services
                     data.correctedByCode = Code(corrected.correctedBy_DataDictionaryValueIdFK);
                     data.actionTakenCode = Code(corrected.actionTaken_DataDictionaryValueIdFK);
                     data.correctedByContactID = ContactServerId(corrected.correctedByContactId);
-                    data.actionCompleteDate = corrected.actionCompletedDate;
+                    data.actionCompleteDate = corrected.ActionCompletedDateTicksString == null ? (DateTime?)null : corrected.actionCompletedDate;
                 }
             }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using BraraNor.DataProvider.Abstraction;
@@ -60,18 +61,17 @@ namespace BraraNor.ViewModel
         public ValueDisplayViewModel Contractor { get; private set; }
         public ValueDisplayViewModel Contact { get; private set; }
         public ValueDisplayViewModel Severity { get; private set; }
+        public ValueDisplayViewModel Antecedent { get; private set; }
+        public ValueDisplayViewModel AssignedToCode { get; private set; }
+        public ValueDisplayViewModel AssignedToContact { get; private set; }
+        public ValueDisplayViewModel ActionRequired { get; private set; }
+        public ValueDisplayViewModel DueDate { get; private set; }
+        public ValueDisplayViewModel Recommendations { get; private set; }
 
         /// <summary>
-        /// The downloaded issue holds no antecedent, assignment, required action, due date,
-        /// recommendations or custom values, so these rows stay hidden.
+        /// The custom values; set once by LoadAsync, as the page lays its rows out only once.
         /// </summary>
-        public ValueDisplayViewModel Antecedent { get; } = new ValueDisplayViewModel();
-        public ValueDisplayViewModel AssignedToCode { get; } = new ValueDisplayViewModel();
-        public ValueDisplayViewModel AssignedToContact { get; } = new ValueDisplayViewModel();
-        public ValueDisplayViewModel ActionRequired { get; } = new ValueDisplayViewModel();
-        public ValueDisplayViewModel DueDate { get; } = new ValueDisplayViewModel();
-        public ValueDisplayViewModel Recommendations { get; } = new ValueDisplayViewModel();
-        public ValueDisplayTableViewModel ValueDisplayTableViewModel { get; } = new ValueDisplayTableViewModel();
+        public ValueDisplayTableViewModel ValueDisplayTableViewModel { get; private set; }
 
         /// <summary>
         /// Builds the pickers and rows from the issue, its photos and its comments, then shows them.
@@ -119,6 +119,17 @@ namespace BraraNor.ViewModel
             Contractor = new ValueDisplayViewModel(LabelService.Instance.LabelContractor(), issue.ContractorName);
             Contact = new ValueDisplayViewModel(LabelService.Instance.LabelContact(), issue.ContactName);
             Severity = new ValueDisplayViewModel(LabelService.Instance.LabelSeverity(null), issue.SeverityValue);
+            Antecedent = new ValueDisplayViewModel(LabelService.Instance.LabelAntecedent(null), issue.AntecedentValue);
+            AssignedToCode = new ValueDisplayViewModel(LabelService.Instance.LabelAssignedTo(null), issue.AssignedToValue);
+            AssignedToContact = new ValueDisplayViewModel(LabelService.Instance.LabelAssignedTo(null) + " " + LabelService.Instance.LabelContact(), issue.AssignedToContactName);
+            ActionRequired = new ValueDisplayViewModel(LabelService.Instance.LabelActionRequired(null), issue.ActionRequiredValue);
+            DueDate = new ValueDisplayViewModel(LabelService.Instance.labelDueDate(), issue.DueDate?.ToString("MMM d yyyy"));
+            Recommendations = new ValueDisplayViewModel(LabelService.Instance.LabelObservationUnsafeRecommendation(null), issue.RecommendationComments);
+            ValueDisplayTableViewModel = new ValueDisplayTableViewModel();
+            foreach (var value in issue.CustomValues ?? new Dictionary<string, string>())
+            {
+                ValueDisplayTableViewModel.ValueDisplayViewModels.Add(new ValueDisplayViewModel(value.Key, value.Value));
+            }
 
             CorrectedChanged();
             // Every binding re-reads its property.

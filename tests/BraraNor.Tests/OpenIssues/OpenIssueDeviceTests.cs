@@ -19,7 +19,7 @@ namespace BraraNor.Tests.OpenIssues
         }
 
         [Fact]
-        public async Task Refresh_DownloadsTheIssue_CorrectionWithPhotoIsSentByTheNextSync()
+        public async Task Refresh_DownloadsTheIssueWithTheFieldsItsPageShows_CorrectionWithPhotoIsSentByTheNextSync()
         {
             using var server = new ZoneServer();
             Xamarin.Forms.DependencyService.Register<BraraNor.Utility.ISettingsStore, BraraNor.Droid.Implementations.SettingsStore>();
@@ -40,7 +40,9 @@ namespace BraraNor.Tests.OpenIssues
             }
             Assert.Contains("Label #OpenIssuesCount: 1 open 0 resolved", screen);
 
-            Assert.Contains("[OpenIssueDetailsPage] (top)", device.Run("tap #" + issueId));
+            Assert.Contains("Antecedent\nLabel: Rushing\nLabel: Severity\nLabel: High\nLabel: Assigned To\nLabel: Contractor\nLabel: Assigned To Contact\nLabel: Jordan Smith\n"
+                + "Label: Action Required\nLabel: Repair\nLabel: Due Date\nLabel: Jan 15 2027\nLabel: Recommendation\nLabel: Tie off\nLabel: Workers exposed\nLabel: 4",
+                device.Run("tap #" + issueId).Replace("\r", ""));
             device.Run("tap CorrectedChoiceLabel");
             var photo = System.IO.Path.GetTempFileName();
             System.IO.File.WriteAllBytes(photo, new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3 });
@@ -67,7 +69,8 @@ namespace BraraNor.Tests.OpenIssues
         }
 
         /// <summary>
-        /// Another phone of jsmith uploads an active inspection with an unsafe observation: the server's new open issue.
+        /// Another phone of jsmith uploads an active inspection with an unsafe observation (antecedent, action, assignee, due date,
+        /// recommendation and a custom value): the server's new open issue.
         /// </summary>
         private static async Task<int> UploadUnsafeObservation(ZoneServer server)
         {
@@ -77,7 +80,8 @@ namespace BraraNor.Tests.OpenIssues
             http.DefaultRequestHeaders.Add("snt-authorization", "TOKEN " + token);
             var inspection = (int)(await Post("InspectionService/createInactive", "{projectID:500,inspectionTypeID:1}"))["id"];
             var issue = (int)(await Post("InspectionService/insertObservations",
-                "[{inspectionID:" + inspection + ",categoryID:112,safe:false,severityCode:'HIGH',comments:'No harness'}]"))["id"];
+                "[{inspectionID:" + inspection + ",categoryID:112,safe:false,severityCode:'HIGH',comments:'No harness',antecedentCode:'RUSHING',actionRequiredCode:'REPAIR',"
+                + "assignedToCode:'CONTRACTOR',assignedToContactID:101,dueDate:'2027-01-15',recommendationComments:'Tie off',customData:[{customDataType:'CUSTOM_DATA_NUMERIC_1',number:4}]}]"))["id"];
             await Post("InspectionService/activate", inspection.ToString());
             return issue;
         }

@@ -129,6 +129,7 @@ namespace BraraNor.Tests.OpenIssues
             var stored = OpenIssuesListSettingsService.Instance.Settings;
             Assert.False(stored.ShowResolvedIssues);
             Assert.Equal(OpenIssuesSortFieldType.DateDescending, stored.SortField1Type);
+            Assert.Equal("Date Descending", new IssueConfigViewModel().SortField1);
         }
 
         [Fact]

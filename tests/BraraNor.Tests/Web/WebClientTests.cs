@@ -57,7 +57,7 @@ namespace BraraNor.Tests.Web
         }
 
         [Fact]
-        public async Task An_uploaded_unsafe_observation_is_kept_and_comes_back_as_an_open_issue()
+        public async Task An_uploaded_unsafe_observation_is_kept_and_comes_back_as_an_open_issue_a_corrected_one_sends_no_missing_completed_date()
         {
             using (var server = await ZoneServer.StartSignedIn())
             {
@@ -87,16 +87,25 @@ namespace BraraNor.Tests.Web
                     observation.Id = observationDb.Save(observation);
                     var high = ddValueDb.SelectBy("HIGH", "SEVERITY", "SAFETY").Id;
                     unsafeDb.Save(new UnsafeDetails(observation.Id, new int[0], high, null, null, null, DateTime.Now.AddDays(2), "Tie off"));
+                    var corrected = new Observation { InspectionIdFK = inspection.Id, CategoryIdFK = 113, CompanyIdFK = jordan.CompanyIdFK, Count = 1 };
+                    corrected.Id = observationDb.Save(corrected);
+                    var unsafeId = unsafeDb.Save(new UnsafeDetails(corrected.Id, new int[0], high, null, null, null, DateTime.Now, null));
+                    correctedDb.Save(new CorrectedDetails(unsafeId, DateTime.Now, null) { ActionCompletedDateTicksString = null });
 
                     var serverId = await UploadService.Instance.UploadInspectionData(inspection, inspectionDb);
-                    await UploadService.Instance.UploadObservationData(observation, inspectionDb, observationDb, photoDb, unsafeDb, correctedDb,
-                        typeDb, categoryDb, companyDb, contactDb, ddValueDb, fieldDb, valueDb);
+                    foreach (var sent in new[] { observation, corrected })
+                    {
+                        await UploadService.Instance.UploadObservationData(sent, inspectionDb, observationDb, photoDb, unsafeDb, correctedDb,
+                            typeDb, categoryDb, companyDb, contactDb, ddValueDb, fieldDb, valueDb);
+                    }
                     await UploadService.Instance.InspectionActivate(inspection);
 
                     var kept = (await server.State())["inspections"].Single(i => (int)i["id"] == serverId);
                     Assert.True((bool)kept["active"]);
                     Assert.True(inspectionDb.SelectById(inspection.Id).Reconciled);
                     Assert.True(observationDb.SelectById(observation.Id).Reconciled);
+                    // No completed date was sent, so the server's own time is kept, not 0001-01-01.
+                    Assert.NotEqual(1, ((DateTime)(await server.State())["observations"].Single(o => o["actionCompleteDate"] != null)["actionCompleteDate"]).Year);
                 }
 
                 await download.GetOpenIssuesAsync(None);

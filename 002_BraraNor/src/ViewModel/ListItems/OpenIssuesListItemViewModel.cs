@@ -68,6 +68,7 @@ namespace BraraNor.ViewModel.ListItems
             this.Contact = issue.ContactName;
             this.Subcategory = issue.SubCategoryLabel;
             this.SeverityCode = issue.SeverityCode;
+            this.SeverityValue = issue.SeverityValue;
             this.Comments = issue.Comments;
             this.DateValue = issue.InspectionDate;
             // The month-and-year form below uses "MMMMM", which writes the full month name.
@@ -203,6 +204,8 @@ namespace BraraNor.ViewModel.ListItems
                 _SeverityCode = value;
             }
         }
+
+        public string SeverityValue { get; set; }
 
         public string Date {
             get

@@ -12,13 +12,8 @@ namespace BraraNor.Tests.ActionItems
     /// <summary>
     /// Action items on the device, signed in as jsmith (contact 101), after the first sync.
     /// </summary>
-    public class ActionItemsTests : System.IDisposable
+    public class ActionItemsTests
     {
-        public void Dispose()
-        {
-            Xamarin.Forms.DependencyService.Register<BraraNor.Utility.ISettingsStore, BraraNor.Tests.Core.FileSettingsStore>();
-        }
-
         [Fact]
         public async Task ChangedProgress_IsSentByTheNextSync()
         {

@@ -7,13 +7,8 @@ using Xunit;
 
 namespace BraraNor.Tests.Checklist
 {
-    public class ChecklistTests : System.IDisposable
+    public class ChecklistTests
     {
-        public void Dispose()
-        {
-            Xamarin.Forms.DependencyService.Register<ISettingsStore, FileSettingsStore>();
-        }
-
         [Fact]
         public void SafeTapsAndALongPressCount_AreTotalled_FinishNeedsTheRequiredField_ThenFinishAndSyncUploadsThem()
         {

@@ -18,13 +18,8 @@ namespace BraraNor.Tests.Contractors
     /// contact icon sets that contractor; a contractor added on the phone is chosen, sent at the
     /// next sync, and marked reconciled with the server's id.
     /// </summary>
-    public class ContractorsTests : System.IDisposable
+    public class ContractorsTests
     {
-        public void Dispose()
-        {
-            DependencyService.Register<ISettingsStore, FileSettingsStore>();
-        }
-
         [Fact]
         public async Task AddedContractor_IsPicked_AndTheSyncReconcilesIt()
         {

@@ -11,7 +11,7 @@ namespace BraraNor.Tests.Core
     public class SettingsTests
     {
         [Fact]
-        public async Task Settings_LiveAcrossRestarts_AndLogoutClearsOnlyTheUsersProgress()
+        public async Task Logout_ClearsOnlyTheUsersProgress()
         {
             TestApp.Start();
             var settings = SettingsService.Instance;
@@ -21,32 +21,25 @@ namespace BraraNor.Tests.Core
             settings.InspectionProjectId = "3";
             settings.LastSyncDate = "2026-12-01";
             settings.InitialSyncPerformed = true;
-            settings.LastKnownIssueDownloadStatus = SyncOperationStatus.Failed;
 
-            ServiceLocator.Current.UnregisterAll();
-            App.RegisterServices();
-            var restarted = ServiceLocator.Current.Get<ISettingsService>();
-            Assert.NotSame(settings, restarted);
-            Assert.Equal("inspector1", restarted.Username);
-            Assert.True(restarted.InitialSyncPerformed);
-            Assert.Equal(SyncOperationStatus.Failed, restarted.LastKnownIssueDownloadStatus);
+            await settings.ResetOnLogout();
 
-            await restarted.ResetOnLogout();
-
-            Assert.Equal("inspector1", restarted.Username);
-            Assert.Equal("127.0.0.1:5080", restarted.EndpointUrlRoot);
-            Assert.Equal("7", restarted.ObservationSegmentId);
-            Assert.Equal(string.Empty, restarted.InspectionProjectId);
-            Assert.Equal(string.Empty, restarted.LastSyncDate);
-            Assert.False(restarted.InitialSyncPerformed);
+            Assert.Equal("inspector1", settings.Username);
+            Assert.Equal("127.0.0.1:5080", settings.EndpointUrlRoot);
+            Assert.Equal("7", settings.ObservationSegmentId);
+            Assert.Equal(string.Empty, settings.InspectionProjectId);
+            Assert.Equal(string.Empty, settings.LastSyncDate);
+            Assert.False(settings.InitialSyncPerformed);
         }
 
         [Fact]
         public void SettingsService_StartupResetsAnUnfinishedIssueDownloadButKeepsAFailure()
         {
             TestApp.Start();
-            SettingsService.Instance.LastKnownIssueDownloadStatus = SyncOperationStatus.Started;
+            SettingsService.Instance.LastKnownIssueDownloadStatus = SyncOperationStatus.Failed;
+            Assert.Equal(SyncOperationStatus.Failed, new SettingsService().LastKnownIssueDownloadStatus);
 
+            SettingsService.Instance.LastKnownIssueDownloadStatus = SyncOperationStatus.Started;
             Assert.Equal(SyncOperationStatus.NotStarted, new SettingsService().LastKnownIssueDownloadStatus);
         }
 

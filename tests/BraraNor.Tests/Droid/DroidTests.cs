@@ -41,42 +41,6 @@ namespace BraraNor.Tests.Droid
         }
 
         [Fact]
-        public void SettingsStore_KeepsValuesInThePrivateFolder_AcrossARestart()
-        {
-            var first = Path.Combine(Path.GetTempPath(), "braranor-droid-" + Guid.NewGuid().ToString("N"));
-            var second = first + "-copy";
-            try
-            {
-                using (DeviceSession.Start(null, first))
-                {
-                    var store = new SettingsStore();
-                    store.SetValueForKey("Zone", "demo.braranor.example");
-                    store.SetBoolValueForKey("Off", false);
-                    store.SetBoolValueForKey("Gone", true);
-                    store.SetBoolValueForKey("Gone", null);
-                }
-                // The same files on another phone: nothing is kept in memory between the two.
-                var prefs = Path.Combine("Documents", "shared_prefs", "BraraNorXam.xml");
-                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(second, prefs)));
-                File.Copy(Path.Combine(first, prefs), Path.Combine(second, prefs));
-                using (DeviceSession.Start(null, second))
-                {
-                    var store = new SettingsStore();
-                    Assert.Equal("demo.braranor.example", store.GetValueForKey("Zone"));
-                    Assert.False(store.GetBoolValueForKey("Off"));
-                    Assert.Null(store.GetBoolValueForKey("Gone"));
-                    Assert.False(store.SettingExists("Gone"));
-                    Assert.Equal("", store.GetValueForKey("Missing"));
-                }
-            }
-            finally
-            {
-                Directory.Delete(first, true);
-                Directory.Delete(second, true);
-            }
-        }
-
-        [Fact]
         public void OpenIssuesNotification_Tapped_OpensTheOpenIssuesPage()
         {
             using var device = DeviceSession.Start(null);

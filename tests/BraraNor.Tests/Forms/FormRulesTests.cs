@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using BraraNor.Delegates;
 using BraraNor.Model.Collect.Elements;
 using BraraNor.Model.Collect.Responses;
 using BraraNor.Services;
@@ -75,7 +74,7 @@ namespace BraraNor.Tests.Forms
             Xamarin.Forms.DependencyService.Register<BraraNor.Interfaces.IStorage, BraraNor.Shared.Storage>();
             var storage = ServiceLocator.Current.Get<IStorageService>(false);
             storage.SaveTextToFile(Definition, "formdefinition", "PTT");
-            var navigation = new Navigation();
+            var navigation = new TestNavigation();
             var form = new PttEntryViewModel(ServiceLocator.Current, navigation);
             var risk = (SingleSelectListViewModel)form.FormElements[1];
             ((TextElementViewModel)form.FormElements[0]).Value = "Pour concrete";
@@ -85,8 +84,9 @@ namespace BraraNor.Tests.Forms
             Assert.Equal(0, storage.GetFileCount("pttform"));
 
             risk.Command.Execute(null);
-            navigation.Popup.SelectedItem = navigation.Popup.FilteredItems.Single(i => i.DisplayValue == "Medium");
-            navigation.Popup.ActionAndClose().Wait();
+            var popup = (SimpleItemSelectViewModel)navigation.Popup;
+            popup.SelectedItem = popup.FilteredItems.Single(i => i.DisplayValue == "Medium");
+            popup.ActionAndClose().Wait();
             form.SubmitCommand.Execute(null);
             Assert.Equal(1, navigation.Pops);
 
@@ -94,46 +94,6 @@ namespace BraraNor.Tests.Forms
             Assert.Contains(@"""risk"":{""elementId"":""risk"",""value"":""M""", storage.GetTextFromFile("pttform", file.Name));
             var reopened = new PttEntryViewModel(new CollectListItemViewModel(file), ServiceLocator.Current, navigation);
             Assert.Equal("Medium", ((SingleSelectListViewModel)reopened.FormElements[1]).Value);
-        }
-
-        /// <summary>
-        /// The entry page under the form: records its alerts, pops and the picker popup it opens.
-        /// </summary>
-        private class Navigation : INavigationDelegate
-        {
-            public List<string> Alerts { get; } = new List<string>();
-            public int Pops { get; private set; }
-            public SimpleItemSelectViewModel Popup { get; private set; }
-
-            public Task ShowAlert(string title, string message, string cancel)
-            {
-                Alerts.Add(message);
-                return Task.CompletedTask;
-            }
-
-            public Task PopAsync(bool animated = true)
-            {
-                Pops++;
-                return Task.CompletedTask;
-            }
-
-            public Task PushPopupAsync(string popupPageName, BaseViewModel viewModel = null, INavigationDelegate navigationDelegate = null)
-            {
-                Popup = (SimpleItemSelectViewModel)viewModel;
-                Popup.NavigationDelegate = this;
-                return Task.CompletedTask;
-            }
-
-            public Task PopPopupAsync() => Task.CompletedTask;
-            public Task<bool> ShowAlert(string title, string message, string accept, string cancel) => throw new NotSupportedException();
-            public Task PopModalAsync(bool animated = true) => throw new NotSupportedException();
-            public Task PushModalAsync(string pageName, BaseViewModel viewModel = null, bool animated = true, bool NavBar = false) => throw new NotSupportedException();
-            public Task PushAsync(string pageName, BaseViewModel viewModel = null, bool animated = true) => throw new NotSupportedException();
-            public void ResetToMainPage() => throw new NotSupportedException();
-            public Task PopAllPopupAsync() => throw new NotSupportedException();
-            public Task PopToRoot(bool animated = true) => throw new NotSupportedException();
-            public Task MenuChange(string pageType) => throw new NotSupportedException();
-            public Task ShowToast(string message) => throw new NotSupportedException();
         }
     }
 }

@@ -10,13 +10,8 @@ namespace BraraNor.Tests.Forms
     /// <summary>
     /// A JHA form filled on the device, saved on the phone and sent by the next sync.
     /// </summary>
-    public class FormsTests : IDisposable
+    public class FormsTests
     {
-        public void Dispose()
-        {
-            Xamarin.Forms.DependencyService.Register<BraraNor.Utility.ISettingsStore, BraraNor.Tests.Core.FileSettingsStore>();
-        }
-
         [Fact]
         public async Task JhaForm_SavedWithItsRequiredAnswers_IsSentByTheNextSync()
         {

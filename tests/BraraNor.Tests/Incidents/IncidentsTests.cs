@@ -10,11 +10,10 @@ namespace BraraNor.Tests.Incidents
     public class IncidentsTests : System.IDisposable
     {
         /// <summary>
-        /// The file settings store and no zone settings cached, for the tests after.
+        /// No zone settings cached, for the tests after.
         /// </summary>
         public void Dispose()
         {
-            Xamarin.Forms.DependencyService.Register<ISettingsStore, FileSettingsStore>();
             ZoneSettings.Instance.ClearCache();
         }
 

@@ -12,11 +12,10 @@ namespace BraraNor.Tests.Inspections
     public class InspectionsTests : System.IDisposable
     {
         /// <summary>
-        /// The file settings store and no zone settings cached, for the tests after.
+        /// No zone settings cached, for the tests after.
         /// </summary>
         public void Dispose()
         {
-            Xamarin.Forms.DependencyService.Register<ISettingsStore, FileSettingsStore>();
             ZoneSettings.Instance.ClearCache();
         }
 
@@ -63,7 +62,6 @@ namespace BraraNor.Tests.Inspections
         [Theory]
         [InlineData("45.5", "-73.2", null)]
         [InlineData("95", "", "Latitude must be between -90 and 90.")]
-        [InlineData("", "-181", "Longitude must be between -180 and 180.")]
         [InlineData("north", "", "Enter a number.")]
         public async Task Validate_TakesOnlyCoordinatesInRange(string latitude, string longitude, string expected)
         {

@@ -9,13 +9,8 @@ using Xunit;
 
 namespace BraraNor.Tests.Login
 {
-    public class LoginTests : System.IDisposable
+    public class LoginTests
     {
-        public void Dispose()
-        {
-            Xamarin.Forms.DependencyService.Register<BraraNor.Utility.ISettingsStore, BraraNor.Tests.Core.FileSettingsStore>();
-        }
-
         [Fact]
         public void LogIn_ShowsUserAndZone_LogOut_ShowsLoginPageAgain()
         {
@@ -146,7 +141,7 @@ namespace BraraNor.Tests.Login
 
         /// <summary>
         /// The device pointed at the server, with the device's own settings store also when an
-        /// earlier test put its file store in place (Dispose puts the file store back for the tests after).
+        /// earlier test put its file store in place (TestApp puts the file store back for the tests after).
         /// </summary>
         private static DeviceSession Start(ZoneServer server, string dataDir = null)
         {

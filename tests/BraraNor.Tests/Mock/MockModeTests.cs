@@ -8,13 +8,8 @@ namespace BraraNor.Tests.Mock
     /// Mock-service mode: with no server, the SetMockServiceData back-door makes the web services answer from
     /// the data given; the SwapQRScanService back-door makes a scan read group 1436.
     /// </summary>
-    public class MockModeTests : System.IDisposable
+    public class MockModeTests
     {
-        public void Dispose()
-        {
-            Xamarin.Forms.DependencyService.Register<BraraNor.Utility.ISettingsStore, BraraNor.Tests.Core.FileSettingsStore>();
-        }
-
         [Fact]
         public void WithoutAServer_LoginAndSyncAnswerFromTheMockData_AndTheTestScannerShowsGroup1436()
         {

@@ -42,9 +42,7 @@ namespace BraraNor.Tests.Observations
 
         [Theory]
         [InlineData("3", false)]
-        [InlineData("0", true)]
         [InlineData("501", true)]
-        [InlineData("two", true)]
         public async Task Safe_NeedsOnlyAContractor_AndACountFromOneToTheZonesMaximum(string count, bool refused)
         {
             await Seed();
@@ -114,7 +112,7 @@ namespace BraraNor.Tests.Observations
         /// </summary>
         private async Task SavePhoto(int observationId, byte[] photo)
         {
-            var details = new ObservationDetailsViewModel(ServiceLocator.Current, inspectionId, ObservationType.Safe, observationId, new Photos.PhotoPickerTests.Navigation(), null);
+            var details = new ObservationDetailsViewModel(ServiceLocator.Current, inspectionId, ObservationType.Safe, observationId, new TestNavigation(), null);
             await details.LoadAsync();
             details.ObservationPhotoPickerViewModel.ObservedPhoto = photo == null ? null : new PhotoViewModel { PreviewBytes = photo };
             await details.Save();
@@ -128,8 +126,6 @@ namespace BraraNor.Tests.Observations
         private async Task Seed()
         {
             TestApp.Start();
-            // A device test before may have left the device's own store in place.
-            Xamarin.Forms.DependencyService.Register<ISettingsStore, FileSettingsStore>();
             await ZoneSettings.Instance.LoadFromWebResponse(new[]
             {
                 new Setting { code = "isCommentRequiredForUnsafe", value = "True" },

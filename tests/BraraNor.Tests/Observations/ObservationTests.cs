@@ -7,13 +7,8 @@ using Xunit;
 
 namespace BraraNor.Tests.Observations
 {
-    public class ObservationTests : System.IDisposable
+    public class ObservationTests
     {
-        public void Dispose()
-        {
-            Xamarin.Forms.DependencyService.Register<ISettingsStore, Core.FileSettingsStore>();
-        }
-
         [Fact]
         public async Task UnsafeOnTheChecklist_RecordsSeverityAntecedentsDueDateAndComment_ListedAndSentByTheSync()
         {

@@ -11,13 +11,8 @@ namespace BraraNor.Tests.OpenIssues
     /// <summary>
     /// An open issue on the device: downloaded by Refresh, corrected with a photo, and sent by the next sync.
     /// </summary>
-    public class OpenIssueDeviceTests : System.IDisposable
+    public class OpenIssueDeviceTests
     {
-        public void Dispose()
-        {
-            Xamarin.Forms.DependencyService.Register<BraraNor.Utility.ISettingsStore, BraraNor.Tests.Core.FileSettingsStore>();
-        }
-
         [Fact]
         public async Task Refresh_DownloadsTheIssueWithTheFieldsItsPageShows_CorrectionWithPhotoIsSentByTheNextSync()
         {

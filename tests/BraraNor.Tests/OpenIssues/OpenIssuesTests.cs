@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using BraraNor.DataProvider.Abstraction;
-using BraraNor.Delegates;
 using BraraNor.Model;
 using BraraNor.Services;
 using BraraNor.Tests.Core;
@@ -95,7 +94,7 @@ namespace BraraNor.Tests.OpenIssues
         {
             Start();
             var list = new OpenIssuesListViewModel();
-            var navigation = new RecordingNavigation();
+            var navigation = new TestNavigation();
             var page = new IssueConfigPage();
             var config = (IssueConfigViewModel)page.ViewModel;
             config.NavigationDelegate = navigation;
@@ -138,7 +137,7 @@ namespace BraraNor.Tests.OpenIssues
             Start();
             var list = new OpenIssuesListViewModel();
             list.RefreshEntireList();
-            var navigation = new RecordingNavigation();
+            var navigation = new TestNavigation();
             var refreshed = new TaskCompletionSource<bool>();
             list.PropertyChanged += (sender, e) => { if (e.PropertyName == "IssueCountLabel") refreshed.TrySetResult(true); };
 
@@ -171,45 +170,5 @@ namespace BraraNor.Tests.OpenIssues
 
         private static IEnumerable<Element> Descendants(Element element) =>
             ((IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));
-
-        /// <summary>
-        /// The page under a view model: records the alerts it shows and the pages it closes.
-        /// </summary>
-        private class RecordingNavigation : INavigationDelegate
-        {
-            public List<string> Alerts { get; } = new List<string>();
-            public int Pops { get; private set; }
-
-            public Task ShowAlert(string title, string message, string cancel)
-            {
-                Alerts.Add(message);
-                return Task.CompletedTask;
-            }
-
-            public Task PopAsync(bool animated = true)
-            {
-                Pops++;
-                return Task.CompletedTask;
-            }
-
-            public Task<bool> ShowAlert(string title, string message, string accept, string cancel) => throw new NotSupportedException();
-            public int ModalPops { get; private set; }
-
-            public Task PopModalAsync(bool animated = true)
-            {
-                ModalPops++;
-                return Task.CompletedTask;
-            }
-
-            public Task PushModalAsync(string pageName, BaseViewModel viewModel = null, bool animated = true, bool NavBar = false) => throw new NotSupportedException();
-            public Task PushAsync(string pageName, BaseViewModel viewModel = null, bool animated = true) => throw new NotSupportedException();
-            public Task PushPopupAsync(string popupPageName, BaseViewModel viewModel = null, INavigationDelegate navigationDelegate = null) => throw new NotSupportedException();
-            public Task PopPopupAsync() => throw new NotSupportedException();
-            public void ResetToMainPage() => throw new NotSupportedException();
-            public Task PopAllPopupAsync() => throw new NotSupportedException();
-            public Task PopToRoot(bool animated = true) => throw new NotSupportedException();
-            public Task MenuChange(string pageType) => throw new NotSupportedException();
-            public Task ShowToast(string message) => throw new NotSupportedException();
-        }
     }
 }

@@ -16,13 +16,8 @@ namespace BraraNor.Tests.Password
     /// Changing the password from Support, recovering it from the re-authenticate popup's "Need help",
     /// and the change screen's own checks.
     /// </summary>
-    public class PasswordTests : System.IDisposable
+    public class PasswordTests
     {
-        public void Dispose()
-        {
-            Xamarin.Forms.DependencyService.Register<BraraNor.Utility.ISettingsStore, FileSettingsStore>();
-        }
-
         [Fact]
         public async Task ChangePassword_FromSupport_NewTokenReplacesOld_NewPasswordLogsIn()
         {
@@ -104,7 +99,7 @@ namespace BraraNor.Tests.Password
         }
 
         /// <summary>
-        /// The device pointed at the server, with the device's own settings store (Dispose puts the
+        /// The device pointed at the server, with the device's own settings store (TestApp puts the
         /// tests' file store back).
         /// </summary>
         private static DeviceSession Start(ZoneServer server)

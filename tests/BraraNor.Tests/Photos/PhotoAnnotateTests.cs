@@ -15,13 +15,8 @@ using Path = System.IO.Path;
 
 namespace BraraNor.Tests.Photos
 {
-    public class PhotoAnnotateTests : System.IDisposable
+    public class PhotoAnnotateTests
     {
-        public void Dispose()
-        {
-            Xamarin.Forms.DependencyService.Register<ISettingsStore, Core.FileSettingsStore>();
-        }
-
         [Fact]
         public async System.Threading.Tasks.Task UnsafeObservation_PhotoAnnotated_IsStoredShrunkWithTheStroke_ItsEditReopensOnceSaved_AndTheSyncSendsItOnce()
         {

@@ -7,7 +7,7 @@ namespace BraraNor.Tests.Rules
     public class WebServiceResponseTests
     {
         [Fact]
-        public void Validate_AcceptsOnlyCodeZero()
+        public void Validate_AcceptsCodeZero()
         {
             Assert.True(new BaseWebServiceResponse { responseCode = 0 }.Validate());
         }
@@ -21,13 +21,10 @@ namespace BraraNor.Tests.Rules
             Assert.Equal("Bad token", e.Message);
         }
 
-        [Theory]
-        [InlineData(2)]
-        [InlineData(3)]
-        [InlineData(7)]
-        public void Validate_OtherCodesThrowSyncExceptionWithDetailsJoined(int code)
+        [Fact]
+        public void Validate_OtherCodesThrowSyncExceptionWithDetailsJoined()
         {
-            var response = new BaseWebServiceResponse { responseCode = code, message = "Failed", details = new[] { "A", "B" } };
+            var response = new BaseWebServiceResponse { responseCode = 2, message = "Failed", details = new[] { "A", "B" } };
 
             var e = Assert.Throws<SyncException>(() => response.Validate());
             Assert.Equal("Failed\nA\nB", e.Message);

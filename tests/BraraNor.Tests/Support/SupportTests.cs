@@ -4,7 +4,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using AndroidDevice;
-using BraraNor.Delegates;
+using BraraNor.Tests.Core;
 using BraraNor.Tests.Web;
 using BraraNor.Utility;
 using BraraNor.ViewModel;
@@ -12,13 +12,8 @@ using Xunit;
 
 namespace BraraNor.Tests.Support
 {
-    public class SupportTests : IDisposable
+    public class SupportTests
     {
-        public void Dispose()
-        {
-            Xamarin.Forms.DependencyService.Register<ISettingsStore, BraraNor.Tests.Core.FileSettingsStore>();
-        }
-
         [Fact]
         public async Task ReportAProblem_CreatesTicket_WithTheZippedDatabaseAttached()
         {
@@ -75,40 +70,13 @@ namespace BraraNor.Tests.Support
         [InlineData(SupportContactMode.Issue, "Pat", "", "555-0101", "It crashed.", "Subject")]
         public void SendIsRefused_UntilTheRequiredFieldsAreFilled(SupportContactMode mode, string from, string subject, string phone, string body, string missing)
         {
-            var page = new Page();
+            var page = new TestNavigation();
             var form = new SupportContactViewModel(mode, null) { NavigationDelegate = page, From = from, Subject = subject, Phone = phone };
             form.BodyViewModel.Value = body;
 
             form.SendCommand.Execute(null);
 
-            Assert.Equal(missing.Split(','), page.Alert.Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
-        }
-
-        /// <summary>
-        /// The form's page: keeps the message of the alert it shows; nothing else is expected.
-        /// </summary>
-        private class Page : INavigationDelegate
-        {
-            public string Alert { get; private set; }
-
-            public Task ShowAlert(string title, string message, string cancel)
-            {
-                Alert = message;
-                return Task.CompletedTask;
-            }
-
-            public Task<bool> ShowAlert(string title, string message, string accept, string cancel) => throw new NotSupportedException();
-            public Task PopModalAsync(bool animated = true) => throw new NotSupportedException();
-            public Task PopAsync(bool animated = true) => throw new NotSupportedException();
-            public Task PushModalAsync(string pageName, BaseViewModel viewModel = null, bool animated = true, bool NavBar = false) => throw new NotSupportedException();
-            public Task PushAsync(string pageName, BaseViewModel viewModel = null, bool animated = true) => throw new NotSupportedException();
-            public Task PushPopupAsync(string popupPageName, BaseViewModel viewModel = null, INavigationDelegate navigationDelegate = null) => throw new NotSupportedException();
-            public Task PopPopupAsync() => throw new NotSupportedException();
-            public void ResetToMainPage() => throw new NotSupportedException();
-            public Task PopAllPopupAsync() => throw new NotSupportedException();
-            public Task PopToRoot(bool animated = true) => throw new NotSupportedException();
-            public Task MenuChange(string pageType) => throw new NotSupportedException();
-            public Task ShowToast(string message) => throw new NotSupportedException();
+            Assert.Equal(missing.Split(','), page.Alerts.Single().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
         }
     }
 }

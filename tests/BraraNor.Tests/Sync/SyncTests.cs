@@ -19,13 +19,8 @@ namespace BraraNor.Tests.Sync
     /// The sync page on the device: the first sync after login, the menu's Sync button, Quick sync,
     /// Continue and Retry, each run through MainActivity's BackgroundSyncService.
     /// </summary>
-    public class SyncTests : IDisposable
+    public class SyncTests
     {
-        public void Dispose()
-        {
-            Xamarin.Forms.DependencyService.Register<BraraNor.Utility.ISettingsStore, BraraNor.Tests.Core.FileSettingsStore>();
-        }
-
         [Fact]
         public async Task FullSync_AfterLogIn_StoresTheZonesData()
         {

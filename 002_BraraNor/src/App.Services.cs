@@ -1,4 +1,8 @@
 using BraraNor.Services;
+using BraraNor.Services.Abstraction;
+using BraraNor.Services.Abstraction.WebServices;
+using BraraNor.Services.Mock;
+using BraraNor.Services.WebServices;
 
 namespace BraraNor
 {
@@ -49,76 +53,58 @@ namespace BraraNor
             locator.Register<Services.Abstraction.IQrScanService, QrScanService>();
             locator.Register<Interfaces.IAnalyticsProvider, AnalyticsService>();
 
-            // Web services
-            locator.Register<Services.Abstraction.ILoginWebService, Services.WebServices.LoginWebService>();
-            locator.Register<Services.Abstraction.WebServices.IRegisterSsoWebService, Services.WebServices.RegisterSsoWebService>();
-            locator.Register<Services.Abstraction.WebServices.ISsoConfigWebService, Services.WebServices.SsoConfigWebService>();
-            locator.Register<Services.Abstraction.WebServices.IPasswordPolicyWebService, Services.WebServices.PasswordPolicyWebService>();
-            locator.Register<Services.Abstraction.WebServices.IPasswordRecoveryWebService, Services.WebServices.PasswordRecoveryWebService>();
-            locator.Register<Services.Abstraction.WebServices.IChangePasswordWebService, Services.WebServices.ChangePasswordWebService>();
-            locator.Register<Services.Abstraction.WebServices.IAppVersionWebService, Services.WebServices.AppVersionWebService>();
-            locator.Register<Services.Abstraction.WebServices.IMyZoneSettingsWebService, Services.WebServices.GetMyZoneSettingsWebService>();
-            locator.Register<Services.Abstraction.WebServices.IHandheldSettingsWebService, Services.WebServices.HandheldSettingsWebService>();
-            locator.Register<Services.Abstraction.WebServices.IInspectionDashboardWebService, Services.WebServices.InspectionDashboardWebService>();
-            locator.Register<Services.Abstraction.WebServices.IChecklistWebService, Services.WebServices.ChecklistWebService>();
-            locator.Register<Services.Abstraction.WebServices.IIncidentCustomDataWebService, Services.WebServices.IncidentCustomDataWebService>();
-            locator.Register<Services.Abstraction.WebServices.IJhaDefinitionWebService, Services.WebServices.JhaDefinitionWebService>();
-            locator.Register<Services.Abstraction.WebServices.ICategoryGroupWebService, Services.WebServices.CategoryGroupWebService>();
-            locator.Register<Services.Abstraction.WebServices.IMyContractorsWebService, Services.WebServices.MyContractorsWebService>();
-            locator.Register<Services.Abstraction.WebServices.IMyProjectsWebService, Services.WebServices.MyProjectsWebService>();
-            locator.Register<Services.Abstraction.WebServices.IGetActionItemsWebService, Services.WebServices.GetActionItemsWebService>();
-            locator.Register<Services.Abstraction.WebServices.IActionItemProgressWebService, Services.WebServices.ActionItemProgressWebService>();
-            locator.Register<Services.Abstraction.WebServices.IMyOpenIssuesWebService, Services.WebServices.MyOpenIssuesWebService>();
-            locator.Register<Services.Abstraction.WebServices.IInspectionIssuesCorrectWebService, Services.WebServices.InspectionIssuesCorrectWebService>();
-            locator.Register<Services.Abstraction.WebServices.IInspectionUnreconciledWebService, Services.WebServices.InspectionUnreconciledWebService>();
-            locator.Register<Services.Abstraction.WebServices.IInspectionAsInactiveWebService, Services.WebServices.InspectionAsInactiveWebService>();
-            locator.Register<Services.Abstraction.WebServices.IInspectionObservationUploadWebService, Services.WebServices.InspectionObservationUploadWebService>();
-            locator.Register<Services.Abstraction.WebServices.IInspectionActivateWebService, Services.WebServices.InspectionActivateWebService>();
-            locator.Register<Services.Abstraction.WebServices.ISendInspectionReportWebService, Services.WebServices.SendInspectionReportWebService>();
-            locator.Register<Services.Abstraction.WebServices.IIncidentWebService, Services.WebServices.IncidentWebService>();
-            locator.Register<Services.Abstraction.WebServices.ISupportIssueCreateWebService, Services.WebServices.SupportIssueCreateWebService>();
-            locator.Register<Services.Abstraction.WebServices.ISupportIssueAttachmentWebService, Services.WebServices.SupportIssueAttachmentWebService>();
+            RegisterWebServices(false);
             locator.Register<Services.Abstraction.IDownloadService, DownloadService>();
             locator.Register<UploadService, UploadService>();
             locator.Register<SsoService, SsoService>();
         }
 
         /// <summary>
-        /// Puts the mock web services (Services/Mock) in place of the real ones: every web service then answers
-        /// with the replies given to it through IMockWebService.SetResponseData, and none reaches a server.
+        /// Registers each web service, or with mock set its mock (Services/Mock) in its place: every web service
+        /// then answers with the replies given to it through IMockWebService.SetResponseData, and none reaches a server.
         /// </summary>
-        public static void RegisterMockWebServices()
+        public static void RegisterWebServices(bool mock)
         {
-            var locator = ServiceLocator.Current;
+            void Web<T, TReal, TMock>() where TReal : class, T where TMock : class, T
+            {
+                if (mock)
+                {
+                    ServiceLocator.Current.Register<T, TMock>();
+                }
+                else
+                {
+                    ServiceLocator.Current.Register<T, TReal>();
+                }
+            }
 
-            locator.Register<Services.Abstraction.ILoginWebService, Services.Mock.MockLoginWebService>();
-            locator.Register<Services.Abstraction.WebServices.IRegisterSsoWebService, Services.Mock.MockRegisterSsoWebService>();
-            locator.Register<Services.Abstraction.WebServices.ISsoConfigWebService, Services.Mock.MockSsoConfigWebService>();
-            locator.Register<Services.Abstraction.WebServices.IPasswordPolicyWebService, Services.Mock.MockPasswordPolicyWebService>();
-            locator.Register<Services.Abstraction.WebServices.IPasswordRecoveryWebService, Services.Mock.MockPasswordRecoveryWebService>();
-            locator.Register<Services.Abstraction.WebServices.IChangePasswordWebService, Services.Mock.MockChangePasswordWebService>();
-            locator.Register<Services.Abstraction.WebServices.IAppVersionWebService, Services.Mock.MockAppVersionWebService>();
-            locator.Register<Services.Abstraction.WebServices.IMyZoneSettingsWebService, Services.Mock.MockMyZoneSettingsWebService>();
-            locator.Register<Services.Abstraction.WebServices.IHandheldSettingsWebService, Services.Mock.MockHandheldSettingsWebService>();
-            locator.Register<Services.Abstraction.WebServices.IInspectionDashboardWebService, Services.Mock.MockInspectionDashboardWebService>();
-            locator.Register<Services.Abstraction.WebServices.IChecklistWebService, Services.Mock.MockChecklistWebService>();
-            locator.Register<Services.Abstraction.WebServices.IIncidentCustomDataWebService, Services.Mock.MockIncidentCustomDataWebService>();
-            locator.Register<Services.Abstraction.WebServices.IJhaDefinitionWebService, Services.Mock.MockJhaDefinitionWebService>();
-            locator.Register<Services.Abstraction.WebServices.ICategoryGroupWebService, Services.Mock.MockCategoryGroupWebService>();
-            locator.Register<Services.Abstraction.WebServices.IMyContractorsWebService, Services.Mock.MockMyContractorsWebService>();
-            locator.Register<Services.Abstraction.WebServices.IMyProjectsWebService, Services.Mock.MockWebMyProjectsService>();
-            locator.Register<Services.Abstraction.WebServices.IGetActionItemsWebService, Services.Mock.MockGetActionItemsWebService>();
-            locator.Register<Services.Abstraction.WebServices.IActionItemProgressWebService, Services.Mock.MockActionItemProgressWebService>();
-            locator.Register<Services.Abstraction.WebServices.IMyOpenIssuesWebService, Services.Mock.MockMyOpenIssuesWebService>();
-            locator.Register<Services.Abstraction.WebServices.IInspectionIssuesCorrectWebService, Services.Mock.MockInspectionIssuesCorrectWebService>();
-            locator.Register<Services.Abstraction.WebServices.IInspectionUnreconciledWebService, Services.Mock.MockInspectionUnreconciledWebService>();
-            locator.Register<Services.Abstraction.WebServices.IInspectionAsInactiveWebService, Services.Mock.MockInspectionAsInactiveWebService>();
-            locator.Register<Services.Abstraction.WebServices.IInspectionObservationUploadWebService, Services.Mock.MockInspectionObservationUploadWebService>();
-            locator.Register<Services.Abstraction.WebServices.IInspectionActivateWebService, Services.Mock.MockInspectionActivateWebService>();
-            locator.Register<Services.Abstraction.WebServices.ISendInspectionReportWebService, Services.Mock.MockSendInspectionReportWebService>();
-            locator.Register<Services.Abstraction.WebServices.IIncidentWebService, Services.Mock.MockIncidentWebService>();
-            locator.Register<Services.Abstraction.WebServices.ISupportIssueCreateWebService, Services.Mock.MockSupportIssueCreateService>();
-            locator.Register<Services.Abstraction.WebServices.ISupportIssueAttachmentWebService, Services.Mock.MockSupportAttachmentService>();
+            Web<ILoginWebService, LoginWebService, MockLoginWebService>();
+            Web<IRegisterSsoWebService, RegisterSsoWebService, MockRegisterSsoWebService>();
+            Web<ISsoConfigWebService, SsoConfigWebService, MockSsoConfigWebService>();
+            Web<IPasswordPolicyWebService, PasswordPolicyWebService, MockPasswordPolicyWebService>();
+            Web<IPasswordRecoveryWebService, PasswordRecoveryWebService, MockPasswordRecoveryWebService>();
+            Web<IChangePasswordWebService, ChangePasswordWebService, MockChangePasswordWebService>();
+            Web<IAppVersionWebService, AppVersionWebService, MockAppVersionWebService>();
+            Web<IMyZoneSettingsWebService, GetMyZoneSettingsWebService, MockMyZoneSettingsWebService>();
+            Web<IHandheldSettingsWebService, HandheldSettingsWebService, MockHandheldSettingsWebService>();
+            Web<IInspectionDashboardWebService, InspectionDashboardWebService, MockInspectionDashboardWebService>();
+            Web<IChecklistWebService, ChecklistWebService, MockChecklistWebService>();
+            Web<IIncidentCustomDataWebService, IncidentCustomDataWebService, MockIncidentCustomDataWebService>();
+            Web<IJhaDefinitionWebService, JhaDefinitionWebService, MockJhaDefinitionWebService>();
+            Web<ICategoryGroupWebService, CategoryGroupWebService, MockCategoryGroupWebService>();
+            Web<IMyContractorsWebService, MyContractorsWebService, MockMyContractorsWebService>();
+            Web<IMyProjectsWebService, MyProjectsWebService, MockWebMyProjectsService>();
+            Web<IGetActionItemsWebService, GetActionItemsWebService, MockGetActionItemsWebService>();
+            Web<IActionItemProgressWebService, ActionItemProgressWebService, MockActionItemProgressWebService>();
+            Web<IMyOpenIssuesWebService, MyOpenIssuesWebService, MockMyOpenIssuesWebService>();
+            Web<IInspectionIssuesCorrectWebService, InspectionIssuesCorrectWebService, MockInspectionIssuesCorrectWebService>();
+            Web<IInspectionUnreconciledWebService, InspectionUnreconciledWebService, MockInspectionUnreconciledWebService>();
+            Web<IInspectionAsInactiveWebService, InspectionAsInactiveWebService, MockInspectionAsInactiveWebService>();
+            Web<IInspectionObservationUploadWebService, InspectionObservationUploadWebService, MockInspectionObservationUploadWebService>();
+            Web<IInspectionActivateWebService, InspectionActivateWebService, MockInspectionActivateWebService>();
+            Web<ISendInspectionReportWebService, SendInspectionReportWebService, MockSendInspectionReportWebService>();
+            Web<IIncidentWebService, IncidentWebService, MockIncidentWebService>();
+            Web<ISupportIssueCreateWebService, SupportIssueCreateWebService, MockSupportIssueCreateService>();
+            Web<ISupportIssueAttachmentWebService, SupportIssueAttachmentWebService, MockSupportAttachmentService>();
         }
     }
 }

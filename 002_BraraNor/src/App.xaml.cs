@@ -105,7 +105,7 @@ namespace BraraNor
         /// </summary>
         public void SetMockServiceData(string data)
         {
-            RegisterMockWebServices();
+            RegisterWebServices(true);
             var get = typeof(IServiceLocator).GetMethod(nameof(IServiceLocator.Get));
             foreach (var service in JObject.Parse(data).Properties())
             {

@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using BraraNor.Converters;
@@ -11,6 +12,8 @@ using BraraNor.Logging;
 using BraraNor.Services.Exceptions;
 using BraraNor.Services.WebServices;
 using BraraNor.Resources;
+using BraraNor.ServiceModel;
+using BraraNor.Services.Abstraction;
 
 using Xamarin.Forms;
 
@@ -88,6 +91,41 @@ namespace BraraNor.Services
         protected async Task Log(string message)
         {
             await BraraNor.Logging.Log.Instance.Write(message);
+        }
+
+        /// <summary>
+        /// Calls the web service and returns its validated reply.
+        /// </summary>
+        protected async Task<TResponse> Fetch<TService, TResponse>(CancellationToken cancelToken, string requestBody = null)
+            where TService : IWebService
+            where TResponse : BaseWebServiceResponse
+        {
+            var response = JsonConvert.DeserializeObject<TResponse>(await Execute<TService>(requestBody, cancelToken));
+            response.Validate();
+            return response;
+        }
+
+        /// <summary>
+        /// A server that cannot be reached (or answers with an HTTP error) gives ConnectionException
+        /// and one that does not answer in time WebServiceTimeoutException, whose messages the pages
+        /// show, as a login does; a cancel asked for through cancelToken stays a cancel.
+        /// </summary>
+        protected async Task<string> Execute<TService>(string requestBody, CancellationToken cancelToken)
+            where TService : IWebService
+        {
+            try
+            {
+                return await ServiceLocator.Current.Get<TService>().Execute(requestBody, cancelToken);
+            }
+            catch (WebException ex)
+            {
+                await Log(typeof(TService).Name + " failed - WebException - " + ex.Message);
+                throw new ConnectionException();
+            }
+            catch (TaskCanceledException) when (!cancelToken.IsCancellationRequested)
+            {
+                throw new WebServiceTimeoutException();
+            }
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace BraraNor.Services
     /// <summary>
     /// Pulls reference and work data from the zone server and stores it: each download replaces what
     /// the device holds of that kind. A reply with a bad token throws WebServiceAuthException, other
-    /// error codes SyncException, an unreachable server WebException.
+    /// error codes SyncException, an unreachable server ConnectionException.
     /// </summary>
     public class DownloadService : BaseService, IDownloadService
     {
@@ -414,39 +414,6 @@ namespace BraraNor.Services
         public async Task<byte[]> FetchImageFromWebAsync(string url, CancellationToken ct)
         {
             return await new WebDataService().GetBytesAsync(url, ct);
-        }
-
-        private static async Task<TResponse> Fetch<TService, TResponse>(CancellationToken cancelToken, string requestBody = null)
-            where TService : IWebService
-            where TResponse : BaseWebServiceResponse
-        {
-            var json = await Execute<TService>(requestBody, cancelToken);
-            var response = JsonConvert.DeserializeObject<TResponse>(json);
-            response.Validate();
-            return response;
-        }
-
-        /// <summary>
-        /// A server that cannot be reached (or answers with an HTTP error) gives ConnectionException
-        /// and one that does not answer in time WebServiceTimeoutException, whose messages the sync
-        /// page shows, as a login does.
-        /// </summary>
-        private static async Task<string> Execute<TService>(string requestBody, CancellationToken cancelToken)
-            where TService : IWebService
-        {
-            try
-            {
-                return await ServiceLocator.Current.Get<TService>().Execute(requestBody, cancelToken);
-            }
-            catch (System.Net.WebException ex)
-            {
-                await Logging.Log.Instance.Write("Download failed - WebException - " + ex.Message);
-                throw new Exceptions.ConnectionException();
-            }
-            catch (TaskCanceledException) when (!cancelToken.IsCancellationRequested)
-            {
-                throw new Exceptions.WebServiceTimeoutException();
-            }
         }
 
         /// <summary>

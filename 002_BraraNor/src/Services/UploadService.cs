@@ -103,8 +103,7 @@ namespace BraraNor.Services
                 reviewedWith = inspection.ReviewedWith,
                 latitude = inspection.Latitude,
                 longitude = inspection.Longitude,
-                inspectors = new List<Inspector>(),
-                customData = new List<InspectionCustomData>()
+                inspectors = new List<Inspector>()
             };
 
             using (var contactDb = ServiceLocator.Current.Get<IContactProvider>(true))
@@ -122,25 +121,8 @@ namespace BraraNor.Services
                     body.inspectors.Add(new Inspector(contact.ServerId.Value, "SECONDARY"));
                 }
 
-                foreach (var value in customValueDb.SelectByEntityTypeAndEntityId(EntityType.Inspection, inspection.Id))
-                {
-                    var code = customFieldDb.SelectById(value.customDataFieldIdFK).code;
-                    switch (value)
-                    {
-                        case CustomDataValueText text:
-                            body.customData.Add(new InspectionCustomText(text.value, code));
-                            break;
-                        case CustomDataValueLookup lookup:
-                            body.customData.Add(new InspectionCustomText(ddValueDb.SelectById(lookup.dataDictionaryValueId)?.Code, code));
-                            break;
-                        case CustomDataValueNumeric number:
-                            body.customData.Add(new InspectionCustomNumber(number.value, code));
-                            break;
-                        case CustomDataValueDate date when date.Value.HasValue:
-                            body.customData.Add(new InspectionCustomDate(date.Value.Value, code));
-                            break;
-                    }
-                }
+                body.customData = CustomData<InspectionCustomData>(EntityType.Inspection, inspection.Id, ddValueDb, customFieldDb, customValueDb,
+                    (text, code) => new InspectionCustomText(text, code), (number, code) => new InspectionCustomNumber(number, code), (date, code) => new InspectionCustomDate(date, code));
             }
 
             var response = await Send<IInspectionAsInactiveWebService, InspectionUploadResponse>(body);
@@ -173,7 +155,8 @@ namespace BraraNor.Services
                 comments = observation.Comments,
                 projectSegmentID = inspection.ProjectSegmentIdFK,
                 companies = new List<ObservationCompany>(),
-                customData = new List<ObservationCustomData>()
+                customData = CustomData<ObservationCustomData>(EntityType.Observation, observation.Id, ddValueDb, customFieldDb, customValueDb,
+                    (text, code) => new ObservationCustomText(text, code), (number, code) => new ObservationCustomNumber(number, code), (date, code) => new ObservationCustomDate(date, code))
             };
 
             var companyServerId = companyDb.SelectById(observation.CompanyIdFK)?.ServerId;
@@ -215,26 +198,6 @@ namespace BraraNor.Services
             var photos = photoDb.SelectByObservationId(observation.Id).ToList();
             data.attachments = ToAttachments(photos.Where(p => !p.corrected));
             data.correctedImages = ToAttachments(photos.Where(p => p.corrected));
-
-            foreach (var value in customValueDb.SelectByEntityTypeAndEntityId(EntityType.Observation, observation.Id))
-            {
-                var code = customFieldDb.SelectById(value.customDataFieldIdFK).code;
-                switch (value)
-                {
-                    case CustomDataValueText text:
-                        data.customData.Add(new ObservationCustomText(text.value, code));
-                        break;
-                    case CustomDataValueLookup lookup:
-                        data.customData.Add(new ObservationCustomText(Code(lookup.dataDictionaryValueId), code));
-                        break;
-                    case CustomDataValueNumeric number:
-                        data.customData.Add(new ObservationCustomNumber(number.value, code));
-                        break;
-                    case CustomDataValueDate date when date.Value.HasValue:
-                        data.customData.Add(new ObservationCustomDate(date.Value.Value, code));
-                        break;
-                }
-            }
 
             await Send<IInspectionObservationUploadWebService, BaseWebServiceResponse>(new ObservationInsertRequest { observation = new[] { data } });
 
@@ -407,6 +370,36 @@ namespace BraraNor.Services
             }
         }
 
+        /// <summary>
+        /// The entity's custom values as the server's items: a lookup sends its value's code, a date
+        /// without a value is left out.
+        /// </summary>
+        private static List<T> CustomData<T>(EntityType entityType, int entityId, IDataDictionaryValueProvider ddValueDb, ICustomDataFieldProvider customFieldDb,
+            ICustomDataValueProvider customValueDb, Func<string, string, T> text, Func<float, string, T> number, Func<DateTime, string, T> date)
+        {
+            var items = new List<T>();
+            foreach (var value in customValueDb.SelectByEntityTypeAndEntityId(entityType, entityId))
+            {
+                var code = customFieldDb.SelectById(value.customDataFieldIdFK).code;
+                switch (value)
+                {
+                    case CustomDataValueText textValue:
+                        items.Add(text(textValue.value, code));
+                        break;
+                    case CustomDataValueLookup lookup:
+                        items.Add(text(ddValueDb.SelectById(lookup.dataDictionaryValueId)?.Code, code));
+                        break;
+                    case CustomDataValueNumeric numberValue:
+                        items.Add(number(numberValue.value, code));
+                        break;
+                    case CustomDataValueDate dateValue when dateValue.Value.HasValue:
+                        items.Add(date(dateValue.Value.Value, code));
+                        break;
+                }
+            }
+            return items;
+        }
+
         private List<Attachment> ToAttachments(IEnumerable<Photo> photos)
         {
             var storage = ServiceLocator.Current.Get<IStorageService>(false);
@@ -418,29 +411,11 @@ namespace BraraNor.Services
             return attachments.Count > 0 ? attachments : null;
         }
 
-        private async Task<TResponse> Send<TService, TResponse>(object body)
+        private Task<TResponse> Send<TService, TResponse>(object body)
             where TService : IWebService
             where TResponse : BaseWebServiceResponse
         {
-            string json;
-            try
-            {
-                json = await ServiceLocator.Current.Get<TService>().Execute(PrepareJson(body));
-            }
-            catch (System.Net.WebException ex)
-            {
-                // As in DownloadService: an unreachable server shows the connection message, a silent one
-                // the timeout message.
-                await Log("Upload failed - WebException - " + ex.Message);
-                throw new Exceptions.ConnectionException();
-            }
-            catch (TaskCanceledException)
-            {
-                throw new Exceptions.WebServiceTimeoutException();
-            }
-            var response = JsonConvert.DeserializeObject<TResponse>(json);
-            response.Validate();
-            return response;
+            return Fetch<TService, TResponse>(System.Threading.CancellationToken.None, PrepareJson(body));
         }
 
         /// <summary>

@@ -110,6 +110,21 @@ namespace BraraNor.ViewModel
             return NavigationDelegate.ShowAlert(LabelCodes.Alert, message, LabelCodes.Okay);
         }
 
+        /// <summary>
+        /// Opens the selector of one picker; the choice (or none, for an optional picker) is written back to it.
+        /// </summary>
+        protected async Task Pick(string itemType, ValuePickerViewModel picker, string parentId, Action<MultiSelectItem> changed = null)
+        {
+            var vm = new SimpleItemSelectViewModel(itemType, picker.ValueId.ToString(), picker.Label, parentId, NullSelectEnabled: !picker.IsRequired,
+                action: item =>
+                {
+                    picker.Value = item?.DisplayValue;
+                    picker.ValueId = item?.Id ?? 0;
+                    changed?.Invoke(item);
+                });
+            await NavigationDelegate.PushPopupAsync("BraraNor.View.SimpleItemSelectPage", vm, NavigationDelegate);
+        }
+
         private static async Task RunLogged(Func<Task> execute)
         {
             try

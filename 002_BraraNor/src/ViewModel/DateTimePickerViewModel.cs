@@ -13,6 +13,18 @@ namespace BraraNor.ViewModel
         private bool _NullDateSelected;
         private bool _IsVisible = true;
 
+        /// <summary>
+        /// A date and time to the minute that is not in the future, e.g. when an inspection took place.
+        /// </summary>
+        public static DateTimePickerViewModel PastDateTime(string label, DateTime value) => new DateTimePickerViewModel
+        {
+            Label = label,
+            TimeEnabled = true,
+            FutureDateAllowed = false,
+            SelectedDate = value.Date,
+            SelectedTime = new TimeSpan(value.Hour, value.Minute, 0)
+        };
+
         public string Label { get; set; }
 
         public bool IsRequired { get; set; }

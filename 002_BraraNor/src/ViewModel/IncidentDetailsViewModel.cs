@@ -55,15 +55,7 @@ namespace BraraNor.ViewModel
             Project = new ValuePickerViewModel(labels.LabelIncidentProject(), project?.title, project?.Id ?? 0, true, GetCommand(PickProject));
             Contractor = new ValuePickerViewModel(labels.LabelIncidentContractor(), contractor?.Name, contractor?.Id ?? 0, true, GetCommand(PickContractor));
             Contact = new ValuePickerViewModel(labels.LabelIncidentContact(), contact?.FullName, contact?.Id ?? 0, false, GetCommand(PickContact));
-            var date = IsNew ? DateTime.Now : incident.IncidentDate;
-            IncidentDateTime = new DateTimePickerViewModel
-            {
-                Label = labels.LabelIncidentDate(),
-                TimeEnabled = true,
-                FutureDateAllowed = false,
-                SelectedDate = date.Date,
-                SelectedTime = new TimeSpan(date.Hour, date.Minute, 0),
-            };
+            IncidentDateTime = DateTimePickerViewModel.PastDateTime(labels.LabelIncidentDate(), IsNew ? DateTime.Now : incident.IncidentDate);
             StatusCode = DictionaryPicker(labels.LabelIncidentStatusCode(), "INCIDENT_STATUS", incident?.StatusCode, true);
             IncidentType = DictionaryMultiPicker(labels.LabelIncidentType(), "INCIDENT_TYPE", incident?.IncidentTypeCode);
             OSHAInjuryType = DictionaryPicker(labels.LabelIncidentOSHAType(), "INCIDENT_OSHA_INJURY_TYPE", incident?.OSHAType, false);
@@ -298,7 +290,7 @@ namespace BraraNor.ViewModel
             return picker;
         }
 
-        private Task PickProject() => Pick("Project", Project, null, () =>
+        private Task PickProject() => Pick("Project", Project, null, _ =>
         {
             Contractor.Value = null;
             Contractor.ValueId = 0;
@@ -309,20 +301,5 @@ namespace BraraNor.ViewModel
         private Task PickContractor() => ContractorSelectViewModel.Open(NavigationDelegate, ContractorSelectMode.CONTRACTOR_SELECT, Project.ValueId, null, Contractor, Contact);
 
         private Task PickContact() => ContractorSelectViewModel.Open(NavigationDelegate, ContractorSelectMode.CONTACT_SELECT, Project.ValueId, null, Contractor, Contact);
-
-        /// <summary>
-        /// Opens the selector of one picker; the choice (or none) is written back to it.
-        /// </summary>
-        private async Task Pick(string itemType, ValuePickerViewModel picker, string parentId, Action changed = null)
-        {
-            var vm = new SimpleItemSelectViewModel(itemType, picker.ValueId.ToString(), picker.Label, parentId, NullSelectEnabled: !picker.IsRequired,
-                action: item =>
-                {
-                    picker.Value = item?.DisplayValue;
-                    picker.ValueId = item?.Id ?? 0;
-                    changed?.Invoke();
-                });
-            await NavigationDelegate.PushPopupAsync("BraraNor.View.SimpleItemSelectPage", vm, NavigationDelegate);
-        }
     }
 }

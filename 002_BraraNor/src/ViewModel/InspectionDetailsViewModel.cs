@@ -65,15 +65,7 @@ namespace BraraNor.ViewModel
                 IsNew ? new MultiSelectItem[0] : inspection.SecondaryInspectors.Select(c => c.ToMultiSelectItem(false)).ToArray(),
                 settings.IsMultipleInspectorsEnabled && settings.IsSecondaryInspectorRequired, GetCommand(PickSecondaryInspectors), settings.IsMultipleInspectorsEnabled);
 
-            var dateTime = IsNew ? DateTime.Now : inspection.DateTime;
-            InspectionDateTime = new DateTimePickerViewModel
-            {
-                Label = labels.LabelDateTime(),
-                TimeEnabled = true,
-                FutureDateAllowed = false,
-                SelectedDate = dateTime.Date,
-                SelectedTime = new TimeSpan(dateTime.Hour, dateTime.Minute, 0),
-            };
+            InspectionDateTime = DateTimePickerViewModel.PastDateTime(labels.LabelDateTime(), IsNew ? DateTime.Now : inspection.DateTime);
 
             ShowGeoLocationFields = settings.IsGeoLocationEnabled;
             Latitude = new EntryPickerViewModel(labels.LabelLatitude(), inspection?.Latitude, ShowGeoLocationFields && settings.IsGeoLocationFieldsRequired, ShowGeoLocationFields);
@@ -255,21 +247,6 @@ namespace BraraNor.ViewModel
             var vm = new MultiItemSelectViewModel("Inspector", SecondaryInspector.SelectedItems, SecondaryInspector.Label, Project.ValueId.ToString(),
                 multiaction: items => SecondaryInspector.SelectedItems = items);
             await NavigationDelegate.PushPopupAsync("BraraNor.View.MultiItemSelectPage", vm, NavigationDelegate);
-        }
-
-        /// <summary>
-        /// Opens the selector of one picker; the choice (or none) is written back to it.
-        /// </summary>
-        private async Task Pick(string itemType, ValuePickerViewModel picker, string parentId, Action<MultiSelectItem> changed)
-        {
-            var vm = new SimpleItemSelectViewModel(itemType, picker.ValueId.ToString(), picker.Label, parentId, NullSelectEnabled: !picker.IsRequired,
-                action: item =>
-                {
-                    picker.Value = item?.DisplayValue;
-                    picker.ValueId = item?.Id ?? 0;
-                    changed?.Invoke(item);
-                });
-            await NavigationDelegate.PushPopupAsync("BraraNor.View.SimpleItemSelectPage", vm, NavigationDelegate);
         }
 
         private static Contact CurrentUserContact()

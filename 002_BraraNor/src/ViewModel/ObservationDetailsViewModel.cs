@@ -455,9 +455,7 @@ namespace BraraNor.ViewModel
             }
             using (var photoDb = ServiceLocator.Current.Get<IPhotoProvider>(true))
             {
-                var photos = photoDb.SelectByObservationId(observationId.Value).ToList();
-                ObservationPhotoPickerViewModel.ObservedPhoto = ToPhotoViewModel(photos.FirstOrDefault(p => !p.corrected));
-                ObservationPhotoPickerViewModel.CorrectedPhoto = ToPhotoViewModel(photos.FirstOrDefault(p => p.corrected));
+                ObservationPhotoPickerViewModel.LoadPhotos(photoDb.SelectByObservationId(observationId.Value).ToList());
             }
         }
 
@@ -480,22 +478,6 @@ namespace BraraNor.ViewModel
                     photoDb.DeleteById(stored.Id);
                 }
             }
-        }
-
-        private static PhotoViewModel ToPhotoViewModel(Photo photo)
-        {
-            if (photo == null)
-            {
-                return null;
-            }
-            var path = photo.imageReducedResLocalPath ?? photo.imageFullResLocalPath;
-            return new PhotoViewModel
-            {
-                Id = photo.Id,
-                PreviewBytes = path != null ? ServiceLocator.Current.Get<IStorageService>().GetFromPhotoFolder(path) : null,
-                Corrected = photo.corrected,
-                FileNameFullRes = photo.imageFullResLocalPath
-            };
         }
 
         private static int? NullIfZero(int id)

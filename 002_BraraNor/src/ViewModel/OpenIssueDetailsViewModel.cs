@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using BraraNor.DataProvider.Abstraction;
 using BraraNor.Delegates;
@@ -82,9 +81,7 @@ namespace BraraNor.ViewModel
             ObservationPhotoPickerViewModel = new ObservationPhotoPickerViewModel(CorrectedPickerViewModel, 0, NavigationDelegate, true);
             using (var photoDb = ServiceLocator.Current.Get<IPhotoProvider>(true))
             {
-                var photos = photoDb.SelectByOpenIssueId(issue.Id);
-                ObservationPhotoPickerViewModel.ObservedPhoto = ToPhotoViewModel(photos.FirstOrDefault(p => !p.corrected));
-                ObservationPhotoPickerViewModel.CorrectedPhoto = ToPhotoViewModel(photos.FirstOrDefault(p => p.corrected));
+                ObservationPhotoPickerViewModel.LoadPhotos(photoDb.SelectByOpenIssueId(issue.Id));
             }
 
             DataDictionaryValue correctedBy;
@@ -203,25 +200,6 @@ namespace BraraNor.ViewModel
 
             DispatcherService.Instance.OnIssueModified(this, new IssueModifiedEventArgs(issue.Id));
             await NavigationDelegate.PopModalAsync(true);
-        }
-
-        /// <summary>
-        /// A stored photo with the bytes of its local file (the reduced copy when there is one).
-        /// </summary>
-        private static PhotoViewModel ToPhotoViewModel(Photo photo)
-        {
-            if (photo == null)
-            {
-                return null;
-            }
-            var storage = ServiceLocator.Current.Get<IStorageService>();
-            var path = photo.imageReducedResLocalPath ?? photo.imageFullResLocalPath;
-            return new PhotoViewModel
-            {
-                Id = photo.Id,
-                PreviewBytes = path != null ? storage.GetFromPhotoFolder(path) : null,
-                Corrected = photo.corrected
-            };
         }
     }
 }

@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using BraraNor.Delegates;
+using BraraNor.Model;
 using BraraNor.Services;
+using BraraNor.Services.Abstraction;
 using Xamarin.Forms;
 using BraraNor.Interfaces;
 
@@ -92,6 +96,35 @@ namespace BraraNor.ViewModel.CustomControls
 			InspectionTypeId = inspectionTypeId;
 			NavigationDelegate = navDelegate;
 			ObservedPhotoReadOnly = observedPhotoReadOnly;
+		}
+
+		/// <summary>
+		/// Shows stored photos: the first not corrected as the observed photo, the first corrected as
+		/// the corrected photo.
+		/// </summary>
+		public void LoadPhotos(List<Photo> photos)
+		{
+			ObservedPhoto = ToPhotoViewModel(photos.FirstOrDefault(p => !p.corrected));
+			CorrectedPhoto = ToPhotoViewModel(photos.FirstOrDefault(p => p.corrected));
+		}
+
+		/// <summary>
+		/// A stored photo with the bytes of its local file (the reduced copy when there is one).
+		/// </summary>
+		private static PhotoViewModel ToPhotoViewModel(Photo photo)
+		{
+			if (photo == null)
+			{
+				return null;
+			}
+			var path = photo.imageReducedResLocalPath ?? photo.imageFullResLocalPath;
+			return new PhotoViewModel
+			{
+				Id = photo.Id,
+				PreviewBytes = path != null ? ServiceLocator.Current.Get<IStorageService>().GetFromPhotoFolder(path) : null,
+				Corrected = photo.corrected,
+				FileNameFullRes = photo.imageFullResLocalPath
+			};
 		}
 
 		/// <summary>

@@ -398,14 +398,13 @@ namespace BraraNor.ViewModel
             return picker;
         }
 
-        private async Task PickValue(ValuePickerViewModel picker, string itemType, string parentItemId, string secondaryItemId, Action changed = null)
+        private async Task PickValue(ValuePickerViewModel picker, string itemType, string parentItemId, string secondaryItemId)
         {
             Action<MultiSelectItem> chosen = item =>
             {
                 // The id first: the draft is kept when the shown value changes.
                 picker.ValueId = item?.Id ?? 0;
                 picker.Value = item?.DisplayValue;
-                changed?.Invoke();
             };
             // A contact is shown by its full name.
             var vm = itemType.EndsWith("Contacts")

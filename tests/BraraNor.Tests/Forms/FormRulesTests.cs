@@ -16,15 +16,16 @@ namespace BraraNor.Tests.Forms
 {
     /// <summary>
     /// The rules of a form: the score computed from rated answers, and Save refusing a form whose
-    /// required elements are unanswered.
+    /// required elements are unanswered, and a saved form reopening with its answers.
     /// </summary>
     public class FormRulesTests
     {
         private const string Definition = @"{""formDefinitionId"":""fd-1"",""type"":""PTT"",
             ""elements"":{""task"":{""elementId"":""task"",""label"":""Task"",""inputControl"":""text"",""required"":true},
               ""risk"":{""elementId"":""risk"",""label"":""Risk"",""inputControl"":""singleselect"",""required"":true,
-                ""options"":[{""key"":""L"",""value"":""Low""},{""key"":""M"",""value"":""Medium""}]}},
-            ""layout"":[{""elementId"":""task""},{""elementId"":""risk""}]}";
+                ""options"":[{""key"":""L"",""value"":""Low""},{""key"":""M"",""value"":""Medium""}]},
+              ""isolation"":{""elementId"":""isolation"",""label"":""Isolations"",""inputControl"":""multiselect"",""options"":[{""key"":""1"",""value"":""Electrical""}]}},
+            ""layout"":[{""elementId"":""task""},{""elementId"":""risk""},{""elementId"":""isolation""}]}";
 
         /// <summary>
         /// Children a (value 4, max 5, weight 1), b (value 2, max 3, weight 2) and c (unanswered, max 5,
@@ -53,7 +54,7 @@ namespace BraraNor.Tests.Forms
         }
 
         [Fact]
-        public void Save_RefusesAnUnansweredRequiredElement_ThenKeepsTheOptionKeyAndShowsItsLabelAgain()
+        public void Save_RefusesAnUnansweredRequiredElement_ThenKeepsTheOptionKey_AndReopensWithTheLabelAndAnEmptyMultiSelectUnselected()
         {
             TestApp.Start();
             // The picker fills its list on the main thread: here, at once (a device test before may have left its own).
@@ -94,6 +95,7 @@ namespace BraraNor.Tests.Forms
             Assert.Contains(@"""risk"":{""elementId"":""risk"",""value"":""M""", storage.GetTextFromFile("pttform", file.Name));
             var reopened = new PttEntryViewModel(new CollectListItemViewModel(file), ServiceLocator.Current, navigation);
             Assert.Equal("Medium", ((SingleSelectListViewModel)reopened.FormElements[1]).Value);
+            Assert.Null(((MultiPickerElementViewModel)reopened.FormElements[2]).GetFormResponse());
         }
     }
 }

@@ -16,7 +16,7 @@ namespace BraraNor.ViewModel.CollectElements
 			: base(element.Label, null, element.Required != null && element.Required.Value, null, true)
 		{
 			Id = element.ElementId;
-			if (response != null)
+			if (response?.Value != null)
 			{
 				// The join keeps only options whose Key matches a stored id. Stored ids with no
 				// matching option are dropped, and the order follows element.Options.

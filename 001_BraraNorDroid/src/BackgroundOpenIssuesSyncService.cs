@@ -29,13 +29,12 @@ namespace BraraNor.Droid
         }
         public override StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
         {
-            // The token only stops the task from starting if it is already cancelled. The download
-            // gets CancellationToken.None and is not interrupted.
+            // Cancelling the token in OnDestroy stops the task from starting or the download.
             Task.Run(async () =>
             {
                 try
                 {
-                    await DownloadService.Instance.GetOpenIssuesAsync(CancellationToken.None);
+                    await DownloadService.Instance.GetOpenIssuesAsync(SyncCancelTokenSource.Token);
                 }
                 catch (Exception)
                 {

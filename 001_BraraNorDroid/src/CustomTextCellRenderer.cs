@@ -19,7 +19,8 @@ namespace BraraNor.Droid
         /// </summary>
         protected override Android.Views.View GetCellCore(Cell item, Android.Views.View convertView, ViewGroup parent, Context context)
         {
-            var vg = base.GetCellCore(item, convertView, parent, context) as ViewGroup;
+            // A row collapsed for an empty cell has lost its text views, so it is not reused.
+            var vg = base.GetCellCore(item, convertView?.Visibility == ViewStates.Gone ? null : convertView, parent, context) as ViewGroup;
 
             //if initial text is empty, custom rendering and collapse existing views
             if (item is TextCell && string.IsNullOrEmpty((item as TextCell).Text) && vg != null)

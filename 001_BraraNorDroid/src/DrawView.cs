@@ -282,6 +282,7 @@ namespace BraraNor.Droid
                         // The photo is decoded again from the original bytes rather than rescaled
                         // from the current bitmap, so size changes do not add up quality loss.
                         // Centring the note here also moves it to the middle.
+                        PhotoBitmap.Recycle();
                         PhotoBitmap = ScaleBitmap(BitmapFactory.DecodeByteArray(PhotoBytes, 0, PhotoBytes.Length));
                     }
 
@@ -379,8 +380,7 @@ namespace BraraNor.Droid
 
 
                     // Each move shifts the note by the distance since the last move, then keeps it
-                    // inside the photo. Only one edge is fixed per move because the checks are an
-                    // else-if chain.
+                    // inside the photo: one vertical and one horizontal edge are checked per move.
                     if (x > TextLayoutX && x < TextLayoutX + TextCanvasBitmap.Width && y > TextLayoutY && y < TextLayoutY + TextCanvasBitmap.Height && CurrentDrawMode == DrawMode.Text)
                     {
                         TextLayoutX += x - XDelta;
@@ -407,7 +407,7 @@ namespace BraraNor.Droid
 								TextLayoutY = height - TextCanvasBitmap.Height + offY;
 							}
                         }
-						else if (TextLayoutX < offX)
+						if (TextLayoutX < offX)
 						{
 							TextLayoutX = offX;
 						}
@@ -464,9 +464,10 @@ namespace BraraNor.Droid
 						IsLabelDrag = false;
                     }
 					else 
-                    if (CurrentDrawMode == DrawMode.Draw && x > offX && x < offX + PhotoBitmap.Width && y > offY && y < offY + PhotoBitmap.Height)
+                    if (CurrentDrawMode == DrawMode.Draw && IsTouchedInside)
                     {
-                        // The stroke ends at the last sampled point, not at the lift position.
+                        // The stroke ends at the last sampled point, not at the lift position, which
+                        // may be off the photo.
                         DrawPath.LineTo(mx, my);
 
                         SerializablePath.Line line = new SerializablePath.Line(mx, my);
@@ -778,7 +779,7 @@ namespace BraraNor.Droid
 		/// <summary>
 		/// Scales the photo to fit inside the view while keeping its aspect ratio. A 4000x3000
 		/// photo in a 1080x1920 view uses 0.27, which gives 1080x810. The source bitmap is recycled
-		/// and the note is recentred.
+		/// unless it is the result, and the note is recentred.
 		/// </summary>
 		private Bitmap ScaleBitmap(Bitmap bm)
 		{
@@ -792,8 +793,12 @@ namespace BraraNor.Droid
             TextLayoutX = (scaleBitmap.Width - TextCanvasBitmap.Width) >> 1;
             TextLayoutY = (scaleBitmap.Height - TextCanvasBitmap.Height) >> 1;
 
-            bm.Recycle();
-            bm.Dispose();
+            // At a ratio of 1 the scaler hands back the same bitmap, which is kept.
+            if (scaleBitmap != bm)
+            {
+                bm.Recycle();
+                bm.Dispose();
+            }
             bm = null;
             return scaleBitmap;
 		}

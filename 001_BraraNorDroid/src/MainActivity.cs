@@ -87,10 +87,12 @@ namespace BraraNor.Droid
         protected override async void OnCreate(Bundle savedInstanceState)
         {
             // Counts live activity instances. It is decremented in OnDestroy, so a second instance
-            // created while one is alive finishes itself here.
+            // created while one is alive finishes itself here and goes no further.
             if (MainActivity.launchCount.IncrementAndGet() > 1)
             {
                 Finish();
+                base.OnCreate(savedInstanceState);
+                return;
             }
 
             base.OnCreate(savedInstanceState);
@@ -312,7 +314,9 @@ namespace BraraNor.Droid
 
         protected override async void OnDestroy()
         {
-            ServiceLocator.Current.UnregisterAll();
+            // Only the last live instance takes the services down, not a second one that finished itself.
+            if (MainActivity.launchCount.Get() == 1)
+                ServiceLocator.Current.UnregisterAll();
             // This must stay paired with the increment in OnCreate, or later launches would keep
             // finishing themselves.
             MainActivity.launchCount.GetAndAdd(-1);
@@ -368,7 +372,7 @@ namespace BraraNor.Droid
                  {
                      try
                      {
-                         ViewModelLocator.Instance.Get<SyncPageViewModel>().StartSyncing(SyncCancelTokenSource.Token).Wait();
+                         ViewModelLocator.Instance.Get<SyncPageViewModel>().StartSyncing(SyncCancelTokenSource.Token).GetAwaiter().GetResult();
                      }
                      catch (OperationCanceledException)
                      { }

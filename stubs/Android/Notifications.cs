@@ -21,6 +21,7 @@ namespace Android.App
     [Flags]
     public enum PendingIntentFlags
     {
+        UpdateCurrent = 0x08000000,
         OneShot = 0x40000000,
     }
 
@@ -29,22 +30,47 @@ namespace Android.App
     /// </summary>
     public class PendingIntent : Java.Lang.Object
     {
+        static readonly List<PendingIntent> live = new List<PendingIntent>();
         readonly Context context;
         readonly PendingIntentFlags flags;
+        readonly object app = Application.Context;
+        readonly int requestCode;
         bool sent;
 
-        PendingIntent(Context context, Intent intent, PendingIntentFlags flags)
+        PendingIntent(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
         {
             this.context = context;
+            this.requestCode = requestCode;
             this.flags = flags;
             Intent = intent;
         }
 
-        public Intent Intent { get; }
-        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(context, intent, flags);
+        public Intent Intent { get; private set; }
 
         /// <summary>
-        /// Starts the activity; a OneShot intent does so only the first time.
+        /// As Android does, an intent like one of the app's pending ones (request code, action, data and class; the
+        /// extras aside) gets that one back, with the new extras only under UpdateCurrent.
+        /// </summary>
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+        {
+            lock (live)
+            {
+                var same = live.FirstOrDefault(p => p.app == Application.Context && p.requestCode == requestCode && p.Intent.ComponentType == intent.ComponentType
+                    && p.Intent.Action == intent.Action && p.Intent.Data?.ToString() == intent.Data?.ToString());
+                if (same == null)
+                {
+                    live.Add(same = new PendingIntent(context, requestCode, intent, flags));
+                }
+                else if (flags.HasFlag(PendingIntentFlags.UpdateCurrent))
+                {
+                    same.Intent = intent;
+                }
+                return same;
+            }
+        }
+
+        /// <summary>
+        /// Starts the activity; a OneShot intent does so only the first time, and is gone after it.
         /// </summary>
         public void Send()
         {
@@ -53,6 +79,13 @@ namespace Android.App
                 return;
             }
             sent = true;
+            if (flags.HasFlag(PendingIntentFlags.OneShot))
+            {
+                lock (live)
+                {
+                    live.Remove(this);
+                }
+            }
             context.StartActivity(Intent);
         }
     }

@@ -33,17 +33,28 @@ namespace BraraNor.Droid.CustomRenderers
         {
             base.OnElementChanged(e);
 
-            if (Control != null)
+            if (Control != null && Element is ButtonBorder button)
             {
-                var button = Element;
+                SetBorder(button.IsBorder, button.IsSelected);
+            }
+        }
+
+        /// <summary>
+        /// The rounding follows the control's width, known only once it is laid out.
+        /// </summary>
+        protected override void OnLayout(bool changed, int l, int t, int r, int b)
+        {
+            base.OnLayout(changed, l, t, r, b);
+            if (changed && Element is ButtonBorder button)
+            {
+                SetBorder(button.IsBorder, button.IsSelected);
             }
         }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            // The border is redrawn only when IsBorder or IsSelected changes, not when the element
-            // is first attached.
+            // Past the first attach, the border is redrawn when IsBorder or IsSelected changes.
             if(e.PropertyName == ButtonBorder.IsBorderProperty.PropertyName || e.PropertyName == ButtonBorder.IsSelectedProperty.PropertyName)
             {
                 SetBorder(((ButtonBorder)sender).IsBorder,((ButtonBorder)sender).IsSelected);
@@ -59,7 +70,7 @@ namespace BraraNor.Droid.CustomRenderers
             if (isBorder)
             {
                 // The division is done in integers before the cast: a width of 101 gives a radius
-                // of 50. A width of 0 before layout gives square corners.
+                // of 50.
                 gradientDrawable.SetCornerRadius((float)(Control.Width / 2));
                 // 2 px outline, white when selected and gray otherwise.
                 gradientDrawable.SetStroke(2, isSelected ? Xamarin.Forms.Color.White.ToAndroid() : Xamarin.Forms.Color.Gray.ToAndroid()); // width and color

@@ -58,5 +58,17 @@ namespace BraraNor.Droid.CustomRenderers
 				}
 			}
 		}
+
+		/// <summary>
+		/// The rounding follows the control's width, known only once it is laid out.
+		/// </summary>
+		protected override void OnLayout(bool changed, int l, int t, int r, int b)
+		{
+			base.OnLayout(changed, l, t, r, b);
+			if (changed && Control?.Background is GradientDrawable background)
+			{
+				background.SetCornerRadius(Control.Width / 2);
+			}
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using Android.Content;
 using Android.Graphics.Drawables;
 using BraraNor.View.Custom;
@@ -15,6 +16,8 @@ namespace BraraNor.Droid.CustomRenderers
 	/// </summary>
 	public class GestureButtonRenderer : ButtonRenderer
 	{
+		EventHandler<Android.Views.View.LongClickEventArgs> longClick;
+
 		// ReSharper disable once SuggestBaseTypeForParameter
 		public GestureButtonRenderer(Context context) : base(context)
 		{
@@ -67,12 +70,12 @@ namespace BraraNor.Droid.CustomRenderers
 					//wire up the handler
 					var button = e.NewElement as GestureButton;
 					// The command is read only when the element is attached, so it must be
-					// assigned before then to be wired up.
+					// assigned before then to be wired up. The handler of an element before goes.
+					Control.LongClick -= longClick;
 					if (button.LongPressCommand != null)
 					{
-						// Each run that reaches this line adds another handler. The lambda
-						// captures this element, so a long press runs this element's command.
-						Control.LongClick +=
+						// The lambda captures this element, so a long press runs this element's command.
+						Control.LongClick += longClick =
 							(sender, ev) =>
 							{
 								// The parameter is passed exactly as set, including null.
@@ -80,6 +83,18 @@ namespace BraraNor.Droid.CustomRenderers
 							};
 					}
 				}
+			}
+		}
+
+		/// <summary>
+		/// The rounding follows the control's width, known only once it is laid out.
+		/// </summary>
+		protected override void OnLayout(bool changed, int l, int t, int r, int b)
+		{
+			base.OnLayout(changed, l, t, r, b);
+			if (changed && Control?.Background is GradientDrawable background)
+			{
+				background.SetCornerRadius(Control.Width / 2);
 			}
 		}
 	}

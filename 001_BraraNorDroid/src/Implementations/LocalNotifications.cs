@@ -25,8 +25,8 @@ namespace BraraNor.Droid.Implementations
             Intent showNotifications = new Intent(Application.Context, typeof(MainActivity));
             showNotifications.PutExtra("categoryID", categoryID);
             // Tapping the notification opens MainActivity with categoryID as an extra. OneShot
-            // lets the pending intent fire only once.
-            var notifyPendingIntent = PendingIntent.GetActivity(Application.Context, 0, showNotifications, PendingIntentFlags.OneShot);
+            // lets the pending intent fire only once; UpdateCurrent puts this categoryID in a pending one.
+            var notifyPendingIntent = PendingIntent.GetActivity(Application.Context, 0, showNotifications, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
             try
             {

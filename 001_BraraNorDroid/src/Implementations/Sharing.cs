@@ -50,7 +50,7 @@ namespace BraraNor.Droid.Implementations
                     // Path.Combine treats photoPath as relative to the Pictures root. An absolute
                     // photoPath replaces the root entirely.
                     string localPath = System.IO.Path.Combine(root, photoPath);
-                    using (var fs = new System.IO.FileStream(localPath, System.IO.FileMode.OpenOrCreate))
+                    using (var fs = new System.IO.FileStream(localPath, System.IO.FileMode.Create))
                     {
                         await fs.WriteAsync(data, 0, data.Length);
                     }

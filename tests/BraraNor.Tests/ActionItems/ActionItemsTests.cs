@@ -48,11 +48,20 @@ namespace BraraNor.Tests.ActionItems
             device.Run("push actionItemID=none title=Reminder");
             Assert.DoesNotContain("[ActionItemsListPage]", device.Run("tap Reminder"));
 
+            // A reminder left untapped: the item's notification replaces it and opens the item, not the reminder.
+            device.Run("push actionItemID=none title=Reminder");
             var id = await AddActionItem(server, "Fence the excavation");
             device.Run("push actionItemID=" + id + " title=\"New action item\"");
             var screen = device.Run("tap New action item");
             Assert.Contains("[ActionItemsListPage] (top)", screen);
             Assert.Contains("Fence the excavation", screen);
+
+            // An item that cannot be downloaded (the session has ended) is still announced.
+            using (var client = new HttpClient())
+            {
+                await client.PostAsync(server.Url + "/admin/endSessions", new StringContent("{\"username\":\"jsmith\"}", Encoding.UTF8, "application/json"));
+            }
+            Assert.Contains("notification 0: Unreachable item", device.Run("push actionItemID=" + id + " title=\"Unreachable item\""));
         }
 
         [Fact]

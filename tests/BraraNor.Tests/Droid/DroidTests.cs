@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using AndroidDevice;
+using BraraNor.Droid.CustomRenderers;
 using BraraNor.Droid.Implementations;
 using BraraNor.Interfaces;
 using BraraNor.Tests.Core;
@@ -46,6 +47,9 @@ namespace BraraNor.Tests.Droid
             using var device = DeviceSession.Start(null);
             device.Run("back");
 
+            // The notification of another category, left untapped, does not take the place of this one's.
+            MainThread.Invoke(() => MainThread.Run(() => DependencyService.Get<ILocalNotifications>().SendLocalNotification(
+                "Reminder", string.Empty, "Check the site.", 1, "other")));
             MainThread.Invoke(() => MainThread.Run(() => DependencyService.Get<ILocalNotifications>().SendLocalNotification(
                 "Open issues downloaded", string.Empty, "Your open issues are up to date.", 1, "open-issues")));
             var screen = device.Run("wait 0");
@@ -58,10 +62,11 @@ namespace BraraNor.Tests.Droid
         }
 
         [Fact]
-        public void GestureButton_LongPressRunsItsCommand_LinkButtonIsCutAtItsMode()
+        public void GestureButton_LongPressRunsItsCommand_LinkButtonIsCutAtItsMode_ButtonBorderIsRoundAndOutlined()
         {
             using var device = DeviceSession.Start(null);
             object pressed = null;
+            var border = new ButtonBorder { Text = "QR", IsBorder = true };
             var page = new ContentPage
             {
                 Content = new StackLayout
@@ -71,6 +76,7 @@ namespace BraraNor.Tests.Droid
                         new GestureButton { Text = "Safe", LongPressCommand = new Command<object>(p => pressed = p), LongPressCommandParameter = 3 },
                         new LinkButton { Text = "Bridge deck, north span, east walkway", TruncateMode = TruncateMode.TruncateHead },
                         new Button { Text = "Plain" },
+                        border,
                     },
                 },
             };
@@ -80,6 +86,22 @@ namespace BraraNor.Tests.Droid
             Assert.Equal(3, pressed);
             Assert.Contains("[Bridge deck, north span, east walkway] (one line, cut at the start)", screen);
             Assert.Throws<DeviceCommandException>(() => device.Run("longpress Plain"));
+
+            var outline = MainThread.Invoke(() => (ButtonBorderRenderer)Platform.GetRenderer(border));
+            var background = Assert.IsType<Android.Graphics.Drawables.GradientDrawable>(outline.Control.Background);
+            Assert.Equal((2, outline.Control.Width / 2), (background.StrokeWidth, (int)background.CornerRadius));
+            Assert.True(outline.Control.Width > 0);
+
+            // A renderer given another button runs only that button's command.
+            var renderer = new GestureButtonRenderer(Android.App.Application.Context);
+            var ran = new System.Collections.Generic.List<object>();
+            MainThread.Invoke(() => MainThread.Run(() =>
+            {
+                renderer.SetElement(new GestureButton { LongPressCommand = new Command<object>(ran.Add), LongPressCommandParameter = 4 });
+                renderer.SetElement(new GestureButton { LongPressCommand = new Command<object>(ran.Add), LongPressCommandParameter = 5 });
+                renderer.Control.PerformLongClick();
+            }));
+            Assert.Equal(new object[] { 5 }, ran);
         }
     }
 }

@@ -39,6 +39,9 @@ namespace BraraNor.Tests.Photos
             Assert.Contains("=== modal: Observed Photo [PhotoAnnotatePage] (top)", device.Run("tap PhotoAnnotate"));
             device.Run("tap AnnotateBlue");
             device.Run("stroke 900 300 1300 500");
+            // Begun off the photo and lifted on it, then begun on it and lifted off it: only the second is a stroke.
+            device.Run("stroke 100 600 900 600");
+            device.Run("stroke 1000 700 1700 700");
             device.Run("tap AnnotateText");
             Assert.Contains("Entry #AnnotateNote (Note): Loose strap", device.Run("enter AnnotateNote Loose strap"));
             Assert.Contains("[ObservationDetailsPage] (top)", device.Run("tap AnnotateSave"));
@@ -47,6 +50,8 @@ namespace BraraNor.Tests.Photos
             var image = StbImageSharp.ImageResult.FromMemory(stored, StbImageSharp.ColorComponents.RedGreenBlue);
             Assert.Equal(800, System.Math.Max(image.Width, image.Height));
             Assert.Contains(Enumerable.Range(0, image.Width * image.Height), i => image.Data[3 * i + 2] - image.Data[3 * i] > 100);
+            var edit = SNPhoto.FromFileName(Directory.GetFiles(Path.Combine(device.DataDir, "Documents", "images"), "*.sn").Single());
+            Assert.Matches("^(MOVE (QUAD )*LINE ){2}$", string.Concat(edit.pathInfos.Select(p => p.action + " ")));
 
             device.Run("tap ObservedPhotoButton");
             device.Run("tap PhotoAnnotate");

@@ -10,7 +10,7 @@ using System.Threading;
 
 namespace BraraNor.Droid.Implementations.PushNotifications
 {
-    [Service(Exported = true), IntentFilter(new[] { "com.google.android.c2dm.intent.RECEIVE" })]
+    [Service(Exported = false), IntentFilter(new[] { "com.google.android.c2dm.intent.RECEIVE" })]
     public class MyGcmListenerService : GcmListenerService
     {
         readonly string GCM_MESSAGE_BODY_KEY = "body";
@@ -52,14 +52,21 @@ namespace BraraNor.Droid.Implementations.PushNotifications
                         if (connectivity.IsInternetAvailable())
                         {
                             var cts = new CancellationTokenSource();
-                            // The notification is posted only after this download finishes, so a
-                            // slow download delays the alert.
-                            await DownloadService.Instance.DownloadActionItemsAsync(cts.Token);
+                            try
+                            {
+                                // The notification is posted only after this download finishes, so a
+                                // slow download delays the alert; a failed one is logged and the alert still posted.
+                                await DownloadService.Instance.DownloadActionItemsAsync(cts.Token);
 
-                            // The list is refreshed only if its view model already exists;
-                            // otherwise a later load picks up the new data.
-                            if (ViewModelLocator.Instance.HasViewModel<ActionItemsListViewModel>())
-                                await ViewModelLocator.Instance.Get<ActionItemsListViewModel>().Refresh();
+                                // The list is refreshed only if its view model already exists;
+                                // otherwise a later load picks up the new data.
+                                if (ViewModelLocator.Instance.HasViewModel<ActionItemsListViewModel>())
+                                    await ViewModelLocator.Instance.Get<ActionItemsListViewModel>().Refresh();
+                            }
+                            catch (System.Exception e)
+                            {
+                                await BraraNor.Logging.Log.Instance.LogException(e);
+                            }
                         }
                     }
                 }
@@ -78,8 +85,8 @@ namespace BraraNor.Droid.Implementations.PushNotifications
             intent.PutExtras(extras);
 
             // Request code 0 and notification id 0 are reused every time, so each new alert
-            // replaces the previous one and its pending intent.
-            var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot);
+            // replaces the previous one, and UpdateCurrent puts its extras in the pending intent.
+            var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
             NotificationChannel channel = null;
 
 

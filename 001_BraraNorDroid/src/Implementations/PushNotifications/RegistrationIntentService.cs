@@ -26,11 +26,11 @@ namespace BraraNor.Droid.Implementations.PushNotifications
 
         }
 
-        protected override async void OnHandleIntent(Intent intent)
+        protected override void OnHandleIntent(Intent intent)
         {
             try
             {
-                await BraraNor.Logging.Log.Instance.Write("RegistrationIntentService - Calling InstanceID.GetToken");
+                BraraNor.Logging.Log.Instance.Write("RegistrationIntentService - Calling InstanceID.GetToken").Wait();
                 // Serializes fetching, storing and sending the token, so two refreshes close
                 // together cannot interleave those steps.
                 lock (locker)
@@ -44,14 +44,14 @@ namespace BraraNor.Droid.Implementations.PushNotifications
                     // waits until an account exists.
                     if (LoginService.Instance.CurrentAccount != null)
                     {
-                        RemoteNotificationService.Instance.RegisterWithCloudNotificationService(token);
+                        RemoteNotificationService.Instance.RegisterWithCloudNotificationService(token).Wait();
                     }
                 }
             }
             catch (System.Exception e)
             {
-                await BraraNor.Logging.Log.Instance.Write("RegistrationIntentService - Failed to get a registration token");
-                await BraraNor.Logging.Log.Instance.Write(e.Message);
+                BraraNor.Logging.Log.Instance.Write("RegistrationIntentService - Failed to get a registration token").Wait();
+                BraraNor.Logging.Log.Instance.Write(e.Message).Wait();
             }
         }
     }

@@ -49,8 +49,7 @@ namespace BraraNor.DataProvider
         /// </summary>
         public int? SelectExactMatchId(string valueCode, string categoryCode, string inspectionTypeCode)
         {
-            // Queries an index named "Code", while the constructor registers it as "code".
-            var items = Table.IndexQuery<string>("Code").Where(i => i.Equals(valueCode)).ToList()
+            var items = Table.IndexQuery<string>("code").Where(i => i.Equals(valueCode)).ToList()
                     .Where(v => (categoryCode == null && v.CategoryCode == null || v.CategoryCode == categoryCode) &&
                            (inspectionTypeCode == null && v.InspectionTypeCode == null || v.InspectionTypeCode == inspectionTypeCode))
                     .Select(v => v.Id);

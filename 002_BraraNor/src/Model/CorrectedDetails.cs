@@ -149,12 +149,11 @@ namespace BraraNor.Model
         {
             get
             {
-                // The cache is never tied to the id that loaded it, so changing
-                // actionTaken_DataDictionaryValueIdFK to another non-null id still returns the old
-                // value; setting it to null resets the cache.
+                // The cached value serves only the id that loaded it; setting the id to null resets
+                // the cache.
                 if (this.actionTaken_DataDictionaryValueIdFK.HasValue)
                     using (var dd = ServiceLocator.Current.Get<IDataDictionaryValueProvider>())
-                        return _ActionTaken ??
+                        return _ActionTaken?.Id == this.actionTaken_DataDictionaryValueIdFK ? _ActionTaken :
                                (_ActionTaken = dd.SelectById(this.actionTaken_DataDictionaryValueIdFK.Value));
                 else
                 {
@@ -169,10 +168,10 @@ namespace BraraNor.Model
         {
             get
             {
-                // Same caching rule as ActionTaken: only a null id clears the cached value.
+                // Same caching rule as ActionTaken.
                 if (this.correctedBy_DataDictionaryValueIdFK.HasValue)
                     using (var dd = ServiceLocator.Current.Get<IDataDictionaryValueProvider>())
-                        return _CorrectedBy ??
+                        return _CorrectedBy?.Id == this.correctedBy_DataDictionaryValueIdFK ? _CorrectedBy :
                                (_CorrectedBy = dd.SelectById(this.correctedBy_DataDictionaryValueIdFK.Value));
                 else
                 {

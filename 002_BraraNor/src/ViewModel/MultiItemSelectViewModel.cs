@@ -49,10 +49,9 @@ namespace BraraNor.ViewModel
                 // A row identified as "-1" is not toggled and stays as the selected item.
                 if (!selectedItem.Identifier.Equals("-1"))
                 {
-                    // Matches by Id, which is 0 for every non-numeric identifier. First throws
-                    // when nothing matches. Clearing the selection afterward lets the same row be
-                    // tapped again.
-                    FilteredItems.Where(i => i.Id == value.Id).First().IsSelected = !value.IsSelected;
+                    // Matches by Identifier. First throws when nothing matches. Clearing the
+                    // selection afterward lets the same row be tapped again.
+                    FilteredItems.Where(i => i.Identifier == value.Identifier).First().IsSelected = !value.IsSelected;
                     selectedItem = null;
                     NotifyPropertyChanged("SelectedItem");
                 }

@@ -5,7 +5,7 @@ using BraraNor.DataProvider.Abstraction;
 namespace BraraNor.ViewModel
 {
     /// <summary>
-    /// Row model for pickers. Equality and hashing depend only on the numeric Id.
+    /// Row model for pickers. Equality and hashing depend only on the Identifier.
     /// </summary>
     public class MultiSelectItem : BaseViewModel
     {
@@ -117,9 +117,6 @@ namespace BraraNor.ViewModel
             }
         }
 
-        /// <summary>
-        /// Items whose identifiers both parse to 0 compare equal, for example "A" and "B".
-        /// </summary>
         public override bool Equals(object obj)
         {
             if (obj == null)
@@ -129,7 +126,7 @@ namespace BraraNor.ViewModel
             if (objAsPart == null)
                 return false;
             else
-                return Id == objAsPart.Id;
+                return Identifier == objAsPart.Identifier;
         }
 
         public bool Equals(MultiSelectItem p)
@@ -139,13 +136,13 @@ namespace BraraNor.ViewModel
                 return false;
             }
 
-            return (Id == p.Id);
+            return (Identifier == p.Identifier);
         }
 
         public override int GetHashCode()
         {
-            // Consistent with Equals, since both use only Id.
-            return Id;
+            // Consistent with Equals, since both use only Identifier.
+            return Identifier?.GetHashCode() ?? 0;
         }
 
         /// <summary>

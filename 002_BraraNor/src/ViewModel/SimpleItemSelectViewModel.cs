@@ -93,10 +93,8 @@ namespace BraraNor.ViewModel
                 if (searchText != value) {
                     searchText = value;
                     if (searchText == null || searchText.Length == 0) {
-                        // Clearing the search rebuilds from UnfilteredItems, which never holds the
-                        // "<None>" row, so that row is dropped until the items are displayed
-                        // again.
-                        FilteredItems = new ObservableCollection<MultiSelectItem>(UnfilteredItems);
+                        // Clearing the search displays UnfilteredItems again, with the "<None>" row.
+                        DisplaySelectableItems(UnfilteredItems);
                     }
                     else {
                         // Case-insensitive substring match. The "-1" null item is excluded while

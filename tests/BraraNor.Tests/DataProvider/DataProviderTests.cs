@@ -74,7 +74,7 @@ namespace BraraNor.Tests.DataProvider
         }
 
         [Fact]
-        public void DataDictionarySelectBy_WalksUpTheInspectionTypesThenFallsBackToUntypedValues()
+        public void DataDictionarySelectBy_WalksUpTheInspectionTypesThenFallsBackToUntypedValues_ACorrectionReadsItsCurrentValues()
         {
             Start();
             using (var typeDb = Get<IInspectionTypeProvider>())
@@ -97,6 +97,13 @@ namespace BraraNor.Tests.DataProvider
                 Assert.Null(valueDb.SelectBy("HIGH", "SEVERITY", "OTHER", false));
                 Assert.Equal(3, valueDb.SelectExactMatchId("LOW", "SEVERITY", null));
                 Assert.Null(valueDb.SelectExactMatchId("LOW", "SEVERITY", "SITE"));
+
+                // A correction's action taken and corrected by follow their ids once read.
+                var corrected = new CorrectedDetails { actionTaken_DataDictionaryValueIdFK = 1, correctedBy_DataDictionaryValueIdFK = 1 };
+                Assert.Equal(("High (site)", "High (site)"), (corrected.ActionTaken.Label, corrected.CorrectedBy.Label));
+                corrected.actionTaken_DataDictionaryValueIdFK = 3;
+                corrected.correctedBy_DataDictionaryValueIdFK = 3;
+                Assert.Equal(("Low", "Low"), (corrected.ActionTaken.Label, corrected.CorrectedBy.Label));
             }
         }
 

@@ -38,9 +38,8 @@ namespace BraraNor.ViewModel.ListItems
 			var t = typeof(T);
 			if (t == typeof(bool))
 			{
-				// Reads always default to true when the code has no stored value; DefaultValue is
-				// not consulted here.
-				var value = SettingsService.Instance.GetBoolValue(this.Code, true);
+				// With no stored value for the code, the read gives DefaultValue.
+				var value = SettingsService.Instance.GetBoolValue(this.Code, (bool)(object)DefaultValue);
 				TypeConverter converter = TypeDescriptor.GetConverter(t);
 				// Boxing through object lets the bool be returned as the generic T, which is known
 				// to be bool here.

@@ -67,12 +67,13 @@ namespace BraraNor.ViewModel
 					var vm = new CategorySearchResultListItemViewModel(i.Id, i.ParentId, i.Label,
 						(i.InspectionTypeIdFK > 0) ? i.InspectionType.label : string.Empty, safeCnt, unsafeCnt);
 
-					RecentCategories.Add(vm);
+					// The bound list changes on the UI thread.
+					Xamarin.Forms.Device.BeginInvokeOnMainThread(() => RecentCategories.Add(vm));
 				}
 
-				// RecentCategories is filled before this point, so visibility is re-evaluated
-				// against the final count.
-				NotifyPropertyChanged("RecentCategoriesVisible");
+				// RecentCategories is filled before this point on the UI thread, so visibility is
+				// re-evaluated there against the final count.
+				Xamarin.Forms.Device.BeginInvokeOnMainThread(() => NotifyPropertyChanged("RecentCategoriesVisible"));
 			});
 
 			await Task.Run(() =>

@@ -19,7 +19,7 @@ namespace BraraNor.ViewModel
             ListItems = new ObservableCollection<T>(values ?? new T[0]);
             RemoveItemCommand = GetCommand<T>(async arg =>
             {
-                await Task.Run(() => RemoveValue(arg));
+                await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => RemoveValue(arg));
             });
             AddItemCommand = GetCommand(async () => await AddValue(NewItem));
             Title = title;

@@ -188,17 +188,14 @@ namespace BraraNor.ViewModel
 
         private void Load(int? observationId)
         {
-            // FilteredItems is always emptied before loading, because FilterList appends with
-            // AddRange rather than replacing.
-            if (FilteredItems.Count > 0)
-            {
-                FilteredItems.Clear();
-            }
-
-            // Loading and NoItemsFoundVisible are raised on the UI thread, since Load itself runs
-            // on a worker thread.
+            // Loading and NoItemsFoundVisible are raised, and FilteredItems is emptied before
+            // loading, on the UI thread, since Load itself runs on a worker thread.
             Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
             {
+                if (FilteredItems.Count > 0)
+                {
+                    FilteredItems.Clear();
+                }
                 if (Loading == false)
                 {
                     Loading = true;
@@ -271,10 +268,11 @@ namespace BraraNor.ViewModel
                 .Where(o => (ShowSafe && o.ObservationType == ObservationType.Safe)
                          || (ShowUnsafe && o.ObservationType == ObservationType.Unsafe)).ToArray();
 
-            FilteredItems.AddRange(items);
-
+            // The bound list is replaced on the UI thread, so overlapping loads do not both append.
             Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
             {
+                FilteredItems.Clear();
+                FilteredItems.AddRange(items);
                 Loading = false;
                 NotifyPropertyChanged(nameof(NoItemsFoundVisible));
                 NotifyPropertyChanged(nameof(Loading));

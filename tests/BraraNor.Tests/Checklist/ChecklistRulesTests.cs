@@ -88,19 +88,39 @@ namespace BraraNor.Tests.Checklist
                 await Task.Delay(20);
                 categoryDb.UpdateLastUsedDateForSubcategoryAndParents(11);
             }
-            var search = new CategorySearchViewModel(2, 1, null);
-            await search.Load();
-            Assert.Equal(new[] { ("Fall protection", 7, 0), ("Falling objects", 0, 0) },
-                search.RecentCategories.Select(c => (c.Title, c.SafeCount, c.UnsafeCount)));
+            // The search fills its recent list on the main thread: here, at once; a device's own is put back after.
+            Xamarin.Forms.Internals.IPlatformServices device = null;
+            try
+            {
+                device = Xamarin.Forms.Device.PlatformServices;
+            }
+            catch (System.InvalidOperationException)
+            {
+            }
+            Xamarin.Forms.Device.PlatformServices = new TestPlatformServices();
+            try
+            {
+                var search = new CategorySearchViewModel(2, 1, null);
+                await search.Load();
+                Assert.Equal(new[] { ("Fall protection", 7, 0), ("Falling objects", 0, 0) },
+                    search.RecentCategories.Select(c => (c.Title, c.SafeCount, c.UnsafeCount)));
 
-            search.SearchText = "fall";
-            await search.UpdateSearchResults();
+                search.SearchText = "fall";
+                await search.UpdateSearchResults();
 
-            Assert.False(search.RecentCategoriesVisible);
-            Assert.Equal(new[] { "In current Inspection Type", "In other Inspection Types", "Subcategory matches" }, search.GroupedResults.Select(g => g.Name));
-            Assert.Equal(new[] { "Fall protection" }, search.GroupedResults[0].Select(c => c.Title));
-            Assert.Equal(new[] { ("Falling objects", "Environment") }, search.GroupedResults[1].Select(c => (c.Title, c.Subtitle)));
-            Assert.Equal(new[] { ("Slip and fall hazards", "Housekeeping, Safety", 0) }, search.GroupedResults[2].Select(c => (c.Title, c.Subtitle, c.SafeCount)));
+                Assert.False(search.RecentCategoriesVisible);
+                Assert.Equal(new[] { "In current Inspection Type", "In other Inspection Types", "Subcategory matches" }, search.GroupedResults.Select(g => g.Name));
+                Assert.Equal(new[] { "Fall protection" }, search.GroupedResults[0].Select(c => c.Title));
+                Assert.Equal(new[] { ("Falling objects", "Environment") }, search.GroupedResults[1].Select(c => (c.Title, c.Subtitle)));
+                Assert.Equal(new[] { ("Slip and fall hazards", "Housekeeping, Safety", 0) }, search.GroupedResults[2].Select(c => (c.Title, c.Subtitle, c.SafeCount)));
+            }
+            finally
+            {
+                if (device != null)
+                {
+                    Xamarin.Forms.Device.PlatformServices = device;
+                }
+            }
         }
     }
 }

@@ -46,8 +46,7 @@ namespace BraraNor.View
                     };
                     await Navigation.PushPopupAsync(new LoadingPopupPage(vm), false);
 
-                    // The popup stays open while ContinueObservation runs and is closed only on
-                    // success.
+                    // The popup stays open while ContinueObservation runs; a failure closes it too.
                     await (BindingContext as ViewModel.InspectionsListViewModel)?.ContinueObservation(state);
                     await Navigation.PopPopupAsync(false);
                     (App.CurrentApp as App).ChangeMenuIsPresented(false);               
@@ -55,6 +54,7 @@ namespace BraraNor.View
                 catch (Exception e)
                 {
                     await Log.Instance.Write(e.Message);
+                    await Navigation.PopPopupAsync(false);
                 }
                 finally
                 {

@@ -559,6 +559,8 @@ namespace BraraNor.ViewModel
                     } );
                 }
 
+                // The item last run again after a session refresh; it is not refreshed a second time.
+                var refreshedItem = -1;
                 for( int i = 0; i < syncItems.Count(); i++ )
                 {
                     // The flag is set to true before each item and only cleared in FinishSync when
@@ -587,14 +589,13 @@ namespace BraraNor.ViewModel
                             var account = LoginService.Instance.CurrentAccount;
                             if (!string.IsNullOrEmpty(account.AccessToken))
                             {
-                                var oauthRefreshed = await SsoService.Instance.RefreshSession(account);
+                                var oauthRefreshed = refreshedItem != i && await SsoService.Instance.RefreshSession(account);
                                 if (oauthRefreshed)
                                 {
                                     // Stepping i back before continue makes the loop rerun the
                                     // same sync item with the refreshed session rather than skip
-                                    // it. There is no retry limit here, so each failing attempt
-                                    // refreshes again for as long as RefreshSession reports
-                                    // success.
+                                    // it. It is rerun once; refused again, the user signs in anew.
+                                    refreshedItem = i;
                                     i--;
                                     continue;
                                 }

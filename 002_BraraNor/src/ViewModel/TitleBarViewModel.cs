@@ -26,7 +26,7 @@ namespace BraraNor.ViewModel
         protected TitleBarViewModel(IServiceLocator serviceLocator)
             : base(serviceLocator, null)
         {
-
+            CancelCommand = GetCommand(DiscardChanges);
         }
 
         public System.Windows.Input.ICommand CancelCommand { get; set; }

@@ -2,9 +2,16 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Threading.Tasks;
 using AndroidDevice;
+using BraraNor.DataProvider.Abstraction;
+using BraraNor.ServiceModel;
+using BraraNor.Services;
+using BraraNor.Services.Exceptions;
 using BraraNor.Tests.Web;
+using BraraNor.ViewModel;
 using Newtonsoft.Json.Linq;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace BraraNor.Tests.Login
@@ -102,6 +109,26 @@ namespace BraraNor.Tests.Login
                 device.Run("answer Okay");
             }
             Assert.Contains(menuHeader, device.Run("menu"));
+            if (alert != null)
+            {
+                return;
+            }
+
+            // A sync step the server keeps refusing: the session is refreshed and the step run once
+            // more, then the user is sent to sign in again.
+            using (var db = ServiceLocator.Current.Get<IActionItemAssigneeProvider>(true))
+            {
+                db.Save(new Model.ActionItemAssignee { ActionItemId = 9002, ContactID = 101, Progress = "COMPLETE", Changed = true });
+            }
+            Assert.Contains("#ContinueSyncButton", device.Run("tap SyncButton"));
+            var runs = 0;
+            MainThread.Invoke(() => ViewModelLocator.Instance.Get<SyncPageViewModel>().SyncItems =
+                new[] { new SyncItemViewModel(0, "Step", () => ++runs < 5
+                    ? throw new WebServiceAuthException(new BaseWebServiceResponse { responseCode = 1 })
+                    : Task.CompletedTask) }.ToList());
+            screen = WaitForSync(device, device.Run("tap ContinueSyncButton"));
+            Assert.Equal(2, runs);
+            Assert.Contains(browser, screen);
         }
 
         [Fact]

@@ -167,6 +167,8 @@ namespace BraraNor.ViewModel.ListItems
                 if (item != null)
                 {
                     InitWithItem(item);
+                    // The fields are plain properties, so the bound row is told that all changed.
+                    NotifyPropertyChanged(string.Empty);
                 }
             }
         }

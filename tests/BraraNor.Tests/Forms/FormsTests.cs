@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using AndroidDevice;
 using BraraNor.Tests.Web;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace BraraNor.Tests.Forms
@@ -24,6 +25,11 @@ namespace BraraNor.Tests.Forms
             device.Run("answer Okay");
 
             Pick(device, "project", "Harbor View Tower");
+            // A crew picked for one project is dropped when the project changes.
+            WaitWhile(device.Run("tap crew"), device, "[MultiItemSelectPage]", "- Summit Scaffolding");
+            device.Run("tap Summit Scaffolding");
+            device.Run("tap PopupSaveButton");
+            Pick(device, "project", "Riverside Clinic");
             device.Run("tap task");
             device.Run("enter TextField Pour concrete");
             device.Run("tap CommentSaveButton");
@@ -43,6 +49,7 @@ namespace BraraNor.Tests.Forms
             var form = (await server.State())["forms"].Single()["form"];
             Assert.Equal("fd-jha-1", (string)form["formDefinitionId"]);
             Assert.Equal("M", (string)form["responses"]["risk"]["value"]);
+            Assert.Empty(form["responses"]["crew"]["value"] ?? new JArray());
             Assert.Equal("4.00", (string)form["responses"]["readiness"]["value"]);
             device.Run("menu");
             Assert.DoesNotContain("Not Synced", device.Run("tap JHA"));

@@ -66,8 +66,7 @@ namespace BraraNor.Model
         #region Methods
 
         /// <summary>
-        /// Cached on first read and never cleared, so changing FirstName or LastName afterwards
-        /// leaves FullName stale.
+        /// Built on each read, so it follows later changes to FirstName or LastName.
         /// </summary>
         [XmlIgnore]
         [JsonIgnore]
@@ -75,8 +74,8 @@ namespace BraraNor.Model
         {
             // A null name part formats as empty, e.g. FirstName null and LastName "Smith" gives "
             // Smith".
-            get { return _FullName ?? (_FullName = string.Format("{0} {1}", FirstName, LastName)); }
-        } private string _FullName;
+            get { return string.Format("{0} {1}", FirstName, LastName); }
+        }
 
         // Used by sorting functions
         public int CompareTo(object obj)

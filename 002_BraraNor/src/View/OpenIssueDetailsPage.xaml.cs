@@ -21,6 +21,7 @@ namespace BraraNor.View
             catch (Exception e)
             {
                 Log.Instance.Write(e.Message);
+                throw;
             }
         }
 

@@ -21,7 +21,7 @@ namespace BraraNor.ViewModel
         {
             // Fields are filled from the shared settings at construction, so a fresh instance
             // always starts from the last saved state.
-            LoadSettings();
+            LoadSettings(Settings);
         }
 
         string sortField1;
@@ -470,12 +470,11 @@ namespace BraraNor.ViewModel
         {
             get
             {
-                // Resets the shared settings right away, not just the working copy, so a reset
-                // persists in memory even if the page is left without saving.
+                // Resets only the working copy to the defaults of a new settings object; the shared
+                // settings change when Save runs, so leaving without saving discards the reset.
                 return new Command(() =>
                 {
-                    Settings.Init();
-                    LoadSettings();
+                    LoadSettings(new OpenIssueListSettings());
                 });
             }
         }
@@ -692,10 +691,11 @@ namespace BraraNor.ViewModel
         }
 
         /// <summary>
-        /// Copies the shared settings into the working fields; used at construction and after a
-        /// reset. It must run through the property setters so the bound controls update.
+        /// Copies the given settings (the parameter hides the property) into the working fields:
+        /// the shared ones at construction, the defaults after a reset. It must run through the
+        /// property setters so the bound controls update.
         /// </summary>
-        void LoadSettings()
+        void LoadSettings(OpenIssueListSettings Settings)
         {
             SortField1 = Settings.SortField1;
             SortField2 = Settings.SortField2;

@@ -72,12 +72,20 @@ namespace BraraNor.ViewModel
             }
             set
             {
-                // Both display strings depend on the minimum, so they are refreshed here too;
-                // without that the "x / y" label would keep the old minimum.
+                // Both display strings and the pass flag depend on the minimum, so they are
+                // refreshed here too; without that the "x / y" label would keep the old minimum.
                 this._MinimumPasswordStrength = value;
                 NotifyPropertyChanged("MinimumPasswordStrength");
                 NotifyPropertyChanged("MinimumPasswordStrengthDisplay");
                 NotifyPropertyChanged("CurrentPasswordStrengthDisplay");
+                NotifyPropertyChanged("PasswordStrengthPassed");
+
+                // A new password typed before the minimum arrived is scored now.
+                if (value > 0)
+                {
+                    this.CurrentPasswordStrength = this.CalculatePasswordScore(this.NewPassword);
+                    this.PasswordStrengthProgress = (double) this.CurrentPasswordStrength / (double) value;
+                }
             }
         }
 

@@ -151,23 +151,29 @@ namespace BraraNor.ViewModel
                         var dbFolder = System.IO.Path.Combine(storage.DocumentDirectoryPath, "Lex.Db", "GarnoTecLexDB");
                         var dbFileList = storage.GetFilePathsInDirectory(dbFolder);
                         var zippedDbPath = zipper.Create("lexdb", dbFileList);
-                        var dbFileBytes = storage.GetBytesFromPath(zippedDbPath);
-                        fileDict.Add(System.IO.Path.GetFileName(zippedDbPath), dbFileBytes);
+                        string zippedPhotosPath = null;
+                        try
+                        {
+                            var dbFileBytes = storage.GetBytesFromPath(zippedDbPath);
+                            fileDict.Add(System.IO.Path.GetFileName(zippedDbPath), dbFileBytes);
 
-                        // Images
-                        var photoFileList = storage.GetFilePathsInDirectory(storage.PhotoDirectoryPath);
-                        var zippedPhotosPath = zipper.Create("images", photoFileList);
-                        var photoFileBytes = storage.GetBytesFromPath(zippedPhotosPath);
-                        fileDict.Add(System.IO.Path.GetFileName(zippedPhotosPath), photoFileBytes);
+                            // Images
+                            var photoFileList = storage.GetFilePathsInDirectory(storage.PhotoDirectoryPath);
+                            zippedPhotosPath = zipper.Create("images", photoFileList);
+                            var photoFileBytes = storage.GetBytesFromPath(zippedPhotosPath);
+                            fileDict.Add(System.IO.Path.GetFileName(zippedPhotosPath), photoFileBytes);
 
-                        await UploadService.Instance.AddJiraAttachment(ticketId, fileDict);
-
-                        // Clean up
-                        fileDict.Clear();
-                        // The temporary zips are deleted only after a successful upload; an
-                        // exception before this point leaves them on disk.
-                        storage.DeleteFile(zippedDbPath);
-                        storage.DeleteFile(zippedPhotosPath);
+                            await UploadService.Instance.AddJiraAttachment(ticketId, fileDict);
+                        }
+                        finally
+                        {
+                            // Clean up
+                            fileDict.Clear();
+                            // The temporary zips are deleted whether or not the upload succeeded;
+                            // a zip that was never made has a null path, which DeleteFile skips.
+                            storage.DeleteFile(zippedDbPath);
+                            storage.DeleteFile(zippedPhotosPath);
+                        }
                     }
 
                     await NavigationDelegate.PopPopupAsync();
@@ -186,10 +192,11 @@ namespace BraraNor.ViewModel
             }
             catch (Exception ex)
             {
-                // Closes the loading popup and logs the error. The user gets no failure alert, and
-                // if the popup was never pushed this pops another popup.
+                // Closes the loading popup, logs the error and tells the user it was not sent; if
+                // the popup was never pushed this pops another popup.
                 await NavigationDelegate.PopPopupAsync();
                 await Log.Instance.LogException(ex);
+                await ShowAlert(LabelService.Instance.GetLabel("UnexpectedErrorMessage"));
             }
         }
     }

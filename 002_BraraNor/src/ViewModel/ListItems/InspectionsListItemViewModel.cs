@@ -70,7 +70,9 @@ namespace BraraNor.ViewModel.ListItems
 
 			this.NotifyPropertyChanged("ProjectTitle");
 			this.NotifyPropertyChanged("InspectionDate");
+			this.NotifyPropertyChanged("InspectorName");
 			this.NotifyPropertyChanged("SecondaryInspectorNamesCommaSeparated");
+			this.NotifyPropertyChanged("IsSecondaryInspectorVisible");
 			this.NotifyPropertyChanged("SafeCount");
 			this.NotifyPropertyChanged("UnsafeCount");
         }

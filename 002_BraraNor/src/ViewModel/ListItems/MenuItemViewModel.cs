@@ -109,6 +109,7 @@ namespace BraraNor.ViewModel.ListItems
 				secondCount = value;
 				this.NotifyPropertyChanged("CountLabel");
 				this.NotifyPropertyChanged("ShowCount");
+				this.NotifyPropertyChanged("ShowSecondCount");
 			}
 		}
 

@@ -66,7 +66,8 @@ namespace BraraNor.Model
         #region Methods
 
         /// <summary>
-        /// Built on each read, so it follows later changes to FirstName or LastName.
+        /// Cached on first read and never cleared, so changing FirstName or LastName afterwards
+        /// leaves FullName stale.
         /// </summary>
         [XmlIgnore]
         [JsonIgnore]
@@ -74,8 +75,8 @@ namespace BraraNor.Model
         {
             // A null name part formats as empty, e.g. FirstName null and LastName "Smith" gives "
             // Smith".
-            get { return string.Format("{0} {1}", FirstName, LastName); }
-        }
+            get { return _FullName ?? (_FullName = string.Format("{0} {1}", FirstName, LastName)); }
+        } private string _FullName;
 
         // Used by sorting functions
         public int CompareTo(object obj)

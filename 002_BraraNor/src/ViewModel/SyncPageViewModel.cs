@@ -93,6 +93,9 @@ namespace BraraNor.ViewModel
             ShowOptions = !String.IsNullOrEmpty(PendingItemsText);
 
             ViewModelLocator.Instance.Register<SyncPageViewModel>(this);
+            // Opening the page clears the flag. It is set to true again only when sync items start
+            // to run.
+            SettingsService.Instance.LastSyncFailed = false;
         }
 
         public string PendingItemsText { get; private set; }
@@ -504,6 +507,9 @@ namespace BraraNor.ViewModel
                     ErrorMessage = null;
                 } );
 
+                var jhaDb = ServiceLocator.Current.Get<IStorageService>(false);
+                int jhaCount = jhaDb.GetFileCount("jhaform");
+
                 int localInspectionCount;
                 using( var inspectionDb = ServiceLocator.Current.Get<IInspectionProvider>(true) )
                 {
@@ -521,14 +527,19 @@ namespace BraraNor.ViewModel
                 {
                     localIncidentCount = incidentDb.Count();
                 }
+              
+                int observationCount;
+                using( var observationDb = ServiceLocator.Current.Get<IIssueProvider>(true) )
+                {
+                    observationCount = observationDb.SelectModifiedIssueCount();
+                }
 
                 // The total must cover every CurrentStep increment: one per sync item, one per
                 // inspection and observation in the upload loops, one per incident, and one more
-                // for FinishSync. Forms and modified issues are sent within their own sync item, so
-                // they add no steps of their own. For example, 8 items, 2 inspections, 5
-                // observations and 1 incident give 8 + 2 + 5 + 1 + 1 = 17. If the increments and
-                // this sum drift apart, Progress can pass 1.0 or stop short of it.
-                TotalSteps = SyncItems.Count() + localInspectionCount + localObservationCount + localIncidentCount + 1;
+                // for FinishSync. For example, 8 items, 2 inspections, 5 observations, 1 incident
+                // and no forms or issues give 8 + 2 + 5 + 1 + 1 = 17. If the increments and this
+                // sum drift apart, Progress can pass 1.0.
+                TotalSteps = SyncItems.Count() + jhaCount + localInspectionCount + localObservationCount + localIncidentCount + observationCount + 1;
 
                 Device.BeginInvokeOnMainThread( () =>
                 {

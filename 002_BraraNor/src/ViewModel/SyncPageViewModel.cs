@@ -901,9 +901,11 @@ namespace BraraNor.ViewModel
                     {
                         CurrentStep++;
                     } );
+                    // Built outside the lambda, which would otherwise read i after the loop moved on.
+                    string status = $"Uploading {inspectionLabel} {i + 1} of {inspectionCount}";
                     Device.BeginInvokeOnMainThread( () =>
                     {
-                        CurrentStatus = $"Uploading {inspectionLabel} {i + 1} of {inspectionCount}";
+                        CurrentStatus = status;
                     } );
 
                     // The user could have canceled the sync after the inspection was originally uploaded
@@ -1013,9 +1015,10 @@ namespace BraraNor.ViewModel
                         CurrentStep = CurrentStep + 1;
                     } );
   
+                    string status = $"Uploading {incidentLabel.ToLower()} {i + 1} of {incidentCount}";
                     Device.BeginInvokeOnMainThread( () =>
                     {
-                        CurrentStatus = $"Uploading {incidentLabel.ToLower()} {i + 1} of {incidentCount}";
+                        CurrentStatus = status;
                     } );
                     int? serverId = await UploadService.Instance.UploadIncident(incidentsList[i], incidentDb);
 

@@ -93,8 +93,12 @@ namespace BraraNor.ViewModel
                 if (searchText != value) {
                     searchText = value;
                     if (searchText == null || searchText.Length == 0) {
-                        // Clearing the search displays UnfilteredItems again, with the "<None>" row.
-                        DisplaySelectableItems(UnfilteredItems);
+                        // Clearing the search rebuilds from UnfilteredItems, which never holds the
+                        // "<None>" row, so a list that offers it is displayed again to bring it back.
+                        if (NullSelectEnabled)
+                            DisplaySelectableItems(UnfilteredItems);
+                        else
+                            FilteredItems = new ObservableCollection<MultiSelectItem>(UnfilteredItems);
                     }
                     else {
                         // Case-insensitive substring match. The "-1" null item is excluded while

@@ -89,16 +89,7 @@ namespace BraraNor.Tests.Checklist
                 categoryDb.UpdateLastUsedDateForSubcategoryAndParents(11);
             }
             // The search fills its recent list on the main thread: here, at once; a device's own is put back after.
-            Xamarin.Forms.Internals.IPlatformServices device = null;
-            try
-            {
-                device = Xamarin.Forms.Device.PlatformServices;
-            }
-            catch (System.InvalidOperationException)
-            {
-            }
-            Xamarin.Forms.Device.PlatformServices = new TestPlatformServices();
-            try
+            using (TestApp.RunMainThreadInline())
             {
                 var search = new CategorySearchViewModel(2, 1, null);
                 await search.Load();
@@ -113,13 +104,6 @@ namespace BraraNor.Tests.Checklist
                 Assert.Equal(new[] { "Fall protection" }, search.GroupedResults[0].Select(c => c.Title));
                 Assert.Equal(new[] { ("Falling objects", "Environment") }, search.GroupedResults[1].Select(c => (c.Title, c.Subtitle)));
                 Assert.Equal(new[] { ("Slip and fall hazards", "Housekeeping, Safety", 0) }, search.GroupedResults[2].Select(c => (c.Title, c.Subtitle, c.SafeCount)));
-            }
-            finally
-            {
-                if (device != null)
-                {
-                    Xamarin.Forms.Device.PlatformServices = device;
-                }
             }
         }
     }

@@ -61,20 +61,13 @@ namespace BraraNor.Tests.Contractors
     public class ContractorPickerRulesTests : System.IDisposable
     {
         private readonly int apex, bedrock, maria;
-        private readonly Xamarin.Forms.Internals.IPlatformServices device;
+        private readonly System.IDisposable mainThread;
 
         public ContractorPickerRulesTests()
         {
             TestApp.Start();
             // The picker fills its list on the main thread: here, at once; a device's own is put back after.
-            try
-            {
-                device = Device.PlatformServices;
-            }
-            catch (System.InvalidOperationException)
-            {
-            }
-            Device.PlatformServices = new TestPlatformServices();
+            mainThread = TestApp.RunMainThreadInline();
             ZoneSettings.Instance.LoadFromWebResponse(new[] { new ServiceModel.Setting { code = "allowSelectContact", value = "true" } }).Wait();
             using (var companies = ServiceLocator.Current.Get<ICompanyProvider>(true))
             using (var contacts = ServiceLocator.Current.Get<IContactProvider>(true))
@@ -89,13 +82,7 @@ namespace BraraNor.Tests.Contractors
             }
         }
 
-        public void Dispose()
-        {
-            if (device != null)
-            {
-                Device.PlatformServices = device;
-            }
-        }
+        public void Dispose() => mainThread.Dispose();
 
         [Fact]
         public async Task Search_ShowsTheMatchesInAnyCase_OnlyTheProjectsUnlessAssociating()

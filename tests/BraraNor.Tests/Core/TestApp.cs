@@ -47,6 +47,39 @@ namespace BraraNor.Tests.Core
             App.RegisterServices();
             return home;
         }
+
+        /// <summary>
+        /// Main-thread work runs at once (TestPlatformServices) until the result is disposed, when a
+        /// device's own main thread, if one was set, is put back.
+        /// </summary>
+        public static IDisposable RunMainThreadInline()
+        {
+            IPlatformServices device = null;
+            try
+            {
+                device = Device.PlatformServices;
+            }
+            catch (InvalidOperationException)
+            {
+            }
+            Device.PlatformServices = new TestPlatformServices();
+            return new Restore(() =>
+            {
+                if (device != null)
+                {
+                    Device.PlatformServices = device;
+                }
+            });
+        }
+
+        private sealed class Restore : IDisposable
+        {
+            private readonly Action restore;
+
+            public Restore(Action restore) => this.restore = restore;
+
+            public void Dispose() => restore();
+        }
     }
 
     /// <summary>

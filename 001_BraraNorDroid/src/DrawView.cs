@@ -633,7 +633,7 @@ namespace BraraNor.Droid
 
                 // The stored JPEG is made smaller afterwards. Phones use the 800 wide mode and
                 // other devices the 1024 wide mode.
-                var mode = Device.Idiom == TargetIdiom.Phone ? ImageOperationsRescaleMode.Width800OrHalfResolution : ImageOperationsRescaleMode.Width1024OrHalfResolution;
+                var mode = Device.Idiom == TargetIdiom.Phone ? ImageOperationsRescaleMode.PhoneLarge : ImageOperationsRescaleMode.TabletLarge;
                 var imageOperations = DependencyService.Get<IImageOperations>();
                 imageOperations.Resize(sourceFile, mode);
 

@@ -89,7 +89,7 @@ namespace BraraNor.Droid.CustomRenderers
             {
                 UpdateText();
             }
-            if (e.PropertyName == ImageWithTouch.CurrentDrawModelProperty.PropertyName)
+            if (e.PropertyName == ImageWithTouch.CurrentDrawModeProperty.PropertyName)
             {
                 SetDrawMode();
 

@@ -9,10 +9,10 @@ namespace BraraNor.Interfaces
     public enum ImageOperationsRescaleMode
     {
         OriginalSize = 10000000,       // No rescale
-        Width1024OrHalfResolution = 1024,        // Resize largest side to 1024 px, and resize smallest side to same scale factor
+        TabletLarge = 1024,        // Resize largest side to 1024 px, and resize smallest side to same scale factor
         TabletMedium = 600,        // Resize largest side to 600 px, and resize smallest side to same scale factor
         TabletThumbnail = 160,     // Resize largest side to 160 px, and resize smallest side to same scale factor
-        Width800OrHalfResolution = 800,          // Resize largest side to 800 px, and resize smallest side to same scale factor
+        PhoneLarge = 800,          // Resize largest side to 800 px, and resize smallest side to same scale factor
         PhoneMedium = 640,         // Resize largest side to 640 px, and resize smallest side to same scale factor
         /// <summary>
         /// Equal to TabletThumbnail, so the two names compare equal and a switch cannot have

@@ -41,10 +41,9 @@ namespace BraraNor.View.Custom
             w => w.CurrentPhotoViewModel, null, BindingMode.TwoWay, null, null, null, null);
 
         /// <summary>
-        /// The field name ends in "Model", but the property it backs is CurrentDrawMode. Drawing is
-        /// the default mode.
+        /// Drawing is the default mode.
         /// </summary>
-        public static readonly BindableProperty CurrentDrawModelProperty = BindableProperty.Create<ImageWithTouch, DrawMode>(
+        public static readonly BindableProperty CurrentDrawModeProperty = BindableProperty.Create<ImageWithTouch, DrawMode>(
             w => w.CurrentDrawMode, DrawMode.Draw, BindingMode.TwoWay, null, null, null, null);
 
         /// <summary>
@@ -56,8 +55,8 @@ namespace BraraNor.View.Custom
 
         public DrawMode CurrentDrawMode
         {
-            get => (DrawMode) GetValue(CurrentDrawModelProperty);
-            set => SetValue(CurrentDrawModelProperty, value);
+            get => (DrawMode) GetValue(CurrentDrawModeProperty);
+            set => SetValue(CurrentDrawModeProperty, value);
         }
 
         public PhotoViewModel CurrentPhotoViewModel

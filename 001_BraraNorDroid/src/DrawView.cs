@@ -226,28 +226,28 @@ namespace BraraNor.Droid
 
 					if ((pathInfos != null) && (pathInfos.Count > 0))
 					{
-						foreach (var pinfo in pathInfos)
+						foreach (var pathInfo in pathInfos)
 						{
 							// Every step is drawn with its own colour, onto the same path. Because
 							// the path is only reset on MOVE, each stroke is drawn again over
 							// itself once for every later step.
-							if (pinfo.action == DrawAction.MOVE)
+							if (pathInfo.action == DrawAction.MOVE)
 							{
 								DrawPath.Reset();
-								DrawPath.MoveTo(pinfo.x, pinfo.y);
+								DrawPath.MoveTo(pathInfo.x, pathInfo.y);
 							}
-							if (pinfo.action == DrawAction.QUAD)
+							if (pathInfo.action == DrawAction.QUAD)
 							{
-								DrawPath.QuadTo(pinfo.x, pinfo.y, pinfo.x1, pinfo.y1);
+								DrawPath.QuadTo(pathInfo.x, pathInfo.y, pathInfo.x1, pathInfo.y1);
 							}
-							if (pinfo.action == DrawAction.LINE)
+							if (pathInfo.action == DrawAction.LINE)
 							{
-								DrawPath.LineTo(pinfo.x, pinfo.y);
+								DrawPath.LineTo(pathInfo.x, pathInfo.y);
 							}
 
 							Paint paint = new Paint
 							{
-								Color = pinfo.drawColor,
+								Color = pathInfo.drawColor,
 								AntiAlias = true,
 								StrokeWidth = PenWidth
 							};
@@ -260,7 +260,7 @@ namespace BraraNor.Droid
 							DrawCanvas.DrawPath(DrawPath, paint);
 
 							// After replay, the pen takes the colour of the last recorded step.
-							CurrentLineColor = pinfo.drawColor;
+							CurrentLineColor = pathInfo.drawColor;
 
 							Invalidate();
 						}
@@ -511,12 +511,12 @@ namespace BraraNor.Droid
 		{
 			float scale = context.Resources.DisplayMetrics.Density;
 
-            TextPaint ObjectPaint = new TextPaint(PaintFlags.AntiAlias)
+            TextPaint textPaint = new TextPaint(PaintFlags.AntiAlias)
             {
                 Color = CurrentTextColor
             };
-            ObjectPaint.TextSize = (int)(14 * scale);
-            ObjectPaint.SetShadowLayer(1f, 0f, 1f, Android.Graphics.Color.White);
+            textPaint.TextSize = (int)(14 * scale);
+            textPaint.SetShadowLayer(1f, 0f, 1f, Android.Graphics.Color.White);
 
 			// The note bitmap has a fixed size. Long text is wrapped to its width minus 2 dp and
 			// centred, on a half-transparent white fill.
@@ -531,7 +531,7 @@ namespace BraraNor.Droid
                 text = CurrentText;
 			}
 			
-			TextLayout = new DynamicLayout(text, ObjectPaint, measurableWidth, Android.Text.Layout.Alignment.AlignCenter, 1, 0, false);
+			TextLayout = new DynamicLayout(text, textPaint, measurableWidth, Android.Text.Layout.Alignment.AlignCenter, 1, 0, false);
 
             var layoutHeight = TextLayout.Height;
 
@@ -722,26 +722,26 @@ namespace BraraNor.Droid
 					TextLayoutX = snPhoto.commentTextX;
 					TextLayoutY = snPhoto.commentTextY;
 				
-                    foreach (var pinfo in pathInfos)
+                    foreach (var pathInfo in pathInfos)
 
                     {
-						if (pinfo.action == DrawAction.MOVE)
+						if (pathInfo.action == DrawAction.MOVE)
 						{
 							DrawPath.Reset();
-							DrawPath.MoveTo(pinfo.x, pinfo.y);
+							DrawPath.MoveTo(pathInfo.x, pathInfo.y);
 						}
-						if (pinfo.action == DrawAction.QUAD)
+						if (pathInfo.action == DrawAction.QUAD)
 						{
-							DrawPath.QuadTo(pinfo.x, pinfo.y, pinfo.x1, pinfo.y1);
+							DrawPath.QuadTo(pathInfo.x, pathInfo.y, pathInfo.x1, pathInfo.y1);
 						}
-						if (pinfo.action == DrawAction.LINE)
+						if (pathInfo.action == DrawAction.LINE)
 						{
-							DrawPath.LineTo(pinfo.x, pinfo.y);
+							DrawPath.LineTo(pathInfo.x, pathInfo.y);
 						}
 
 						Paint paint = new Paint
 						{
-							Color = pinfo.drawColor,
+							Color = pathInfo.drawColor,
                             AntiAlias = true,
                             StrokeWidth = PenWidth
                         };
@@ -753,7 +753,7 @@ namespace BraraNor.Droid
 
 						DrawCanvas.DrawPath(DrawPath, paint);
 
-                        CurrentLineColor = pinfo.drawColor;
+                        CurrentLineColor = pathInfo.drawColor;
 
                         Invalidate();
                     }
@@ -786,8 +786,8 @@ namespace BraraNor.Droid
 			var originalWidth = bm.Width;
 			var originalHeight = bm.Height;
 			var ratio = System.Math.Min((float)Width / (float)originalWidth, (float)Height / (float)originalHeight);
-			var width = (int)System.Math.Round((float)ratio * originalWidth);
-			var height = (int)System.Math.Round((float)ratio * originalHeight);
+			var width = (int)System.Math.Round(ratio * originalWidth);
+			var height = (int)System.Math.Round(ratio * originalHeight);
 
 			Bitmap scaleBitmap = Bitmap.CreateScaledBitmap(bm, width, height, true);
             TextLayoutX = (scaleBitmap.Width - TextCanvasBitmap.Width) >> 1;

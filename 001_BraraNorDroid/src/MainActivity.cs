@@ -130,14 +130,11 @@ namespace BraraNor.Droid
                         vm = ViewModelLocator.Instance.Get<SyncPageViewModel>();
                         if (vm != null)
                         {
-                            if (vm != null)
+                            // The status is bound to UI, so it is set on the main thread.
+                            Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
                             {
-                                // The status is bound to UI, so it is set on the main thread.
-                                Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
-                                {
-                                    vm.CurrentStatus = message.Status;
-                                });
-                            }
+                                vm.CurrentStatus = message.Status;
+                            });
                         }
                     }
                 });
@@ -170,8 +167,7 @@ namespace BraraNor.Droid
             // and means none was sent.
             if (extras != null && extras.ContainsKey("actionItemID"))
             {
-                int actionItem = extras.GetInt("actionItemID");
-                launchOptions.ActionItemID = actionItem;
+                launchOptions.ActionItemID = extras.GetInt("actionItemID");
                 launchOptions.Mode = GarnoTecLaunchOptionsMode.NEW_ACTION_ITEM_ASSIGNED;
             }
             else if (extras != null && groupId > 0)

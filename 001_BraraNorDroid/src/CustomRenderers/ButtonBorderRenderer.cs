@@ -66,14 +66,14 @@ namespace BraraNor.Droid.CustomRenderers
             var gradientDrawable = new GradientDrawable();
             // The new drawable replaces the whole background, so the element's background colour
             // is copied in.
-            gradientDrawable.SetColor((int)((VisualElement)Element).BackgroundColor.ToAndroid());//Backgroundcolor
+            gradientDrawable.SetColor((int)Element.BackgroundColor.ToAndroid());//Backgroundcolor
             if (isBorder)
             {
                 // The division is done in integers before the cast: a width of 101 gives a radius
                 // of 50.
                 gradientDrawable.SetCornerRadius((float)(Control.Width / 2));
                 // 2 px outline, white when selected and gray otherwise.
-                gradientDrawable.SetStroke(2, isSelected ? Xamarin.Forms.Color.White.ToAndroid() : Xamarin.Forms.Color.Gray.ToAndroid()); // width and color
+                gradientDrawable.SetStroke(BORDER_WIDTH, isSelected ? Xamarin.Forms.Color.White.ToAndroid() : Xamarin.Forms.Color.Gray.ToAndroid()); // width and color
             }
             else
             {

@@ -50,8 +50,7 @@ namespace BraraNor.Droid.CustomRenderers
                         // MaxLines of 0 or less leaves the native line limit untouched.
                         if (label.MaxLines > 0)
                         {
-                            var noOfLines = (e.NewElement as CustomLabel).MaxLines;
-                            Control.SetMaxLines(noOfLines);
+                            Control.SetMaxLines(label.MaxLines);
                            
                         }
 

@@ -16,11 +16,11 @@ namespace BraraNor.Droid.CustomRenderers
         protected override Android.Views.View GetCellCore(Cell item, Android.Views.View convertView, ViewGroup parent, Context context)
         {
             // Only ViewCell is accepted; any other cell throws InvalidCastException.
-            var x = (ViewCell)item;
+            var viewCell = (ViewCell)item;
 
-            var renderer = Platform.CreateRenderer(x.View);
+            var renderer = Platform.CreateRenderer(viewCell.View);
 
-            return new GridViewCellContainer(context, renderer, x, parent);
+            return new GridViewCellContainer(context, renderer, viewCell, parent);
 
 
 

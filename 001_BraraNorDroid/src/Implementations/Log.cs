@@ -119,7 +119,7 @@ namespace BraraNor.Droid.Implementations
                 return;
 
             // A negative length makes MemoryStream throw ArgumentOutOfRangeException.
-            using (var memStream = new MemoryStream((int)desiredByteLength))
+            using (var memStream = new MemoryStream(desiredByteLength))
             using (FileStream source = new FileStream(FilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite))
             {
                 if (desiredByteLength <= source.Length)

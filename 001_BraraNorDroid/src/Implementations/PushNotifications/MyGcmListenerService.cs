@@ -39,8 +39,8 @@ namespace BraraNor.Droid.Implementations.PushNotifications
                 // still shows but carries no item.
                 if (data.ContainsKey("actionItemID"))
                 {
-                    var aiIdString = data.GetString("actionItemID");
-                    var isActionItemID = int.TryParse(aiIdString, out int id);
+                    var actionItemIdString = data.GetString("actionItemID");
+                    var isActionItemID = int.TryParse(actionItemIdString, out int id);
                     if (isActionItemID)
                     {
                         extras.PutInt("actionItemID", id);

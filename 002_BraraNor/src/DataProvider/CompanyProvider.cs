@@ -38,8 +38,7 @@ namespace BraraNor.DataProvider
 
         public Company[] SelectUnreconciledCompanies()
         {
-            Company[] CompanyArray = Table.Where(c => !c.IsReconciled && !string.IsNullOrEmpty(c.UnreconciledUuid)).ToArray();
-            return CompanyArray;
+            return Table.Where(c => !c.IsReconciled && !string.IsNullOrEmpty(c.UnreconciledUuid)).ToArray();
         }
 
         public Company[] SelectByServerId(int[] serverId)

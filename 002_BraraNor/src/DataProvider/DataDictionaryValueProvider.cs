@@ -153,11 +153,8 @@ namespace BraraNor.DataProvider
             {
                 if (checkNullInspTypeIfNoMatches)
                 {
-                    if (matches.Length == 0)
-                    {
-                        matches = Table.IndexQueryByKey<string, string>(idxDataDictionaryValue_Code_CategoryCode, valueCode, categoryCode).ToList()
-                            .Where(v => v.InspectionTypeCode == null || v.InspectionTypeCode == string.Empty).ToArray();
-                    }
+                    matches = Table.IndexQueryByKey<string, string>(idxDataDictionaryValue_Code_CategoryCode, valueCode, categoryCode).ToList()
+                        .Where(v => v.InspectionTypeCode == null || v.InspectionTypeCode == string.Empty).ToArray();
                     if (matches.Length == 0)
                     {
                         return null;

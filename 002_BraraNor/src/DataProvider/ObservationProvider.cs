@@ -47,12 +47,12 @@ namespace BraraNor.DataProvider
         {
             // inspectionId is not used in this filter, so the sum covers the category across every
             // inspection.
-            var ary = from o in Table
-                      where o.CategoryIdFK == categoryId && !o.UnsafeDetailsIdFK.HasValue
-                      select o.Count;
+            var counts = from o in Table
+                         where o.CategoryIdFK == categoryId && !o.UnsafeDetailsIdFK.HasValue
+                         select o.Count;
 
             // An empty match sums to zero rather than throwing.
-            return ary.Sum();
+            return counts.Sum();
         }
 
         /// <summary>
@@ -65,11 +65,11 @@ namespace BraraNor.DataProvider
         {
             // Like the safe count, this ignores inspectionId and sums over all inspections for the
             // category.
-            var ary = from o in Table
-                      where o.CategoryIdFK == categoryId && o.UnsafeDetailsIdFK != null
-                      select o.Count;
+            var counts = from o in Table
+                         where o.CategoryIdFK == categoryId && o.UnsafeDetailsIdFK != null
+                         select o.Count;
 
-            return ary.Sum();
+            return counts.Sum();
         }
 
         /// <summary>
@@ -82,21 +82,21 @@ namespace BraraNor.DataProvider
             {
                 // Each candidate row goes through two category lookups and one unsafe details
                 // lookup, so the cost grows with the number of observations in the table.
-                var ary = from o in Table
-                          where o.InspectionIdFK == inspectionId
-                                && o.CategoryFromDb(categoryDb).ParentCategoryFromDb(categoryDb).InspectionTypeIdFK == inspectionTypeId
-                                && o.UnsafeDetailsIdFKFromDb(unsafeDb) != null
-                          select o.Count;
-                return ary.Sum();
+                var counts = from o in Table
+                             where o.InspectionIdFK == inspectionId
+                                   && o.CategoryFromDb(categoryDb).ParentCategoryFromDb(categoryDb).InspectionTypeIdFK == inspectionTypeId
+                                   && o.UnsafeDetailsIdFKFromDb(unsafeDb) != null
+                             select o.Count;
+                return counts.Sum();
             }
             else
             {
                 // Here unsafe means the linked unsafe details record is found in unsafeDb, not
                 // merely that the foreign key is set.
-                var ary = from o in Table
-                          where o.InspectionIdFK == inspectionId && o.UnsafeDetailsIdFKFromDb(unsafeDb) != null
-                          select o.Count;
-                return ary.Sum();
+                var counts = from o in Table
+                             where o.InspectionIdFK == inspectionId && o.UnsafeDetailsIdFKFromDb(unsafeDb) != null
+                             select o.Count;
+                return counts.Sum();
             }
         }
 
@@ -110,20 +110,20 @@ namespace BraraNor.DataProvider
             {
                 // Rows are materialized first and then summed by Count; an empty result gives
                 // zero.
-                var ary = (from o in Table
-                           where o.InspectionIdFK == inspectionId
-                                 && o.CategoryFromDb(categoryDb).ParentCategoryFromDb(categoryDb).InspectionTypeIdFK == inspectionTypeId
-                                 && o.UnsafeDetailsIdFKFromDb(unsafeDb) == null
-                           select o)
-                           .ToArray();
-                return ary.Sum(o => o.Count);
+                var observations = (from o in Table
+                                    where o.InspectionIdFK == inspectionId
+                                          && o.CategoryFromDb(categoryDb).ParentCategoryFromDb(categoryDb).InspectionTypeIdFK == inspectionTypeId
+                                          && o.UnsafeDetailsIdFKFromDb(unsafeDb) == null
+                                    select o)
+                                    .ToArray();
+                return observations.Sum(o => o.Count);
             }
             else
             {
-                var ary = (from o in Table
-                           where o.InspectionIdFK == inspectionId && o.UnsafeDetailsIdFKFromDb(unsafeDb) == null
-                           select o).ToArray();
-                return ary.Sum(o => o.Count);
+                var observations = (from o in Table
+                                    where o.InspectionIdFK == inspectionId && o.UnsafeDetailsIdFKFromDb(unsafeDb) == null
+                                    select o).ToArray();
+                return observations.Sum(o => o.Count);
             }
         }
 
@@ -133,11 +133,11 @@ namespace BraraNor.DataProvider
         /// </summary>
         public int SelectCommentsCount(CategoryProvider categoryDb, int inspectionId, int inspectionTypeId)
         {
-            var ary = from o in Table
-                      where o.InspectionIdFK == inspectionId && o.CategoryFromDb(categoryDb).ParentCategoryFromDb(categoryDb).InspectionTypeIdFK == inspectionTypeId
-                            && !string.IsNullOrEmpty(o.Comments)
-                      select o.Count;
-            return ary.Sum();
+            var counts = from o in Table
+                         where o.InspectionIdFK == inspectionId && o.CategoryFromDb(categoryDb).ParentCategoryFromDb(categoryDb).InspectionTypeIdFK == inspectionTypeId
+                               && !string.IsNullOrEmpty(o.Comments)
+                         select o.Count;
+            return counts.Sum();
         }
 
         /// <summary>
@@ -340,7 +340,7 @@ namespace BraraNor.DataProvider
         public ObservationIsSafeAndCount[] SelectInspectionObservationCounts(int? inspectionId = null)
         {
             // Without an inspectionId, every observation in the table is returned.
-            using (var unsafeDb = (IUnsafeDetailsProvider)ServiceLocator.Current.Get<IUnsafeDetailsProvider>(true))
+            using (var unsafeDb = ServiceLocator.Current.Get<IUnsafeDetailsProvider>(true))
             {
                 DbTable<Observation> table = Table;
 

@@ -152,9 +152,9 @@ namespace BraraNor.Model
                 // The cached value serves only the id that loaded it; setting the id to null resets
                 // the cache.
                 if (this.actionTaken_DataDictionaryValueIdFK.HasValue)
-                    using (var dd = ServiceLocator.Current.Get<IDataDictionaryValueProvider>())
+                    using (var db = ServiceLocator.Current.Get<IDataDictionaryValueProvider>())
                         return _ActionTaken?.Id == this.actionTaken_DataDictionaryValueIdFK ? _ActionTaken :
-                               (_ActionTaken = dd.SelectById(this.actionTaken_DataDictionaryValueIdFK.Value));
+                               (_ActionTaken = db.SelectById(this.actionTaken_DataDictionaryValueIdFK.Value));
                 else
                 {
                     _ActionTaken = null;
@@ -170,9 +170,9 @@ namespace BraraNor.Model
             {
                 // Same caching rule as ActionTaken.
                 if (this.correctedBy_DataDictionaryValueIdFK.HasValue)
-                    using (var dd = ServiceLocator.Current.Get<IDataDictionaryValueProvider>())
+                    using (var db = ServiceLocator.Current.Get<IDataDictionaryValueProvider>())
                         return _CorrectedBy?.Id == this.correctedBy_DataDictionaryValueIdFK ? _CorrectedBy :
-                               (_CorrectedBy = dd.SelectById(this.correctedBy_DataDictionaryValueIdFK.Value));
+                               (_CorrectedBy = db.SelectById(this.correctedBy_DataDictionaryValueIdFK.Value));
                 else
                 {
                     _CorrectedBy = null;

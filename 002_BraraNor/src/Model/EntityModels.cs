@@ -230,7 +230,7 @@ namespace BraraNor.Model
                 {
                     using (var db = ServiceLocator.Current.Get<IDataDictionaryValueProvider>())
                     {
-                        _StatusCode = (db as IBaseProvider<DataDictionaryValue>).SelectById(StatusCodeFK);
+                        _StatusCode = db.SelectById(StatusCodeFK);
                     }
                 }
                 return _StatusCode;
@@ -253,7 +253,7 @@ namespace BraraNor.Model
                         {
                             // The null check above means getValue always receives a value here, so
                             // its 0 fallback is not reached on this path.
-                            _InsuranceTypeCode = (db as IBaseProvider<DataDictionaryValue>).SelectById(getValue(InsuranceTypeFK));
+                            _InsuranceTypeCode = db.SelectById(getValue(InsuranceTypeFK));
                         }
                     }
                     return _InsuranceTypeCode;
@@ -274,7 +274,7 @@ namespace BraraNor.Model
                     {
                         using (var db = ServiceLocator.Current.Get<IDataDictionaryValueProvider>())
                         {
-                            _InjuryCauseCode = (db as IBaseProvider<DataDictionaryValue>).SelectById(getValue(InjuryCauseFK));
+                            _InjuryCauseCode = db.SelectById(getValue(InjuryCauseFK));
                         }
                     }
                     return _InjuryCauseCode;
@@ -297,7 +297,7 @@ namespace BraraNor.Model
                     {
                         using (var db = ServiceLocator.Current.Get<IDataDictionaryValueProvider>())
                         {
-                            _MostSeriousOutcome = (db as IBaseProvider<DataDictionaryValue>).SelectById(getValue(MostSeriousOutcomeFK));
+                            _MostSeriousOutcome = db.SelectById(getValue(MostSeriousOutcomeFK));
                         }
                     }
                     return _MostSeriousOutcome;
@@ -318,7 +318,7 @@ namespace BraraNor.Model
                     {
                         using (var db = ServiceLocator.Current.Get<IDataDictionaryValueProvider>())
                         {
-                            _OSHAType = (db as IBaseProvider<DataDictionaryValue>).SelectById(getValue(OSHATypeFK));
+                            _OSHAType = db.SelectById(getValue(OSHATypeFK));
                         }
                     }
                     return _OSHAType;
@@ -391,7 +391,7 @@ namespace BraraNor.Model
                     {
                         foreach (int id in IncidentTypeCodeFK)
                         {
-                            codes.Add((db as IBaseProvider<DataDictionaryValue>).SelectById(id).Code);
+                            codes.Add(db.SelectById(id).Code);
                         }
                     }
                     // Returns null, not an empty list, when there are no ids or the id list is
@@ -413,7 +413,7 @@ namespace BraraNor.Model
                     {
                         foreach (int id in BodyPartAffectedCodeFK)
                         {
-                            codes.Add((db as IBaseProvider<DataDictionaryValue>).SelectById(id).Code);
+                            codes.Add(db.SelectById(id).Code);
                         }
                     }
                     // Returns null rather than an empty list when nothing is found, so serializers
@@ -435,7 +435,7 @@ namespace BraraNor.Model
                     {
                         foreach (int id in InjuryTypeCodeFK)
                         {
-                            codes.Add((db as IBaseProvider<DataDictionaryValue>).SelectById(id).Code);
+                            codes.Add(db.SelectById(id).Code);
                         }
                     }
                     // Returns null for an empty result, matching the other *Codes getters.
@@ -466,7 +466,7 @@ namespace BraraNor.Model
         public Collection<Photo> Photos(IPhotoProvider db)
         {
             // Reading PhotoIdsFK opens a second provider of its own before the lookup on db runs.
-            return _Photos ?? (_Photos = new Collection<Photo>((db as IBaseProvider<Photo>).SelectById(PhotoIdsFK).ToArray()));
+            return _Photos ?? (_Photos = new Collection<Photo>(db.SelectById(PhotoIdsFK).ToArray()));
         }
 
         [XmlIgnore, JsonIgnore]
@@ -478,7 +478,7 @@ namespace BraraNor.Model
                 // lookup, so repeated access in a loop queries repeatedly.
                 using (var db = ServiceLocator.Current.Get<IProjectProvider>())
                 {
-                    return (db as IBaseProvider<Project>).SelectById(ProjectIdFK);
+                    return db.SelectById(ProjectIdFK);
                 }
             }
         }
@@ -490,7 +490,7 @@ namespace BraraNor.Model
             {
                 using (var db = ServiceLocator.Current.Get<ICompanyProvider>())
                 {
-                    return (db as IBaseProvider<Company>).SelectById(ContractorIdFK);
+                    return db.SelectById(ContractorIdFK);
                 }
             }
         }
@@ -505,7 +505,7 @@ namespace BraraNor.Model
                 {
                     using (var db = ServiceLocator.Current.Get<IContactProvider>())
                     {
-                        return (db as IBaseProvider<Contact>).SelectById(ContactIdFK.Value);
+                        return db.SelectById(ContactIdFK.Value);
                     }
 
                 }
@@ -653,7 +653,7 @@ namespace BraraNor.Model
                     {
                         using (var db = ServiceLocator.Current.Get<IInspectionTypeProvider>())
                         {
-                            _ParentType = (db as IBaseProvider<InspectionType>).SelectById(parentId.Value);
+                            _ParentType = db.SelectById(parentId.Value);
                         }
                     }
                 }

@@ -102,12 +102,9 @@ namespace BraraNor.Model
                 {
                     if (this.assignedToContactId.HasValue)
                     {
-                        if (_AssignedToContact == null)
+                        using (var dataProvider = ServiceLocator.Current.Get<IContactProvider>(forceNewInstance: true))
                         {
-                            using (var dataProvider = ServiceLocator.Current.Get<IContactProvider>(forceNewInstance: true))
-                            {
-                                _AssignedToContact = dataProvider.SelectById((int)this.assignedToContactId);
-                            }
+                            _AssignedToContact = dataProvider.SelectById((int)this.assignedToContactId);
                         }
                         return _AssignedToContact;
                     }

@@ -17,28 +17,28 @@ namespace BraraNor.Model.Collect
         /// </summary>
         public static string ConvertToFactoryType(string entityType)
         {
-            string solution = null;
+            string factoryType = null;
 
             switch (entityType)
             {
                 case GarnoTecEntityType.Project:
-                    solution = "Project";
+                    factoryType = "Project";
                     break;
                 case GarnoTecEntityType.Company:
-                    solution = "AllPossibleCompanies";
+                    factoryType = "AllPossibleCompanies";
                     break;
                 case GarnoTecEntityType.Contact:
-                    solution = "AllPossibleContacts";
+                    factoryType = "AllPossibleContacts";
                     break;
                 case GarnoTecEntityType.ProjectCompany:
-                    solution = "JHA_Contractor";
+                    factoryType = "JHA_Contractor";
                     break;
                 case GarnoTecEntityType.ProjectContact:
-                    solution = "JHA_Contact";
+                    factoryType = "JHA_Contact";
                     break;
             }
 
-            return solution;
+            return factoryType;
         }
     }
 }

@@ -16,10 +16,10 @@ namespace BraraNor.ServiceModel
             var total = 0;
             if (results != null)
             {
-                foreach (var oitem in results)
+                foreach (var inspection in results)
                 {
-                    if (oitem.observations != null)
-                        total = total + oitem.observations.Length;
+                    if (inspection.observations != null)
+                        total = total + inspection.observations.Length;
                 }
             }
 

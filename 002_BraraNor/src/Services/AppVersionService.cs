@@ -47,20 +47,20 @@ namespace BraraNor.Services
             }
             try
             {
-                string applicationversionResponseJson = await ((IWebService)ServiceLocator.Current.Get<IAppVersionWebService>(false)).Execute(null, default(CancellationToken), null);
+                string appVersionResponseJson = await ServiceLocator.Current.Get<IAppVersionWebService>(false).Execute(null, default(CancellationToken), null);
 
-                AppVersionResponse applicationversionResponse = JsonConvert.DeserializeObject<AppVersionResponse>(applicationversionResponseJson);
+                AppVersionResponse appVersionResponse = JsonConvert.DeserializeObject<AppVersionResponse>(appVersionResponseJson);
                 // Any exception from the call, the parse or Validate is caught below, logged, and
                 // yields null.
-                applicationversionResponse.Validate();
+                appVersionResponse.Validate();
 
                 var appInfo = XF.DependencyService.Get<IAppInfo>();
 
                 // If no IAppInfo is registered, the installed version is logged as "?" rather than
                 // failing.
-                await Log($"Latest version available: {applicationversionResponse.version}. Installed version: {appInfo?.getAppVersion() ?? "?"}");
+                await Log($"Latest version available: {appVersionResponse.version}. Installed version: {appInfo?.getAppVersion() ?? "?"}");
 
-                return applicationversionResponse.version;
+                return appVersionResponse.version;
             }
             catch (Exception ex)
             {

@@ -28,13 +28,13 @@ namespace BraraNor.Services
 
         private FeatureSet GetFeatureSetFromJsonFile()
         {
-            var info = Assembly.GetExecutingAssembly();
+            var assembly = Assembly.GetExecutingAssembly();
 
             // Must match the embedded resource name; otherwise the stream is null and StreamReader
             // throws.
             var featureSetResourcePath = "BraraNor.Resources.Features.json";
 
-            using (var stream = info.GetManifestResourceStream(featureSetResourcePath))
+            using (var stream = assembly.GetManifestResourceStream(featureSetResourcePath))
             using (var reader = new StreamReader(stream))
             {
                 return JsonConvert.DeserializeObject<FeatureSet>(

@@ -78,16 +78,16 @@ namespace BraraNor.Services
 		{
 			get
 			{
-				string syncContractorObsCounts = SettingsStore.GetValueForKey("ShowContractorObservationCounts");
+				string showContractorObsCounts = SettingsStore.GetValueForKey("ShowContractorObservationCounts");
 				// When the key was never written, it is saved as "true" so later reads find it.
-				if (string.IsNullOrEmpty(syncContractorObsCounts))
+				if (string.IsNullOrEmpty(showContractorObsCounts))
 				{
 					SettingsStore.SetValueForKey("ShowContractorObservationCounts", "true");
 					return true;
 				}
 
 				// Compared case-insensitively, so "True" and "true" both count as set.
-				return syncContractorObsCounts.ToLower().Equals("true") ? true : false;
+				return showContractorObsCounts.ToLower().Equals("true") ? true : false;
 			}
 			// bool.ToString gives "True" or "False", so it is lowercased before saving.
 			set { SettingsStore.SetValueForKey("ShowContractorObservationCounts", value.ToString().ToLower()); }
@@ -109,10 +109,10 @@ namespace BraraNor.Services
 		private const string KeyZoneUrl = "ZoneUrl";
 		#endregion
 		#region General Info
-		private const string ProjectIdUrl = "InspectionProjectId";
-		private const string InspectorIdUrl = "InspectionInspectorId";
-		private const string SecondaryInspectorIdUrl = "InspectionSecondaryInspectorId";
-		private const string ObsSegmentIdUrl = "ObservationSegmentId";
+		private const string KeyInspectionProjectId = "InspectionProjectId";
+		private const string KeyInspectionInspectorId = "InspectionInspectorId";
+		private const string KeyInspectionSecondaryInspectorId = "InspectionSecondaryInspectorId";
+		private const string KeyObservationSegmentId = "ObservationSegmentId";
 		#endregion
 
 		public string EndpointUrlRoot
@@ -227,31 +227,31 @@ namespace BraraNor.Services
 
 		public string InspectionProjectId
 		{
-			get { return SettingsStore.GetValueForKey(ProjectIdUrl); }
-			set { SettingsStore.SetValueForKey(ProjectIdUrl, value); }
+			get { return SettingsStore.GetValueForKey(KeyInspectionProjectId); }
+			set { SettingsStore.SetValueForKey(KeyInspectionProjectId, value); }
 		}
 
 		public string InspectionInspectorId
 		{
-			get { return SettingsStore.GetValueForKey(InspectorIdUrl); }
-			set { SettingsStore.SetValueForKey(InspectorIdUrl, value); }
+			get { return SettingsStore.GetValueForKey(KeyInspectionInspectorId); }
+			set { SettingsStore.SetValueForKey(KeyInspectionInspectorId, value); }
 		}
 
 		public string InspectionSecondaryInspectorId
 		{
-			get { return SettingsStore.GetValueForKey(SecondaryInspectorIdUrl); }
-			set { SettingsStore.SetValueForKey(SecondaryInspectorIdUrl, value); }
+			get { return SettingsStore.GetValueForKey(KeyInspectionSecondaryInspectorId); }
+			set { SettingsStore.SetValueForKey(KeyInspectionSecondaryInspectorId, value); }
 		}
 
 		public string ObservationSegmentId
 		{
 			get
 			{
-				return SettingsStore.GetValueForKey(ObsSegmentIdUrl);
+				return SettingsStore.GetValueForKey(KeyObservationSegmentId);
 			}
 			set
 			{
-				SettingsStore.SetValueForKey(ObsSegmentIdUrl, value);
+				SettingsStore.SetValueForKey(KeyObservationSegmentId, value);
 			}
 		}
 

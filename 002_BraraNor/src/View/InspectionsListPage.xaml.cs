@@ -49,7 +49,7 @@ namespace BraraNor.View
                     // The popup stays open while ContinueObservation runs; a failure closes it too.
                     await (BindingContext as ViewModel.InspectionsListViewModel)?.ContinueObservation(state);
                     await Navigation.PopPopupAsync(false);
-                    (App.CurrentApp as App).ChangeMenuIsPresented(false);               
+                    App.CurrentApp.ChangeMenuIsPresented(false);               
                 }
                 catch (Exception e)
                 {

@@ -131,20 +131,20 @@ namespace BraraNor.View {
         public async System.Threading.Tasks.Task NavigateAsyncToPage(string pageType, GarnoTecLaunchOptions launchOptions)
 		{
 			GarnoTecNavigationPage ItemPage = null;
-			System.Type modelType = System.Type.GetType(pageType);
+			System.Type resolvedPageType = System.Type.GetType(pageType);
 
-			if (modelType != null) {
+			if (resolvedPageType != null) {
 				if (Services.ViewModelLocator.Instance.HasViewModel<ViewModel.MainViewModel>()) {
                     Services.ViewModelLocator.Instance.Get<ViewModel.MainViewModel>().SetSelectedMenuButton(pageType);
                 }
 				
 				// A page type is built only the first time it is chosen; later calls reuse the
 				// cached stack and its pushed pages.
-				if (!MenuPageCache.TryGetValue(modelType, out ItemPage))
+				if (!MenuPageCache.TryGetValue(resolvedPageType, out ItemPage))
 				{
-					ItemPage = new GarnoTecNavigationPage((Page)Activator.CreateInstance(modelType));
+					ItemPage = new GarnoTecNavigationPage((Page)Activator.CreateInstance(resolvedPageType));
 
-					MenuPageCache.Add(modelType, ItemPage);
+					MenuPageCache.Add(resolvedPageType, ItemPage);
 				}
 
 				if (ItemPage == null) {
@@ -192,12 +192,12 @@ namespace BraraNor.View {
 					}
 				}
 				else if (!App.CurrentApp.SuppressSyncReminder) {
-					var lastSyncKey = SettingsService.Instance.LastSyncDate;
+					var lastSyncText = SettingsService.Instance.LastSyncDate;
 
-					if (lastSyncKey != null) {
+					if (lastSyncText != null) {
 						DateTime lastSyncDate;
 						// A stored date that fails to parse gives no reminder.
-						if (DateTime.TryParse(lastSyncKey, out lastSyncDate)) {
+						if (DateTime.TryParse(lastSyncText, out lastSyncDate)) {
 							// Whole days only: 3 days 23 hours counts as 3, so with
 							// SyncReminderDays at 3 no reminder is shown yet.
 							var days = DateTime.Now.Subtract(lastSyncDate).Days;

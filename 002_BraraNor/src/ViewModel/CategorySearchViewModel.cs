@@ -243,19 +243,19 @@ namespace BraraNor.ViewModel
 						// The subtitle is the parent label, then the parent's inspection type when
 						// found, for example "Scaffolding, Site walk". It is empty if there is no
 						// parent.
-						var itType = (i.ParentId != null && i.ParentCategoryFromDb(CategoryProvider) is { }) ? i.ParentCategoryFromDb(CategoryProvider).Label : string.Empty;
+						var subtitle = (i.ParentId != null && i.ParentCategoryFromDb(CategoryProvider) is { }) ? i.ParentCategoryFromDb(CategoryProvider).Label : string.Empty;
 
 						//also add the inspection type name from the parent category
 						if (i.ParentCategoryFromDb(CategoryProvider) is { })
 						{
 							if (i.ParentCategoryFromDb(CategoryProvider).InspectionTypeFromDb(InspectionTypeProvider) is { })
 							{
-								itType =
-									$"{itType}, {i.ParentCategoryFromDb(CategoryProvider).InspectionTypeFromDb(InspectionTypeProvider).label}";
+								subtitle =
+									$"{subtitle}, {i.ParentCategoryFromDb(CategoryProvider).InspectionTypeFromDb(InspectionTypeProvider).label}";
 							}
 						}
 
-						var vm = new CategorySearchResultListItemViewModel(i.Id, i.ParentId, i.Label, itType, safeCnt, unsafeCnt);
+						var vm = new CategorySearchResultListItemViewModel(i.Id, i.ParentId, i.Label, subtitle, safeCnt, unsafeCnt);
 						subCatResults.Add(vm);
 					}
 
@@ -271,10 +271,9 @@ namespace BraraNor.ViewModel
 				{
 					await SearchTask;
 				}
-				catch ( TaskCanceledException ex )
+				catch ( TaskCanceledException )
 				{
 					//ignore
-					var e = ex;
 					await Log.Instance.Write("search task canceled");
 				}
 			}

@@ -41,10 +41,10 @@ namespace BraraNor.ViewModel
                 throw new FileNotFoundException($"Did not find a{title}form definition to load at path: JhaFormDefinition.json");
             }
 
-            var jhaForm = JsonConvert.DeserializeObject<FormDefinition>(json);
-            this.CurrentForm = new Form(jhaForm);
+            var formDefinition = JsonConvert.DeserializeObject<FormDefinition>(json);
+            this.CurrentForm = new Form(formDefinition);
 
-            FormElements = LoadCollectElements(jhaForm, scoreElementChildrenValue, this.CurrentForm);
+            FormElements = LoadCollectElements(formDefinition, scoreElementChildrenValue, this.CurrentForm);
 
             this.SubmitCommand = base.GetCommand(this.SubmitAsync);
         }
@@ -53,7 +53,7 @@ namespace BraraNor.ViewModel
         /// Reopens a saved form: the definition supplies layout and elements, while the saved file
         /// supplies the Form and its existing responses.
         /// </summary>
-        protected CollectEntryViewModel(ListItems.CollectListItemViewModel jhaListItem,
+        protected CollectEntryViewModel(ListItems.CollectListItemViewModel listItem,
             IServiceLocator serviceLocator, INavigationDelegate navigationDelegate, string title, string fdType, string formFolder)
             : base(serviceLocator, navigationDelegate)
         {
@@ -63,15 +63,15 @@ namespace BraraNor.ViewModel
             Title = title;
             var storageService = serviceLocator.Get<IStorageService>(forceNewInstance: false);
             var json = storageService.GetTextFromFile("formdefinition", fdType);
-            var fileJson = storageService.GetTextFromFile(formFolder, jhaListItem.FileName);
+            var fileJson = storageService.GetTextFromFile(formFolder, listItem.FileName);
 
             // Neither string is checked for empty here, unlike the new-form constructor, so a
             // missing definition or saved file surfaces as a deserialization or null failure
             // further on.
-            var jhaForm = JsonConvert.DeserializeObject<FormDefinition>(json);
+            var formDefinition = JsonConvert.DeserializeObject<FormDefinition>(json);
             this.CurrentForm = JsonConvert.DeserializeObject<Form>(fileJson);
 
-            FormElements = LoadCollectElements(jhaForm, scoreElementChildrenValue, this.CurrentForm);
+            FormElements = LoadCollectElements(formDefinition, scoreElementChildrenValue, this.CurrentForm);
             SubmitCommand = base.GetCommand(this.SubmitAsync);
         }
 
@@ -285,7 +285,7 @@ namespace BraraNor.ViewModel
                 return null;
             }
 
-            return $"{((GarnoTecSingleSelectListResponse)parentValue).Value}";
+            return $"{parentValue.Value}";
         }
     }
 }

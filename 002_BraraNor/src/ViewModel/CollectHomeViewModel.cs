@@ -23,7 +23,7 @@ namespace BraraNor.ViewModel
 
         public abstract void Dispose();
         protected abstract void CallDispatcher();
-        protected abstract Task StartCollectAsync(CollectListItemViewModel existingJha = null);
+        protected abstract Task StartCollectAsync(CollectListItemViewModel existingForm = null);
 
         protected CollectHomeViewModel(IServiceLocator serviceLocator, INavigationDelegate navigationDelegate, string title, string formFolder)
              : base(serviceLocator, navigationDelegate)
@@ -67,12 +67,12 @@ namespace BraraNor.ViewModel
         /// Removes only the file; the visible list is rebuilt only if CallDispatcher's subclass
         /// handler leads back to OnCollectionChanged.
         /// </summary>
-        private async Task DeleteCollectFormAsync(CollectListItemViewModel jhaListItem)
+        private async Task DeleteCollectFormAsync(CollectListItemViewModel listItem)
         {
             await Log.Instance.Write($"Deleting Collect form from {formFolder}...");
             Sl.Get<IStorageService>(forceNewInstance: false).DeleteFile(
                 folder: formFolder,
-                fileName: jhaListItem.FileName);
+                fileName: listItem.FileName);
 
             CallDispatcher();
         }

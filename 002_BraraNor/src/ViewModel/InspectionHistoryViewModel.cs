@@ -21,13 +21,13 @@ namespace BraraNor.ViewModel
             CancelText = LabelCodes.Close;
             SubmitText = null;
             var items = new List<KeyValuePair<string, int>>();
-            using (var types = ServiceLocator.Current.Get<IInspectionTypeProvider>(true))
+            using (var typeDb = ServiceLocator.Current.Get<IInspectionTypeProvider>(true))
             {
                 foreach (var count in Counts())
                 {
-                    var type = types.SelectByCode(count.InspectionType)?.label ?? count.InspectionType;
-                    items.Add(new KeyValuePair<string, int>(type + " " + LabelService.Instance.LabelInspectionsTab() + " this week", count.WeeklyCount));
-                    items.Add(new KeyValuePair<string, int>(type + " " + LabelService.Instance.LabelInspectionsTab() + " this month", count.MonthlyCount));
+                    var typeName = typeDb.SelectByCode(count.InspectionType)?.label ?? count.InspectionType;
+                    items.Add(new KeyValuePair<string, int>(typeName + " " + LabelService.Instance.LabelInspectionsTab() + " this week", count.WeeklyCount));
+                    items.Add(new KeyValuePair<string, int>(typeName + " " + LabelService.Instance.LabelInspectionsTab() + " this month", count.MonthlyCount));
                 }
             }
             Items = items;

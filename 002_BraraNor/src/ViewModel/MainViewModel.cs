@@ -314,15 +314,15 @@ namespace BraraNor.ViewModel
         public void UpdateTotalSyncCount()
         {
 
-            int approvedActionItemCount = 0;
-            using (IActionItemAssigneeProvider approvedActionItemsDB = ServiceLocator.Current.Get<IActionItemAssigneeProvider>(true))
+            int changedAssigneeCount = 0;
+            using (IActionItemAssigneeProvider assigneeDb = ServiceLocator.Current.Get<IActionItemAssigneeProvider>(true))
             {
-                approvedActionItemCount = approvedActionItemsDB.SelectChangedCount();
+                changedAssigneeCount = assigneeDb.SelectChangedCount();
             }
             var total = (InspectionsMenuItem == null ? 0 : InspectionsMenuItem.Count) +
                         (IssuesMenuItem == null ? 0 : IssuesMenuItem.Count) +
                         (IncidentsMenuItem == null ? 0 : IncidentsMenuItem.Count) +
-                        approvedActionItemCount;
+                        changedAssigneeCount;
             ShowTotalUnsyncedItem = total > 0;
             TotalUnsyncedItem = total;
             NotifyPropertyChanged("TotalUnsyncedItem");

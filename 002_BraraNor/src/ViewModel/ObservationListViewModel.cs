@@ -213,10 +213,10 @@ namespace BraraNor.ViewModel
                     {
                         // A single-item refresh needs Items from an earlier full load; with
                         // observationId set on the first load, Items is null.
-                        var itemIndex = Items.FindIndex(obj => obj.Id == (int)observation.Id);
+                        var itemIndex = Items.FindIndex(obj => obj.Id == observation.Id);
                         if (itemIndex >= 0)
                         {
-                            var filteredIndex = UnfilteredItems.FindIndex(obj => obj.ObservationId == (int)observation.Id);
+                            var unfilteredIndex = UnfilteredItems.FindIndex(obj => obj.ObservationId == observation.Id);
 
                             // An edited observation whose contact or company no longer matches the
                             // page's narrowing is dropped from both lists instead of replaced.
@@ -224,9 +224,9 @@ namespace BraraNor.ViewModel
                                 || (CompanyId != null && observation.CompanyIdFK.Equals(CompanyId.Value) == false))
                             {
                                 Items.RemoveAt(itemIndex);
-                                if (filteredIndex != -1)
+                                if (unfilteredIndex != -1)
                                 {
-                                    UnfilteredItems.RemoveAt(filteredIndex);
+                                    UnfilteredItems.RemoveAt(unfilteredIndex);
                                 }
                                 // Returning here still lets FilterList run, which rebuilds
                                 // FilteredItems from the shortened UnfilteredItems.
@@ -234,11 +234,11 @@ namespace BraraNor.ViewModel
                             }
 
                             Items[itemIndex] = observation;
-                            var vObservation = (ObservationListItemViewModel)observation;
+                            var itemViewModel = (ObservationListItemViewModel)observation;
 
-                            if (filteredIndex != -1)
+                            if (unfilteredIndex != -1)
                             {
-                                UnfilteredItems[filteredIndex] = vObservation;
+                                UnfilteredItems[unfilteredIndex] = itemViewModel;
                             }
                         }
                     }

@@ -518,8 +518,7 @@ namespace BraraNor.ViewModel
             int symbolCount = symbolRegex.Matches(pwd).Count;
             bool isUpper = upperRegex.IsMatch(pwd);
             bool isLower = lowerRegex.IsMatch(pwd);
-            // Despite the name, this is true only when at least one digit is present.
-            bool isLetterOrDigit = numberCount > 0;
+            bool isDigit = numberCount > 0;
             bool isSymbol = symbolCount > 0;
 
             // Letters (mixed case)
@@ -545,18 +544,18 @@ namespace BraraNor.ViewModel
 
             // Letters and Digits i.e. there are digits and letters (lower or upper case)
             // 2 bonus pts
-            if (isLetterOrDigit && (isLower || isUpper))
+            if (isDigit && (isLower || isUpper))
                 score += 2;
 
             // Letters, Digits and special characters i.e.  there are digits, symbols and characters (lower or upper case)
             // 3 bonus pts
-            if (isLetterOrDigit && (isLower || isUpper) && isSymbol)
+            if (isDigit && (isLower || isUpper) && isSymbol)
                 score += 3;
 
             // Letters (Mixed case), Digits and Symbols
             // All categories are used.
             // 5 bonus pts
-            if (isUpper && isLower && isLetterOrDigit && isSymbol)
+            if (isUpper && isLower && isDigit && isSymbol)
                 score += 5;
 
             return score;

@@ -99,14 +99,14 @@ namespace BraraNor.ViewModel
                 {
                     // The stored SyncId identifies this device to the server during
                     // re-registration.
-                    var unitAddr = SettingsService.Instance.SyncId;
+                    var syncId = SettingsService.Instance.SyncId;
 
                     var request = new RegistrationRequest(
                         Username,
                         Password,
                         null,
                         ServerUrl,
-                        unitAddr);
+                        syncId);
 
                     await LoginService.Instance.ModifyLoginAsync(request);
 

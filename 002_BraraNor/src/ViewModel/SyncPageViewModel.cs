@@ -507,8 +507,8 @@ namespace BraraNor.ViewModel
                     ErrorMessage = null;
                 } );
 
-                var jhaDb = ServiceLocator.Current.Get<IStorageService>(false);
-                int jhaCount = jhaDb.GetFileCount("jhaform");
+                var storageService = ServiceLocator.Current.Get<IStorageService>(false);
+                int jhaCount = storageService.GetFileCount("jhaform");
 
                 int localInspectionCount;
                 using( var inspectionDb = ServiceLocator.Current.Get<IInspectionProvider>(true) )
@@ -528,10 +528,10 @@ namespace BraraNor.ViewModel
                     localIncidentCount = incidentDb.Count();
                 }
               
-                int observationCount;
-                using( var observationDb = ServiceLocator.Current.Get<IIssueProvider>(true) )
+                int modifiedIssueCount;
+                using( var issueDb = ServiceLocator.Current.Get<IIssueProvider>(true) )
                 {
-                    observationCount = observationDb.SelectModifiedIssueCount();
+                    modifiedIssueCount = issueDb.SelectModifiedIssueCount();
                 }
 
                 // The total must cover every CurrentStep increment: one per sync item, one per
@@ -539,7 +539,7 @@ namespace BraraNor.ViewModel
                 // for FinishSync. For example, 8 items, 2 inspections, 5 observations, 1 incident
                 // and no forms or issues give 8 + 2 + 5 + 1 + 1 = 17. If the increments and this
                 // sum drift apart, Progress can pass 1.0.
-                TotalSteps = SyncItems.Count() + jhaCount + localInspectionCount + localObservationCount + localIncidentCount + observationCount + 1;
+                TotalSteps = SyncItems.Count() + jhaCount + localInspectionCount + localObservationCount + localIncidentCount + modifiedIssueCount + 1;
 
                 Device.BeginInvokeOnMainThread( () =>
                 {
@@ -549,7 +549,7 @@ namespace BraraNor.ViewModel
                 // Items run in ascending Priority, so uploads (0 to 5) always finish before
                 // downloads (6 to 11). This matters because settings and lists pulled from the
                 // server should follow local changes being sent.
-                var syncItems = SyncItems.OrderBy( @as => @as.Priority ).ToArray();
+                var syncItems = SyncItems.OrderBy( item => item.Priority ).ToArray();
 
                 foreach( var syncItem in syncItems )
                 {

@@ -127,14 +127,14 @@ namespace BraraNor.ViewModel.CollectElements
 		private string CalculateAvg()
 		{
 			double sum = 0;
-			int avg = 0;
-			var totalValue = GetChildrenValues();
-			totalValue.ForEach(x => sum += x);
+			int divisor = 0;
+			var values = GetChildrenValues();
+			values.ForEach(x => sum += x);
 			// With ExcludeNull, only answered children divide the sum; otherwise unanswered ones
 			// count as zero. For 3 children with weighted values 4 and 2, ExcludeNull gives 3.00;
 			// otherwise it gives 2.00.
-			avg = Element.ExcludeNull ? totalValue.Count : Element.Children.Count;
-			return avg > 0 ? string.Format("{0:F2}", (sum / avg)) : "0";
+			divisor = Element.ExcludeNull ? values.Count : Element.Children.Count;
+			return divisor > 0 ? string.Format("{0:F2}", (sum / divisor)) : "0";
 		}
 
 		private string CalculateMax()
@@ -163,18 +163,18 @@ namespace BraraNor.ViewModel.CollectElements
 
 		private List<double> GetChildrenValues()
 		{
-			List<double> value = new List<double>();
+			List<double> values = new List<double>();
 			foreach (var i in Element.Children)
 			{
 				if (scoreElementChildrenValue.ChildrenData.ContainsKey(i))
 				{
 					if (!string.IsNullOrWhiteSpace(scoreElementChildrenValue.ChildrenData[i].Value?.Trim()))
 					{
-						value.Add(Convert.ToDouble(scoreElementChildrenValue.ChildrenData[i].Value) * scoreElementChildrenValue.ChildrenData[i].Weight);
+						values.Add(Convert.ToDouble(scoreElementChildrenValue.ChildrenData[i].Value) * scoreElementChildrenValue.ChildrenData[i].Weight);
 					}
 				}
 			}
-			return value;
+			return values;
 		}
 
 		/// <summary>

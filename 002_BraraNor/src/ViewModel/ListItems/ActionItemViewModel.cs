@@ -140,10 +140,10 @@ namespace BraraNor.ViewModel.ListItems
                                 this.ProgressCode = assignees[0].Progress;
                                 using (var db = ServiceLocator.Current.Get<IDataDictionaryValueProvider>(true))
                                 {
-                                    var ddv = db.SelectBy(this.ProgressCode, "ACTION_ITEMS_PROGRESS", null);
+                                    var progressValue = db.SelectBy(this.ProgressCode, "ACTION_ITEMS_PROGRESS", null);
                                     // If no dictionary entry exists for the code, the raw progress
                                     // code is shown instead.
-                                    this.ProgressLabel = ddv != null ? ddv.Label : this.ProgressCode;
+                                    this.ProgressLabel = progressValue != null ? progressValue.Label : this.ProgressCode;
                                 }
                             }
                             catch (Exception ex)

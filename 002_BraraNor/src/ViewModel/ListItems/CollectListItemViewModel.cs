@@ -13,7 +13,7 @@ namespace BraraNor.ViewModel.ListItems
         public CollectListItemViewModel(FileInfo fileInfo)
             : base(fileInfo.Name.ToLower().Replace(TRIM_Ext, string.Empty), fileInfo.LastWriteTime.ToString())
         {
-            ItemType = "CollectItemType";
+            ItemType = ListItemType.CollectItemType;
 
             // Keeps the exact file name, with its case and extension, for opening the file later.
             FileName = fileInfo.Name;

@@ -26,8 +26,8 @@ namespace BraraNor.ViewModel.ListItems
                     // as the raw code, e.g. two codes give "LabelA, LabelB".
                     for (int ix = 0; ix < typeCodes.Count; ix++)
                     {
-                        var ddv = db.SelectBy(typeCodes[ix], "INCIDENT_TYPE", null);
-                        typeBuilder.Append(ddv != null ? ddv.Label : typeCodes[ix]);
+                        var typeValue = db.SelectBy(typeCodes[ix], "INCIDENT_TYPE", null);
+                        typeBuilder.Append(typeValue != null ? typeValue.Label : typeCodes[ix]);
                         if (ix < typeCodes.Count - 1)
                             typeBuilder.Append(", ");
                     }

@@ -10,7 +10,7 @@ namespace BraraNor.ViewModel.ListItems
         public StartCollectListItemViewModel(string label)
             : base($"Start New {label}", string.Empty)
         {
-            ItemType = "StartNewForm";
+            ItemType = ListItemType.StartNewForm;
         }
 
     }

@@ -691,38 +691,38 @@ namespace BraraNor.ViewModel
         }
 
         /// <summary>
-        /// Copies the given settings (the parameter hides the property) into the working fields:
-        /// the shared ones at construction, the defaults after a reset. It must run through the
-        /// property setters so the bound controls update.
+        /// Copies the given settings into the working fields: the shared ones at construction, the
+        /// defaults after a reset. It must run through the property setters so the bound controls
+        /// update.
         /// </summary>
-        void LoadSettings(OpenIssueListSettings Settings)
+        void LoadSettings(OpenIssueListSettings settings)
         {
-            SortField1 = Settings.SortField1;
-            SortField2 = Settings.SortField2;
-            Resolved = Settings.ShowResolvedIssues;
-            UnResolved = Settings.ShowUnresolvedIssues;
-            FilterCategory = Settings.FilterCategory;
-            FilterCompany = Settings.FilterCompany;
-            FilterContact = Settings.FilterContact;
-            FilterInspector = Settings.FilterInspector;
+            SortField1 = settings.SortField1;
+            SortField2 = settings.SortField2;
+            Resolved = settings.ShowResolvedIssues;
+            UnResolved = settings.ShowUnresolvedIssues;
+            FilterCategory = settings.FilterCategory;
+            FilterCompany = settings.FilterCompany;
+            FilterContact = settings.FilterContact;
+            FilterInspector = settings.FilterInspector;
             // Mirrors Save: the secondary inspector filter is ignored when the zone has multiple
             // inspectors turned off.
-            FilterSecondaryInspector = SecondaryInspectorsEnabled ? Settings.FilterSecondaryInspector : null;
-            FilterProject = Settings.FilterProject;
-            FilterSeverity = Settings.FilterSeverity;
-            FilterSubcategory = Settings.FilterSubcategory;
-            DisplayCategory = Settings.DisplayCategory;
-            DisplayComments = Settings.DisplayComments;
-            DisplayCompany = Settings.DisplayCompany;
-            DisplayDate = Settings.DisplayDate;
-            DisplayInspector = Settings.DisplayInspector;
-            DisplaySegment = Settings.DisplaySegment;
-            DisplaySubcategory = Settings.DisplaySubcategory;
-            DisplayIssueId = Settings.DisplayIssueId;
-            ToDateEnabled = Settings.ToDateEnabled;
-            FromDateEnabled = Settings.FromDateEnabled;
-            FilterFromDate = Settings.FilterFromDate;
-            FilterToDate = Settings.FilterToDate;
+            FilterSecondaryInspector = SecondaryInspectorsEnabled ? settings.FilterSecondaryInspector : null;
+            FilterProject = settings.FilterProject;
+            FilterSeverity = settings.FilterSeverity;
+            FilterSubcategory = settings.FilterSubcategory;
+            DisplayCategory = settings.DisplayCategory;
+            DisplayComments = settings.DisplayComments;
+            DisplayCompany = settings.DisplayCompany;
+            DisplayDate = settings.DisplayDate;
+            DisplayInspector = settings.DisplayInspector;
+            DisplaySegment = settings.DisplaySegment;
+            DisplaySubcategory = settings.DisplaySubcategory;
+            DisplayIssueId = settings.DisplayIssueId;
+            ToDateEnabled = settings.ToDateEnabled;
+            FromDateEnabled = settings.FromDateEnabled;
+            FilterFromDate = settings.FilterFromDate;
+            FilterToDate = settings.FilterToDate;
         }
     }
 }
